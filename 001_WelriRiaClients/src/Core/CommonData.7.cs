@@ -1,0 +1,828 @@
+using WelriRia.Clients.Core.DSPModels;
+using WelriRia.Clients.Core.Models;
+using WelriRia.Clients.Core.Models.Base;
+using WelriRia.Clients.Core.NLPModels;
+using WelriRia.Clients.Core.NLPModels.Image;
+using WelriRia.Clients.Core.Views.UserControls;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using Xamarin.Forms;
+
+namespace WelriRia.Clients.Core
+{
+    public partial class CommonData
+    {
+        /// <summary>
+        /// 反序列化方法
+        /// 初始化所有的DSP布局
+        /// 
+        /// 2024-11-2 添加注释
+        /// </summary>
+        /// <param name="jtokenElements">jtokenElements包括了控件的所有点据</param>
+        /// <param name="j">jtokenElements的第j个</param>
+        private static void CreateUserBorder(Newtonsoft.Json.Linq.JToken jtokenElements, int j)
+        {
+            // Each element is re-serialized to text and then deserialized as its own model type. A
+            // null result, for example from a JSON null element, skips the control entirely.
+            NControlBase borderInfo = JsonConvert.DeserializeObject<NControlBase>(jtokenElements[j].ToString()); // 3n 第i个
+            if (borderInfo != null)//3n 5n是否为空
+            {
+                us_border userBorder = new us_border();
+                userBorder.SetData(borderInfo); // 5n 从nlp到基础的image
+                userBorder.WidthRequest = (double)borderInfo.MWidth; // 5n 设置宽高以及BorderWidth和BorderColor
+                userBorder.HeightRequest = (double)borderInfo.MHeight;
+                userBorder.BorderWidth = borderInfo.MBorderThickness;
+
+                // An empty colour becomes Transparent, so a frame with no colour in the layout
+                // draws no border line. Any other value must be a hex string that Color.FromHex
+                // accepts.
+                if (!string.IsNullOrEmpty(borderInfo.BorderColor)) // 5n 只有border里需要
+                {
+                    userBorder.BorderColor = Color.FromHex(borderInfo.BorderColor);
+                }
+                else
+                {
+                    userBorder.BorderColor = Color.Transparent;
+                }
+
+                // An "ImageBrush" background uses the embedded image instead of a colour. If the
+                // image string is empty, neither image nor colour is set. BgColor and BgImage must
+                // be present, since both are dereferenced without a null check.
+                if (borderInfo.BgColor.Contains("ImageBrush"))
+                {
+                    if (!string.IsNullOrEmpty(borderInfo.BgImage.ImageDataStr))
+                    {
+                        userBorder.BgImageStr = borderInfo.BgImage.ImageDataStr;
+                    }
+                }
+                else
+                {
+                    if (!string.IsNullOrEmpty(borderInfo.BgColor))
+                    {
+                        userBorder.MBackgroundColor = Color.FromHex(borderInfo.BgColor);
+                    }
+                    else
+                    {
+                        userBorder.MBackgroundColor = Color.Transparent;
+                    }
+                }
+
+                mNlpControlList.Add(userBorder);
+            }
+        }
+
+        private static void CreateUserSkipPage(JToken jtokenElements, int j)
+        {
+            NUserSkipPage userSkipPage = JsonConvert.DeserializeObject<NUserSkipPage>(jtokenElements[j].ToString());
+            if (userSkipPage != null)
+            {
+                us_skipPage userSkipPageList = new us_skipPage();
+                userSkipPageList.SetData(userSkipPage);
+                // A page control is added to mAllSerialControls only when SetData gave it a page
+                // id. Controls without an id are still shown.
+                if (!string.IsNullOrEmpty(userSkipPageList.SkipPageID))
+                {
+                    mAllSerialControls.Add(userSkipPageList);
+                }
+                userSkipPageList.SetSerialData(userSkipPage);
+                userSkipPageList.WidthRequest = (double)userSkipPage.MWidth;
+                userSkipPageList.HeightRequest = (double)userSkipPage.MHeight;
+                // A thickness of 0 in the layout is drawn as 1, so a page frame always has a
+                // visible border.
+                userSkipPageList.BorderWidth = userSkipPage.MBorderThickness == 0 ? 1 : userSkipPage.MBorderThickness;
+
+                if (userSkipPage.BgColor.Contains("ImageBrush"))
+                {
+                    if (!string.IsNullOrEmpty(userSkipPage.BgImage.ImageDataStr))
+                    {
+                        userSkipPageList.BgImageStr = userSkipPage.BgImage.ImageDataStr;
+                    }
+                }
+                else
+                {
+                    if (!string.IsNullOrEmpty(userSkipPage.BgColor))
+                    {
+                        userSkipPageList.MBackgroundColor = Color.FromHex(userSkipPage.BgColor);
+                    }
+                    else
+                    {
+                        userSkipPageList.MBackgroundColor = Color.Transparent;
+                    }
+                }
+
+                mNlpControlList.Add(userSkipPageList);
+            }
+        }
+
+        private static void CreateUserSkipButton(JToken jtokenElements, int j)
+        {
+            NUserCheckButton nUserCheckBtn = JsonConvert.DeserializeObject<NUserCheckButton>(jtokenElements[j].ToString());
+            if (nUserCheckBtn != null)
+            {
+                us_checkButton userChkBtnGrid = new us_checkButton();
+                UCheckButton userCheckBtn = new UCheckButton();
+                userChkBtnGrid.SetData(nUserCheckBtn);
+
+                userCheckBtn.UTitle = nUserCheckBtn.Title;
+                userChkBtnGrid.Text = nUserCheckBtn.Title;
+                userChkBtnGrid.GroupName = nUserCheckBtn.GroupName;
+                if (!string.IsNullOrEmpty(nUserCheckBtn.FgColor))
+                {
+                    userCheckBtn.UTextColor = Color.FromHex(nUserCheckBtn.FgColor);
+                    userChkBtnGrid.TextColor = userCheckBtn.UTextColor;
+                }
+                if (!string.IsNullOrEmpty(nUserCheckBtn.CheckedTextColor))
+                {
+                    userCheckBtn.CheckedForeground = Color.FromHex(nUserCheckBtn.CheckedTextColor);
+                    userChkBtnGrid.CheckedTextColor = userCheckBtn.CheckedForeground;
+                }
+
+                if (!string.IsNullOrEmpty(nUserCheckBtn.CheckedBackground))
+                {
+                    userCheckBtn.CheckedBackground = Color.FromHex(nUserCheckBtn.CheckedBackground);
+                    userChkBtnGrid.CheckedBackground = userCheckBtn.CheckedBackground;
+                }
+
+                if (nUserCheckBtn.BgColor.Contains("ImageBrush"))
+                {
+                    if (!string.IsNullOrEmpty(nUserCheckBtn.BgImage.ImageDataStr))
+                    {
+                        userChkBtnGrid.BgImageStr = nUserCheckBtn.BgImage.ImageDataStr;
+                    }
+                }
+                else
+                {
+                    if (!string.IsNullOrEmpty(nUserCheckBtn.BgColor))
+                    {
+                        userCheckBtn.UBackground = Color.FromHex(nUserCheckBtn.BgColor);
+                        userChkBtnGrid.MBackground = userCheckBtn.UBackground;
+                    }
+                }
+                userCheckBtn.UCornerRadius = nUserCheckBtn.Corner;
+                userChkBtnGrid.Corner = userCheckBtn.UCornerRadius;
+                if (string.IsNullOrEmpty(nUserCheckBtn.BorderColor))
+                {
+                    userCheckBtn.UBorderColor = Color.Transparent;
+                }
+                else
+                {
+                    userCheckBtn.UBorderColor = Color.FromHex(nUserCheckBtn.BorderColor);
+                }
+                userChkBtnGrid.BorderColor = userCheckBtn.UBorderColor;
+                userCheckBtn.UFontSize = nUserCheckBtn.FSize;
+                userChkBtnGrid.FontSize = userCheckBtn.UFontSize;
+                userCheckBtn.MWidth = nUserCheckBtn.MWidth;
+                userCheckBtn.MHeight = nUserCheckBtn.MHeight;
+                if (!string.IsNullOrEmpty(nUserCheckBtn.CheckedBackground))
+                {
+                    userCheckBtn.CheckedBackground = Color.FromHex(nUserCheckBtn.CheckedBackground);
+                    userChkBtnGrid.CheckedBackground = userCheckBtn.CheckedBackground;
+                }
+
+                userChkBtnGrid.WidthRequest = (double)nUserCheckBtn.MWidth;
+                userChkBtnGrid.HeightRequest = (double)nUserCheckBtn.MHeight;
+                userChkBtnGrid.SkipPageID = nUserCheckBtn.SkipPageID;
+
+                mNlpControlList.Add(userChkBtnGrid);
+
+                // Buttons that have a group name are also kept in mListMutexCheckBtns, so that
+                // checking one button can clear the others in its group.
+                if (!string.IsNullOrEmpty(userChkBtnGrid.GroupName))
+                {
+                    mListMutexCheckBtns.Add(userChkBtnGrid);
+                }
+                // This is the second add of the same control to mNlpControlList. Any code that
+                // walks the list will see this button twice.
+                mNlpControlList.Add(userChkBtnGrid);
+                mSkipPageBtns.Add(userChkBtnGrid);
+                userCheckBtn.UBorderThickness = new Thickness(nUserCheckBtn.MBorderThickness);
+                userChkBtnGrid.ImageMargin = new Thickness(nUserCheckBtn.MBorderThickness);
+                // SetUserData receives the fully styled UCheckButton last, after the grid's own
+                // properties are set. The border thickness is applied just before this call so it
+                // is included.
+                userChkBtnGrid.SetUserData(userCheckBtn);
+            }
+
+        }
+
+        private static void CreateUserChan(JToken jtokenElements, int j)
+        {
+            NUserChan NUserChanl = JsonConvert.DeserializeObject<NUserChan>(jtokenElements[j].ToString());
+            if (NUserChanl != null)
+            {  
+                us_cOpenChan userChan;
+                if (IPAddress.TryParse(NUserChanl.IPAddr, out IPAddress ipAddress))
+                {
+                    initParams(ipAddress);
+                    userChan = new us_cOpenChan(ipAddress, null!);
+                }
+                else
+                {
+                    userChan = new us_cOpenChan(null!);
+                }
+                userChan.SetData(NUserChanl);
+
+                mNlpControlList.Add(userChan);
+
+                if (NUserChanl.BgColor.Contains("ImageBrush"))
+                {
+                    if (!string.IsNullOrEmpty(NUserChanl.BgImage.ImageDataStr))
+                    {
+                        userChan.BgImageStr = NUserChanl.BgImage.ImageDataStr;
+                    }
+                }
+                else
+                {
+                    if (!string.IsNullOrEmpty(NUserChanl.BgColor))
+                    {
+                        userChan.MBackground = Color.FromHex(NUserChanl.BgColor);
+                    }
+                    else
+                    {
+                        userChan.MBackground = Color.Transparent;
+                    }
+                }
+
+                userChan.MaxValue = 12;
+                userChan.MinValue = -72;
+                userChan.MarkValues = "12,6,3,0,-3,-6,-12,-24,-36,-48,-60,-72";
+                // FgColor is passed to FromHex without an empty check, unlike the background
+                // colour.
+                userChan.TextColor = Color.FromHex(NUserChanl.FgColor);
+
+                userChan.ChanType = NUserChanl.ChanType;
+                userChan.WidthRequest = (double)NUserChanl.MWidth;
+                userChan.HeightRequest = (double)NUserChanl.MHeight;
+
+                userChan.SetThumbSizeOfNlp(NUserChanl.ThumbBackGroudWidth, NUserChanl.ThumbBackGroudHeight);
+
+                // A thumb image is used only when one is supplied. FirstThumbImgStr keeps a copy
+                // so the starting image can be restored later.
+                if (NUserChanl.ThumbBackGroudImage != null && !string.IsNullOrEmpty(NUserChanl.ThumbBackGroudImage.ImageDataStr))
+                {
+                    userChan.ThumbImgStr = NUserChanl.ThumbBackGroudImage.ImageDataStr;
+                    userChan.FirstThumbImgStr = userChan.ThumbImgStr;
+                }
+
+                // A blank Input is the fallback context, so the control has a BindingContext even
+                // without a valid address or a registered parameter. It is replaced only when
+                // registParam returns one.
+                userChan.BindingContext = new Input();
+
+                // The address is read back from the control, which means from what SetData stored,
+                // not from the layout field parsed above. Each address is added to mListIp at most
+                // once.
+                if (IPAddress.TryParse(userChan.IPAddr, out IPAddress ipAddress3))
+                {
+                    if (!mListIp.Contains(ipAddress3))
+                    {
+                        mListIp.Add(ipAddress3);
+                    }
+                    // 注册DSP参数信息
+                    var input = registParam(NUserChanl.ControlType, NUserChanl.ChanType, ipAddress3, NUserChanl.InIndex - 1, 0);
+                    if (input != null)
+                    {
+                        userChan.BindingContext = input;
+                    }
+                }
+            }
+        }
+
+        private static void CreateUserGain(JToken jtokenElements, int j)
+        {
+            NUserChan nUserChanl = JsonConvert.DeserializeObject<NUserChan>(jtokenElements[j].ToString());
+            if (nUserChanl != null)
+            {
+                us_sliderWithMark userChan;
+                if (IPAddress.TryParse(nUserChanl.IPAddr, out IPAddress ipAddress))
+                {
+                    initParams(ipAddress);
+                    userChan = new us_sliderWithMark(ipAddress);
+                }
+                else
+                {
+                    userChan = new us_sliderWithMark();
+                }
+                if (nUserChanl.InIndex != null)
+                {
+                    // InIndex is decremented in place on the deserialized model, so every later
+                    // use in this method, including registParam, gets the zero-based value. A null
+                    // InIndex is left as it is.
+                    nUserChanl.InIndex -= 1; // 索引由0开始 5n
+                }
+
+                userChan.SetData(nUserChanl);
+
+                mNlpControlList.Add(userChan);
+
+                if (nUserChanl.BgColor.Contains("ImageBrush"))
+                {
+                    if (!string.IsNullOrEmpty(nUserChanl.BgImage.ImageDataStr))
+                    {
+                        userChan.BgImageStr = nUserChanl.BgImage.ImageDataStr;
+                    }
+                }
+                else
+                {
+                    if (!string.IsNullOrEmpty(nUserChanl.BgColor))
+                    {
+                        userChan.MBackground = Color.FromHex(nUserChanl.BgColor);
+                    }
+                    else
+                    {
+                        userChan.MBackground = Color.Transparent;
+                    }
+                }
+
+                // These are fixed defaults from +12 down to -72, with the listed marks. Once a
+                // context is present, the limit bindings below may narrow the usable range.
+                userChan.MaxValue = 12;
+                userChan.MinValue = -72;
+                userChan.MarkValues = "12,6,3,0,-3,-6,-12,-24,-36,-48,-60,-72";
+                userChan.IsShowMask = true;
+                userChan.TextColor = Color.FromHex(nUserChanl.FgColor);
+                userChan.Value = 0;
+                userChan.Corner = 5;
+                userChan.ChanType = nUserChanl.ChanType;
+                userChan.WidthRequest = (double)nUserChanl.MWidth;
+                userChan.HeightRequest = (double)nUserChanl.MHeight;
+
+                userChan.SetThumbSizeOfNlp(nUserChanl.ThumbBackGroudWidth, nUserChanl.ThumbBackGroudHeight);
+
+                if (nUserChanl.ThumbBackGroudImage != null && !string.IsNullOrEmpty(nUserChanl.ThumbBackGroudImage.ImageDataStr))
+                {
+                    userChan.ThumbImgStr = nUserChanl.ThumbBackGroudImage.ImageDataStr;
+                    userChan.FirstThumbImgStr = userChan.ThumbImgStr;
+                }
+
+                // This blank Input is the fallback context. Without it the two-way bindings set
+                // below would have no source when the address is invalid or registParam returns
+                // null.
+                userChan.BindingContext = new Input();
+
+                if (IPAddress.TryParse(userChan.IPAddr, out IPAddress ipAddress3))
+                {
+                    if (!mListIp.Contains(ipAddress3))
+                    {
+                        mListIp.Add(ipAddress3);
+                    }
+                    // 注册DSP参数信息
+                    var input = registParam(nUserChanl.ControlType, nUserChanl.ChanType, ipAddress3, nUserChanl.InIndex, 0);
+                    if (input != null)
+                    {
+                        userChan.BindingContext = input;
+                    }
+                }
+
+                // The bindings are attached after the BindingContext is chosen. The slider's value
+                // and its limits follow the device's Gain, MinGain and MaxGain in both directions.
+                Binding maxBinding = new Binding()
+                {
+                    Path = "MaxGain",
+                    Mode = BindingMode.TwoWay
+                };
+
+                Binding minBinding = new Binding()
+                {
+                    Path = "MinGain",
+                    Mode = BindingMode.TwoWay
+                };
+                Binding valueBinding = new Binding()
+                {
+                    Path = "Gain",
+                    Mode = BindingMode.TwoWay
+                };
+                userChan.SetBinding(us_sliderWithMark.MaxValueLimitProperty, maxBinding);
+                userChan.SetBinding(us_sliderWithMark.MinValueLimitProperty, minBinding);
+                userChan.SetBinding(us_sliderWithMark.ValueProperty, valueBinding);
+            }
+
+        }
+
+        private static void CreateUserLevel(JToken jtokenElements, int j)
+        {
+            NUserLevel nUserLevel = JsonConvert.DeserializeObject<NUserLevel>(jtokenElements[j].ToString());
+            if (nUserLevel != null)
+            {
+                us_level_vertical userlevel = new us_level_vertical();
+
+                if (nUserLevel.InIndex != null)
+                {
+                    nUserLevel.InIndex -= 1;
+                }
+
+                userlevel.SetData(nUserLevel);
+
+                mNlpControlList.Add(userlevel);
+
+                if (nUserLevel.BgColor.Contains("ImageBrush"))
+                {
+                    if (!string.IsNullOrEmpty(nUserLevel.BgImage.ImageDataStr))
+                    {
+                        userlevel.BgImageStr = nUserLevel.BgImage.ImageDataStr;
+                    }
+                }
+                else
+                {
+                    if (!string.IsNullOrEmpty(nUserLevel.BgColor))
+                    {
+                        userlevel.MBackground = Color.FromHex(nUserLevel.BgColor);
+                    }
+                    else
+                    {
+                        userlevel.MBackground = Color.Transparent;
+                    }
+                }
+
+                // The meter scale runs from 0 at the top down to -72. Its value is bound one way
+                // in practice, from Level, although the mode is TwoWay.
+                userlevel.MaxValue = 0;
+                userlevel.MinValue = -72;
+                userlevel.Corner = 5;
+
+                userlevel.WidthRequest = (double)nUserLevel.MWidth;
+                userlevel.HeightRequest = (double)nUserLevel.MHeight;
+                userlevel.MarkAlign = nUserLevel.MarkAlign;
+
+                userlevel.BindingContext = new Input();
+
+                if (IPAddress.TryParse(userlevel.IPAddr, out IPAddress ipAddress))
+                {
+                    if (!mListIp.Contains(ipAddress))
+                    {
+                        mListIp.Add(ipAddress);
+                    }
+                    // 注册DSP参数信息
+                    var input = registParam(nUserLevel.ControlType, nUserLevel.ChanType, ipAddress, nUserLevel.InIndex, 0);
+                    if (input != null)
+                    {
+                        userlevel.BindingContext = input;
+                    }
+                    // In this method initParams runs after registParam, while the fader and gain
+                    // controls call it before. Keep that order in mind if registParam depends on
+                    // the device's parameters already being set up.
+                    initParams(ipAddress);
+                }
+
+                Binding valueBinding = new Binding()
+                {
+                    Path = "Level",
+                    Mode = BindingMode.TwoWay
+                };
+                userlevel.SetBinding(us_level_vertical.ValueProperty, valueBinding);
+            }
+
+        }
+
+        private static void CreateUserTextBox(JToken jtokenElements, int j)
+        {
+            NUserChan nUserChanl = JsonConvert.DeserializeObject<NUserChan>(jtokenElements[j].ToString());
+            if (nUserChanl != null)
+            {
+                us_gainTextbox userChan = new us_gainTextbox();
+
+                if (nUserChanl.InIndex != null)
+                {
+                    nUserChanl.InIndex -= 1;
+                }
+                userChan.SetData(nUserChanl);
+
+                mNlpControlList.Add(userChan);
+
+                if (nUserChanl.BgColor.Contains("ImageBrush"))
+                {
+                    if (!string.IsNullOrEmpty(nUserChanl.BgImage.ImageDataStr))
+                    {
+                        userChan.BgImageStr = nUserChanl.BgImage.ImageDataStr;
+                    }
+                }
+                else
+                {
+                    if (!string.IsNullOrEmpty(nUserChanl.BgColor))
+                    {
+                        userChan.MBackground = Color.FromHex(nUserChanl.BgColor);
+                    }
+                    else
+                    {
+                        userChan.MBackground = Color.Transparent;
+                    }
+                }
+
+                userChan.MaxValue = 12;
+                userChan.MinValue = -72;
+                userChan.TextColor = Color.FromHex(nUserChanl.FgColor);
+                userChan.Value = 0;
+                userChan.Corner = 5;
+                // The border defaults to 1 pixel in black. The other controls in this file take
+                // their border from the layout or leave it unset.
+                userChan.BorderWidth = 1; // 只有该控件默认设置了1，其他控件默认设置为0
+                userChan.BorderColor = Color.Black;
+                userChan.ChanType = nUserChanl.ChanType;
+
+                userChan.WidthRequest = (double)nUserChanl.MWidth;
+                userChan.HeightRequest = (double)nUserChanl.MHeight;
+
+                userChan.BindingContext = new Input();
+
+                if (IPAddress.TryParse(userChan.IPAddr, out IPAddress ipAddress))
+                {
+                    if (!mListIp.Contains(ipAddress))
+                    {
+                        mListIp.Add(ipAddress);
+                    }
+                    // 注册DSP参数信息
+                    var input = registParam(nUserChanl.ControlType, nUserChanl.ChanType, ipAddress, nUserChanl.InIndex, 0);
+                    if (input != null)
+                    {
+                        userChan.BindingContext = input;
+                    }
+                    initParams(ipAddress);
+                }
+
+                Binding maxBinding = new Binding()
+                {
+                    Path = "MaxGain",
+                    Mode = BindingMode.TwoWay
+                };
+
+                Binding minBinding = new Binding()
+                {
+                    Path = "MinGain",
+                    Mode = BindingMode.TwoWay
+                };
+                Binding valueBinding = new Binding()
+                {
+                    Path = "Gain",
+                    Mode = BindingMode.TwoWay
+                };
+                // Value is bound before the limits here, while the slider binds the limits first.
+                // When values change, a limit applied after Value may clamp it differently.
+                userChan.SetBinding(us_gainTextbox.ValueProperty, valueBinding);
+                userChan.SetBinding(us_gainTextbox.MaxValueProperty, maxBinding);
+                userChan.SetBinding(us_gainTextbox.MinValueProperty, minBinding);
+            }
+        }
+
+        /// <summary>
+        /// 增加区域波植
+        /// 2024-11-2添加注释
+        /// </summary>
+        /// <param name="jtokenElements">点据区域</param>
+        /// <param name="j">jtokenElements的第i个</param>
+        private static void CreateUserComboBox(JToken jtokenElements, int j)
+        {
+            NUserPreset userComboBoxList = JsonConvert.DeserializeObject<NUserPreset>(jtokenElements[j].ToString());
+            if (userComboBoxList != null)
+            {
+                // If parsing fails, TryParse overwrites ipAddress with null. The combo box,
+                // initParams, registParam and the DicDSPParam lookups then all receive null rather
+                // than IPAddress.None.
+                IPAddress ipAddress = IPAddress.None;
+                if (IPAddress.TryParse(userComboBoxList.IPAddr, out ipAddress))
+                {
+                    if (!mListIp.Contains(ipAddress))
+                    {
+                        mListIp.Add(ipAddress);
+                    }
+                }
+                us_combobox uComboBox = new us_combobox(ipAddress);
+
+                uComboBox.SetData(userComboBoxList);
+                mNlpControlList.Add(uComboBox);
+                uComboBox.WidthRequest = (double)userComboBoxList.MWidth;
+                uComboBox.HeightRequest = (double)userComboBoxList.MHeight;
+                initParams(ipAddress);
+
+                // The preset picker always registers at index 0 under the SYSTEM command type,
+                // whatever its layout data says.
+                var input = registParam(Enum_ControlType.UserPresetButton, EnumSystemCmdype.SYSTEM, ipAddress, 0, 0);
+                // The same Guid is given to the list and to the current-item record. The two are
+                // stored in separate device collections, and the Guid lets them be matched up
+                // later.
+                string uguid = Guid.NewGuid().ToString();
+                CurrentPresetItem currentPresetItem = new CurrentPresetItem();
+                UCombobox myUCombobox = new UCombobox();
+                currentPresetItem.Guid = uguid;
+                myUCombobox.Guid = uguid;
+                myUCombobox.MyList.Clear();
+
+
+                if (userComboBoxList.Preset != null && userComboBoxList.Preset.Presets != null)
+                {
+                    // Presets are listed in ascending id order, whatever order the layout stored
+                    // them in. Each item's default label is one-based, so id 0 shows as "Preset
+                    // 1".
+                    var sortById = from t in userComboBoxList.Preset.Presets orderby t ascending select t;
+                    foreach (var i in sortById)
+                    {
+                        ComboboxItem myitem = new ComboboxItem();
+                        myitem.Id = i;
+                        myitem.Name = "Preset " + (myitem.Id + 1).ToString();
+                        if (DSPParmamCommon.DicDSPParam.ContainsKey(ipAddress))
+                        {
+                            DSPPamram mydspPamram = DSPParmamCommon.DicDSPParam[ipAddress];
+                            // The device's stored name is used only when the name table has an
+                            // entry at this id. The name is decoded as UTF-8 and cut at the first
+                            // NUL, because the buffer is fixed-size and zero-padded. If the
+                            // trimmed name is empty, the default "Preset N" label stays.
+                            if (mydspPamram.InfoStatus.sName != null && mydspPamram.InfoStatus.sName.Length > myitem.Id)
+                            {
+                                string presetNameStr = System.Text.Encoding.UTF8.GetString(mydspPamram.InfoStatus.sName[myitem.Id].name);
+                                int nullCharIndex = presetNameStr.IndexOf('\0');
+                                if (nullCharIndex >= 0)
+                                {
+                                    presetNameStr = presetNameStr.Remove(nullCharIndex);
+                                }
+                                if (!string.IsNullOrEmpty(presetNameStr))
+                                {
+                                    myitem.Name = presetNameStr;
+                                }
+                                // Only a preset whose id matches the device's current scene sets
+                                // the shown selection. If no listed id matches, currentPresetItem
+                                // keeps its default values.
+                                if (myitem.Id == mydspPamram.InfoStatus.current_scene)
+                                {
+                                    currentPresetItem.Index = myitem.Id;
+                                    currentPresetItem.CurrentPresetText = myitem.Name;
+                                }
+                            }
+                        }
+                        myUCombobox.MyList.Add(myitem);
+                    }
+                }
+
+                // The preset list and the current item are attached to the device only if it
+                // already has a DicDSPParam entry. The BindingContext is likewise set only then,
+                // so an unknown address leaves the box unbound.
+                if (DSPParmamCommon.DicDSPParam.ContainsKey(ipAddress))
+                {
+                    DSPParmamCommon.DicDSPParam[ipAddress].PresetDatas.Add(myUCombobox);
+                }
+                if (DSPParmamCommon.DicDSPParam.ContainsKey(ipAddress))
+                {
+                    uComboBox.BindingContext = currentPresetItem;
+                    DSPParmamCommon.DicDSPParam[ipAddress].CurrentPresets.Add(currentPresetItem);
+                }
+                uComboBox._uCombobox = myUCombobox;
+                uComboBox.bindData();
+
+            }
+        }
+
+        private static void CreateUserDeviceStatus(JToken jtokenElements, int j)
+        {
+            NUserDeviceStatus userDeviceStatus = JsonConvert.DeserializeObject<NUserDeviceStatus>(jtokenElements[j].ToString());
+            if (userDeviceStatus != null)
+            {
+                us_userDeviceStatus userDeviceList = new us_userDeviceStatus();
+                userDeviceList.SetData(userDeviceStatus);
+
+                mNlpControlList.Add(userDeviceList);
+                mUserDeviceStatusList.Add(userDeviceList);
+
+                if (userDeviceStatus.BgColor.Contains("ImageBrush"))
+                {
+                    if (!string.IsNullOrEmpty(userDeviceStatus.BgImage.ImageDataStr))
+                    {
+                        userDeviceList.BgImageStr = userDeviceStatus.BgImage.ImageDataStr;
+                    }
+                }
+                else
+                {
+                    if (!string.IsNullOrEmpty(userDeviceStatus.BgColor))
+                    {
+                        userDeviceList.MBackground = Color.FromHex(userDeviceStatus.BgColor);
+                    }
+                    else
+                    {
+                        userDeviceList.MBackground = Color.Transparent;
+                    }
+                }
+
+                userDeviceList.WidthRequest = (double)userDeviceStatus.MWidth;
+                userDeviceList.HeightRequest = (double)userDeviceStatus.MHeight;
+                userDeviceList.StatusWidth = (float)userDeviceStatus.StatusWidth;
+                userDeviceList.TempDeviceName = userDeviceStatus.DeviceName;
+                userDeviceList.UserDeviceHB = userDeviceStatus.UserDeviceHB;
+                userDeviceList.DeviceType = userDeviceStatus.UserDeviceType;
+                // Every status control starts as disconnected, whatever the layout says. Later
+                // code is expected to update it.
+                userDeviceList.DeviceStatus = Enum_UserDeviceStatus.DisConnect;
+                userDeviceList.StatusCorner = new CornerRadius(userDeviceStatus.StatusCornerRadiusAdapt); // 布局的新属性 状态栏圆角
+                userDeviceList.FontSize = userDeviceStatus.FSize;
+                userDeviceList.Foreground = Color.FromHex(userDeviceStatus.FgColor);
+
+                // Here registParam is called even when the address did not parse, with ipAddress
+                // null. A binding for Mute is made only when it returns an input.
+                if (IPAddress.TryParse(userDeviceList.IPAddr, out IPAddress ipAddress))
+                {
+                    initParams(ipAddress);
+                }
+                var input = registParam(userDeviceList.ControlType, EnumSystemCmdype.SYSTEM, ipAddress, 0, 0);
+                if (input != null)
+                {
+                    userDeviceList.BindingContext = input;
+                    Binding valueBinding = new Binding()
+                    {
+                        Path = "Mute",
+                        Mode = BindingMode.TwoWay
+                    };
+                    userDeviceList.SetBinding(us_userDeviceStatus.IsMuteOnProperty, valueBinding);
+                }
+            }
+
+
+        }
+
+        private static void CreateUserMicrophone(JToken jtokenElements, int j)
+        {
+            NUserMicPhone NUserMicrophone = JsonConvert.DeserializeObject<NUserMicPhone>(jtokenElements[j].ToString());
+            if (NUserMicrophone != null)
+            {
+                us_userMicPhone userMicrophone = new us_userMicPhone();
+                userMicrophone.SetData(NUserMicrophone);
+
+                mNlpControlList.Add(userMicrophone);
+                mMicrophoneList.Add(userMicrophone);
+
+                if (NUserMicrophone.BgColor.Contains("ImageBrush"))
+                {
+                    if (!string.IsNullOrEmpty(NUserMicrophone.BgImage.ImageDataStr))
+                    {
+                        userMicrophone.MicImageStr = NUserMicrophone.BgImage.ImageDataStr;
+                    }
+                }
+                else
+                {
+                    if (!string.IsNullOrEmpty(NUserMicrophone.BgColor))
+                    {
+                        userMicrophone.MBackground = Color.FromHex(NUserMicrophone.BgColor);
+                    }
+                    else
+                    {
+                        userMicrophone.MBackground = Color.Transparent;
+                    }
+                }
+
+                userMicrophone.WidthRequest = (double)NUserMicrophone.MWidth;
+                userMicrophone.HeightRequest = (double)NUserMicrophone.MHeight;
+                userMicrophone.MicWidth = (float)NUserMicrophone.MicWidth;
+                userMicrophone.MicHeight = (float)NUserMicrophone.MicHeight;
+                userMicrophone.MicNo = NUserMicrophone.MicNo;
+                userMicrophone.MicCorner = new CornerRadius(NUserMicrophone.MicCornerRadiusAdapt); // 布局设计器更新麦克风状态图标角圆属性调整为单个控件可独立设置
+                userMicrophone.FontSize = NUserMicrophone.FSize;
+                userMicrophone.Foreground = Color.FromHex(NUserMicrophone.FgColor);
+
+                if (IPAddress.TryParse(userMicrophone.IPAddr, out IPAddress ipAddress))
+                {
+                    initParams(ipAddress);
+                }
+
+                // 麦克风状态图标窗口适配麦克风状态图标方向
+                switch (NUserMicrophone.UserMicBtnDirection)
+                {
+                    case Enum_UserMicBtnDirection.TOP:
+                        // Every direction but LEFT and RIGHT keeps the stored width and height.
+                        // TOP turns the control upside down with the same footprint, and any value
+                        // with no case is left unrotated.
+                        userMicrophone.RotateTo(180, 250);
+                        break;
+                    case Enum_UserMicBtnDirection.LEFT:
+                        // A quarter turn swaps the footprint, so width and height are exchanged.
+                        // The position is moved by half their difference so the turned control
+                        // stays centred where the layout put it. For example, 100 wide by 40 high
+                        // gives a shift of 30, which moves X 30 to the right and Y 30 up.
+                        userMicrophone.RotateTo(90, 250);
+                        userMicrophone.WidthRequest = (double)NUserMicrophone.MHeight;
+                        userMicrophone.HeightRequest = (double)NUserMicrophone.MWidth;
+                        // The division uses 2d so the result is a double. This keeps the
+                        // half-pixel in odd differences, for example (41 - 40) / 2d = 0.5 rather
+                        // than 0.
+                        double previewWidthDifference = (NUserMicrophone.MWidth - NUserMicrophone.MHeight) / 2d;
+                        userMicrophone.Pt_X = (float)(NUserMicrophone.Pt_X + previewWidthDifference);
+                        userMicrophone.Pt_Y = (float)(NUserMicrophone.Pt_Y - previewWidthDifference);
+                        break;
+                    case Enum_UserMicBtnDirection.RIGHT:
+                        // This mirrors LEFT with the opposite angle. The size swap and the
+                        // centring offset are the same, because the footprint is the same after
+                        // either quarter turn.
+                        userMicrophone.RotateTo(-90, 250);
+                        userMicrophone.WidthRequest = (double)NUserMicrophone.MHeight;
+                        userMicrophone.HeightRequest = (double)NUserMicrophone.MWidth;
+                        double previewWidthDifference2 = (NUserMicrophone.MWidth - NUserMicrophone.MHeight) / 2d;
+                        userMicrophone.Pt_X = (float)(NUserMicrophone.Pt_X + previewWidthDifference2);
+                        userMicrophone.Pt_Y = (float)(NUserMicrophone.Pt_Y - previewWidthDifference2);
+                        break;
+                }
+            }
+
+
+        }
+
+
+    }
+}

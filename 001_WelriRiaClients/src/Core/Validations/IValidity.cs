@@ -1,0 +1,10 @@
+namespace WelriRia.Clients.Core.Validations
+    {
+    public interface IValidity
+        {
+        /// <summary>
+        /// Result flag for validation.
+        /// </summary>
+        bool IsValid { get; set; }
+        }
+    }

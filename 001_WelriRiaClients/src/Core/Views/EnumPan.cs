@@ -1,0 +1,7 @@
+namespace WelriRia.Clients.Core.Views
+{
+    /// <summary>
+    /// Pan options, with LEFT at 0.
+    /// </summary>
+    public enum EnumPan { LEFT, RIGHT,STEORO }
+}
