@@ -227,6 +227,7 @@ namespace WelriRia.NetHelper
             // they are. This needs the code-pages encoding provider to be registered on .NET, or
             // GetEncoding throws.
             record.song_name = System.Text.Encoding.GetEncoding("GB2312").GetBytes(fileName);
+            Array.Resize(ref record.song_name, DataStructs.MAX_SONG_NAME_LENGTH);
             record.pan = pan;
             byte[] datas = WelriRia.Common.DataPack.ToBytes(record);
             sendDataToDevice(MsgType.MSG_NETPLAYER_BASE, 9, ip, datas, string.Empty);
@@ -392,7 +393,7 @@ namespace WelriRia.NetHelper
             else
             {
                 MsgData msgData = new MsgData();
-                msgData.messageType = DataStructs.MsgType.MSG_IFNITINECMD;
+                msgData.messageType = MsgType.MSG_IFNITINECMD;
                 msgData.subtype = subType;
                 // This test reads msgData.port, not the port argument, so the argument is used
                 // only when a freshly built MsgData reports -1; otherwise the default port stays

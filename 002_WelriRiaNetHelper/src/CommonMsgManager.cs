@@ -1,6 +1,6 @@
 using WelriRia.Common;
 using WelriRia.NetHelper;
-using Microsoft.Maui.Dispatching;
+using Xamarin.Forms;
 using System.Net;
 
 namespace WelriRia.NetHelper
@@ -42,6 +42,8 @@ namespace WelriRia.NetHelper
         public static event EventHandler<EventArgs> ScollToPlayItem;
 
         public static event EventHandler<NetEventArgs> RedundantSwitched;
+
+        public static event EventHandler<EventArgs> AgreementRejectted;
 
         public static void NotifyScollToPlayItem(object item)
         {
@@ -159,7 +161,7 @@ namespace WelriRia.NetHelper
             {
                 lock (_lockerMsgList)
                 {
-                    Monitor.Wait(_lockerMsgList);
+                    if (_msgList.Count == 0) Monitor.Wait(_lockerMsgList);
                 }
 
                 lock (_msgList)
@@ -170,7 +172,7 @@ namespace WelriRia.NetHelper
 
                         // Process and every event it raises run on the dispatcher thread, so
                         // handlers can touch UI state directly.
-                        M_Dispatcher.Dispatch(() =>
+                        M_Dispatcher.BeginInvokeOnMainThread(() =>
                         {
                             Process(data);
                         });

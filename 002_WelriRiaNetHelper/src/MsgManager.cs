@@ -547,7 +547,7 @@ namespace WelriRia.NetHelper
             {
                 lock (_lockerMsgList)
                 {
-                    Monitor.Wait(_lockerMsgList);
+                    if (_msgList.Count == 0) Monitor.Wait(_lockerMsgList);
                 }
 
                 lock (_msgList)

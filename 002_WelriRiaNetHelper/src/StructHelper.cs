@@ -133,6 +133,8 @@ namespace WelriRia.NetHelper
         pro_uma32d,    //uma32D
         pro_lp,        //line_plate
         pro_ben,
+        TYPE_AM,
+        TYPE_MIC,
     }
 
     /// <summary>
@@ -197,6 +199,8 @@ namespace WelriRia.NetHelper
         False = 13,
         UserOrNameError = 14,
         UserIsOnLine = 15,
+        UnExists = NoExist,
+        FileExists = 16,
     }
     /// <summary>
     /// Values are implied from 0 for SCENE to 5 for ADC, so position sets the number.
@@ -332,6 +336,28 @@ namespace WelriRia.NetHelper
         MSG_HOST_MIC_CTRL_RES     =  0xB5,   /* 返回控制单Mic开关通道状态 */           
 
         MSG_IFNITINECMD            =  0xB6,       /* 初始化载波设备群发的带宽和衰减的配置 */   
+
+        /// <summary>
+        /// Names the send side uses for codes named above.
+        /// </summary>
+        MT_Void = 0x00,
+        MSG_SETDEVINFO = MSG_SET_DEVINFO,
+        MSG_GETPARAM = MSG_GET_DEVPARAM,
+        ParamNotifyRes = MSG_GET_DEVPARAM_RES,
+        MSG_LOAD_PRE = MSG_LOADSENCE,
+        MSG_SAVE_PRE = MSG_SAVESENCE,
+        MSG_SET_PRE_PARAM = MSG_UPLOADSENCE,
+        MSG_SET_DSP_PARAM = MSG_SET_DEVPARAM,
+        MSG_NCP_UPGRADE = MSG_DEV_UPGRATE_REQ,
+        MSG_NPC_HEART_BEAT = MSG_PULS,
+        MSG_NCP_LEVEL_NOTIFY = MSG_START_LEVEL,
+        DISCONNECT = MSG_DISCONNECT,
+        CMD_SERIAL = MSG_CMD_SEND,
+        MSG_NETPLAYER_BASE = MSG_USB_CONTROL_REQ,
+        MSG_NETPLAYER_GET_PLAYLIST_REQ = MSG_USB_CONTROL_REQ,
+        MSG_SETPARAM = MSG_HOST_MIC_CTRL_REQ,
+        MSG_GET_ATS_CMD = MSG_ATS_ORDER_GET_REQ,
+        MSG_SET_ATS_CMD = MSG_ATS_ORDER_SET_REQ,
     }
 
     /// <summary>
@@ -418,4 +444,15 @@ namespace WelriRia.NetHelper
         public byte[] data;
     }
 
+    /// <summary>
+    /// First byte of a serial/TCP pass-through frame. RS232 and RS485 have the numbers of
+    /// EnumProtocolType's RS232 and RS485, which other frames write in the same byte.
+    /// </summary>
+    public enum BoardOptType
+    {
+        Board_Null = 0,
+        Board_Tcp = 1,
+        Board_232 = 2,
+        Board_485 = 3,
+    }
 }
