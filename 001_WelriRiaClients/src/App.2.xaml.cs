@@ -118,7 +118,7 @@ namespace WelriRia.Clients
             resources.Add(activityIndicatorStyle);
 
             var baseBindViewStyle = new Style(typeof(BindView));
-            baseBindViewStyle.Setters.Add(new Setter { Property = TemplatedView.ControlTemplateProperty, Value = new ControlTemplate(LoadBindViewTemplate) });
+            baseBindViewStyle.Setters.Add(new Setter { Property = TemplatedView.ControlTemplateProperty, Value = CreateBgImgTemplate() });
             resources.Add("BaseBindViewStyle", baseBindViewStyle);
 
             var bindViewTypes = new[]

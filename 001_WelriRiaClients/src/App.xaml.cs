@@ -6,15 +6,16 @@ using WelriRia.Clients.Core.ViewModels;
 using WelriRia.Common.Helpers;
 using WelriRia.NetHelper;
 using Xamarin.Essentials;
-using WelriRia.NetHelper.DataStructs;
+using static WelriRia.NetHelper.DataStructs;
 using System;
 using System.IO;
 using Acr.UserDialogs;
 using WelriRia.Clients.Core.Resx;
 using System.Linq;
-using WelriRia.NetHelper.HelperCollection;
 using WelriRia.Clients.Core.InfiniteProtocol;
 using WelriRia.Clients.Core;
+using NetEventArgs = WelriRia.NetHelper.NetEventArgs;
+using CmdManager = WelriRia.NetHelper.CmdManager;
 
 namespace WelriRia.Clients
 {

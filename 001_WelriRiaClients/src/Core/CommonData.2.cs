@@ -6,7 +6,6 @@ using System.Net;
 using Xamarin.Forms;
 using DSPInfiniteModels = WelriRia.Clients.InfiniteModels;
 using WelriRia.Common;
-using Base.Bll.BLL;
 using WelriRia.Clients.Core.Models;
 using static WelriRia.Clients.Core.Views.UserControls.us_border;
 using WelriRia.Clients.Core.Views;

@@ -1,7 +1,5 @@
 using Acr.UserDialogs;
-using WelriRia.Clients.Common;
 using WelriRia.Clients.Core.InfiniteProtocol;
-using WelriRia.Clients.Core.Messages;
 using WelriRia.Clients.Core.Models;
 using WelriRia.Clients.Core.Resx;
 using WelriRia.Clients.Core.Views.UserControls;

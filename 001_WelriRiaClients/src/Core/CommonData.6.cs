@@ -6,7 +6,7 @@ using WelriRia.Clients.Core.Views.UserControls;
 using WelriRia.Clients.InfiniteModels;
 using WelriRia.Clients.InfiniteModels.DSPModels;
 using WelriRia.NetHelper;
-using WelriRia.NetHelper.DataStructs;
+using static WelriRia.NetHelper.DataStructs;
 using FFImageLoading.Forms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -276,11 +276,11 @@ namespace WelriRia.Clients.Core
                 var typeStr = item.TypeName.Split('.').LastOrDefault();
                 switch (typeStr)
                 {
-                    case nameof(UserCheckButton):
+                    case "UserCheckButton":
                         CreateUserCheckButton(ElementsJtoken, j);
                         break;
 
-                    case nameof(UserSkipPage):
+                    case "UserSkipPage":
                         CreateUserSkipPage(ElementsJtoken, j);
                         break;
 
@@ -290,51 +290,51 @@ namespace WelriRia.Clients.Core
                         CreateUserSkipButton(ElementsJtoken, j);
                         break;
 
-                    case nameof(UserButton):
+                    case "UserButton":
                         CreateUserButton(ElementsJtoken, j);
                         break;
 
-                    case nameof(UserGain):
+                    case "UserGain":
                         CreateUserGain(ElementsJtoken, j);
                         break;
 
-                    case nameof(UserLevel):
+                    case "UserLevel":
                         CreateUserLevel(ElementsJtoken, j);
                         break;
 
-                    case nameof(UserTextBox):
+                    case "UserTextBox":
                         CreateUserTextBox(ElementsJtoken, j);
                         break;
 
-                    case nameof(UserBorder):
+                    case "UserBorder":
                         CreateUserBorder(ElementsJtoken, j);
                         break;
 
-                    case nameof(UserChan):
+                    case "UserChan":
                         CreateUserChan(ElementsJtoken, j);
                         break;
 
-                    case nameof(UserComboBox):
+                    case "UserComboBox":
                         CreateUserComboBox(ElementsJtoken, j);
                         break;
 
-                    case nameof(UserImage):
+                    case "UserImage":
                         CreateUserImage(ElementsJtoken, j);
                         break;
 
-                    case nameof(UserMicrophone):
+                    case "UserMicrophone":
                         CreateUserMicrophone(ElementsJtoken, j);
                         break;
 
-                    case nameof(UserMixerGain):
+                    case "UserMixerGain":
                         CreateUserMixerGain(ElementsJtoken, j);
                         break;
 
-                    case nameof(UserEditLabel):
+                    case "UserEditLabel":
                         CreateUserEditLabel(ElementsJtoken, j);
                         break;
 
-                    case nameof(UserDeviceStatus):
+                    case "UserDeviceStatus":
                         CreateUserDeviceStatus(ElementsJtoken, j);
                         break;
 
@@ -548,7 +548,7 @@ namespace WelriRia.Clients.Core
                         {
                             mListIp.Add(ip);
                         }
-                        CmdManager.GetDeviceInfo(ip);
+                        WelriRia.NetHelper.CmdManager.GetDeviceInfo(ip);
                         registParam(oControl.ControlType, oControl.SystemCmd.InputType, ip, 0, 0);
                     }
                 }

@@ -2,7 +2,6 @@ using WelriRia.Clients.Core.DSPModels;
 using WelriRia.Clients.Core.Models;
 using WelriRia.Clients.Core.Models.Base;
 using WelriRia.Clients.Core.NLPModels;
-using WelriRia.Clients.Core.NLPModels.Image;
 using WelriRia.Clients.Core.Views.UserControls;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -88,7 +87,7 @@ namespace WelriRia.Clients.Core
                 {
                     mAllSerialControls.Add(userSkipPageList);
                 }
-                userSkipPageList.SetSerialData(userSkipPage);
+                (userSkipPageList as ISerialInfo).SetSerialData(userSkipPage);
                 userSkipPageList.WidthRequest = (double)userSkipPage.MWidth;
                 userSkipPageList.HeightRequest = (double)userSkipPage.MHeight;
                 // A thickness of 0 in the layout is drawn as 1, so a page frame always has a

@@ -9,7 +9,7 @@ using WelriRia.Clients.Core.NLPModels;
 using WelriRia.Clients.Core.Models.Base;
 using WelriRia.Clients.Core.Views.UserControls;
 using WelriRia.NetHelper;
-using WelriRia.NetHelper.DataStructs;
+using static WelriRia.NetHelper.DataStructs;
 using Xamarin.Forms;
 
 namespace WelriRia.Clients.Core
@@ -134,7 +134,7 @@ namespace WelriRia.Clients.Core
 
             // This runs even when e.obj is null, so a full info request always follows a scene
             // report.
-            CmdManager.GetAllInfoV2(IP: e.IP);
+            CmdManager.GetAllInfoV2(ip: e.IP);
         }
 
         private static void MsgManager_GroupSetRes(object sender, NetEventArgs e)
@@ -272,7 +272,7 @@ namespace WelriRia.Clients.Core
                 {
                     //如果设备此时没有被添加进DevManager中，证明是上线的
                     var device = _deviceListViewModel.DeviceList.FirstOrDefault(c =>
-                        c.IPAddr.Equals(value: e.IP));
+                        c.IPAddr.Equals(e.IP));
                     // If the device is not in the list, a placeholder is built from the IP and a
                     // /16 mask so that it can be tracked as online.
                     if (device == null)
@@ -591,6 +591,24 @@ namespace WelriRia.Clients.Core
                         (uint)inputmask[i].input_mask[(int)(Math.Floor(j / 16F))], j % 16);
                 }
             }
+        }
+
+        private static void MsgManager_VideoMixerGetted(object sender, NetEventArgs e)
+        {
+            // The matrix is bound to views, so it is filled on the main thread with sending off.
+            Application.Current.Dispatcher.BeginInvokeOnMainThread(() =>
+            {
+                if (e.obj is tag_videoXixer videoMixer && DSPParmamCommon.DicDSPParam.ContainsKey(key: e.IP))
+                {
+                    var dsParam = DSPParmamCommon.DicDSPParam[key: e.IP];
+                    lock (dsParam.CanSendToDevice)
+                    {
+                        dsParam.CanSendToDevice = false;
+                        analysisVideoMixMatrix(dspparam: ref dsParam, inputmask: videoMixer.input_mask);
+                        dsParam.CanSendToDevice = true;
+                    }
+                }
+            });
         }
 
         private static void analysisVideoMixMatrix(ref DSPPamram dspparam, mixer_intput_mask[] inputmask)

@@ -46,10 +46,10 @@ namespace WelriRia.Clients.Core
             try
             {
                 JsonText = System.Text.Encoding.UTF8.GetString(jsonData);
+                UserJObject = null;
 
-                // Only Base64 text is decompressed and parsed; for any other input neither
-                // ProjectJsonData nor UserJObject is assigned here, so the check below sees
-                // whatever an earlier load left.
+                // Only Base64 text is decompressed and parsed; any other input leaves UserJObject
+                // null, so the check below reports it as a failure.
                 if (Lib.IsBase64(JsonText))
                 {
                     JsonText = ZipHelper.Decompress(JsonText);
@@ -68,6 +68,7 @@ namespace WelriRia.Clients.Core
                 }
                 else
                 {
+                    CommonMsgManager.NotifyAnalizeUserDataFailed();
                     return false;
                 }
             }

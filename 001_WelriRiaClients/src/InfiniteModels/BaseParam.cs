@@ -11,7 +11,7 @@ namespace WelriRia.Clients.InfiniteModels {
     /// 每个设备模块的Param基类
     /// </summary>
     [Serializable]
-    public class BaseParam : NotifyData {
+    public class BaseParam : NotifyData, IMeterReciver {
         public string Name { get; set; } //模块名称里面会放很多信息
         public string ModuleID { get; set; }
         public int TagID { get; set; }
@@ -59,6 +59,12 @@ namespace WelriRia.Clients.InfiniteModels {
         }
 
         public override void ResetParam() {
+        }
+
+        /// <summary>
+        /// Meter readings, one per channel; modules without channels ignore them.
+        /// </summary>
+        public virtual void ReceiveMeter(float[] data) {
         }
 
         /// <summary>
@@ -111,7 +117,7 @@ namespace WelriRia.Clients.InfiniteModels {
         }
 
         public virtual BaseParam Clone() {
-            var clone = Common.Lib.DeepClone<BaseParam>(this);
+            var clone = WelriRia.Common.Lib.DeepClone<BaseParam>(this);
             // RegistEvent runs on the clone, so it is wired the same way as a param that went
             // through InitParam.
             clone.RegistEvent();

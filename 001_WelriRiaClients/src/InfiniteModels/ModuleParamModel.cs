@@ -223,9 +223,7 @@ namespace WelriRia.Clients.InfiniteModels
                 else if (info.Value.Value.GetType() == typeof(float) || info.Value.Value.GetType() == typeof(double))
                 {
                     item.p_type = EValueType.FLOAT;
-                    // ToString uses the current culture, so in some locales the decimal separator
-                    // is a comma.
-                    value = info.Value.Value.ToString();
+                    value = Convert.ToString(info.Value.Value, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else if (info.Value.Value.GetType() == typeof(bool))
                 {

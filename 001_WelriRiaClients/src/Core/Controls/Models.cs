@@ -1,3 +1,5 @@
+using Xamarin.Forms;
+
 namespace WelriRia.Clients.Core.Controls
 {
     /// <summary>
@@ -23,5 +25,21 @@ namespace WelriRia.Clients.Core.Controls
         HOR,
         VIC,
         BOTH
+    }
+    /// <summary>
+    /// What a GradientViewRender draws; the buttons build one per redraw and set it as the
+    /// render's BindingContext.
+    /// </summary>
+    public class GradientModel
+    {
+        public Color[] GradientColors { get; set; }
+        public bool RoundCorners { get; set; }
+        public CornerRadius MCornerRadius { get; set; }
+        public Enum_GradientDir Direction { get; set; }
+        public double StrokeWidth { get; set; }
+        public Color StrokeColor { get; set; }
+        public double CornerRadius { get; set; }
+        public double ViewWidth { get; set; }
+        public double ViewHeight { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using WelriRia.NetHelper;
 using WelriRia.NetHelper.Udp;
+using WelriRia.Clients.InfiniteModels.DSPModels;
 using System;
 using System.Net;
 using Xamarin.Forms;

@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using Xamarin.Forms;
 using WelriRia.NetHelper;
+using WelriRia.NetHelper.Udp;
 
 namespace WelriRia.Clients.Core.DSPModels
 {
@@ -238,7 +239,7 @@ namespace WelriRia.Clients.Core.DSPModels
             // local value stays changed.
             if (DSPParmamCommon.DicDSPParam.ContainsKey(IPAddr))
             {
-                if (DSPParmamCommon.DicDSPParam[IPAddr].CanSendToDevice)
+                if ((bool)DSPParmamCommon.DicDSPParam[IPAddr].CanSendToDevice)
                 {
                     int[] vals = new int[2];
 

@@ -1,6 +1,7 @@
 using System.Net;
 using Xamarin.Forms;
 using WelriRia.NetHelper;
+using WelriRia.NetHelper.Udp;
 
 namespace WelriRia.Clients.Core.DSPModels
 {
@@ -35,7 +36,7 @@ namespace WelriRia.Clients.Core.DSPModels
         {
             if (DSPParmamCommon.DicDSPParam.ContainsKey(IPAddr))
             {
-                if (DSPParmamCommon.DicDSPParam[IPAddr].CanSendToDevice)
+                if ((bool)DSPParmamCommon.DicDSPParam[IPAddr].CanSendToDevice)
                 {
                     // This holds one value only. For the Gain parameter it stays 0.
                     int[] vals = new int[1];

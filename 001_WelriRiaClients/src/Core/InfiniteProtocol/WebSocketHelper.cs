@@ -1,5 +1,5 @@
 using WelriRia.NetHelper;
-using WelriRia.NetHelper.DataStructs;
+using static WelriRia.NetHelper.DataStructs;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -39,11 +39,12 @@ namespace WelriRia.Clients.Core.InfiniteProtocol
             if (!WebSocketClients.ContainsKey(ipaddr))
             {
                 WSocketClient client = new WSocketClient(ipaddr, port);
+                client.WebSocketOpened += Client_WebSocketOpened;
                 await client.Start();
                 if (client.State == WebSocketState.Open)
                 {
                     // If another caller registered this IP first, the new client is not tracked
-                    // and gets no handlers, yet true is still returned.
+                    // and gets no close or message handlers, yet true is still returned.
                     if (WebSocketClients.TryAdd(ipaddr, client))
                     {
                         client.WebSocketClosed += Client_WebSocketClosed;

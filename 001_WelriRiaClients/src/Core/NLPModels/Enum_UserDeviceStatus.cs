@@ -7,5 +7,7 @@ namespace WelriRia.Clients.Core.NLPModels {
         BackupRunning,
         Error,
         DisConnect,
+        HostError,
+        BackupError,
     }
 }

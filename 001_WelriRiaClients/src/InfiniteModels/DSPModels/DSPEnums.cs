@@ -93,6 +93,17 @@ namespace WelriRia.Clients.InfiniteModels.DSPModels
         SEN_M_54dBu = 9,
     }
 
+    public enum ANSPara
+    {
+        Mode = 0x01
+    }
+
+    public enum AFCPara
+    {
+        Type = 0x01,
+        Mode
+    }
+
     public enum AFCType
     {
         AUTO, MANU
@@ -150,7 +161,10 @@ namespace WelriRia.Clients.InfiniteModels.DSPModels
         Gain,
         Delay,
         MuteIn,
-        MuteOut
+        MuteOut,
+        IsPointAuto,
+        IsPointSolo,
+        IsPointMute
     }
     /// <summary>
     /// 滤波器参数

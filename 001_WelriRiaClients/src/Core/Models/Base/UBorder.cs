@@ -1,5 +1,3 @@
-using WelriRia.Clients.Core.Enums;
-using WelriRia.Clients.Core.Interface;
 using Rg.Plugins.Popup.Extensions;
 using SkiaSharp;
 using System.Net.NetworkInformation;

@@ -5,7 +5,7 @@ using System.Timers;
 using WelriRia.Clients.Core.Controls;
 using WelriRia.Clients.Core.Models;
 using WelriRia.NetHelper;
-using WelriRia.NetHelper.DataStructs;
+using static WelriRia.NetHelper.DataStructs;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -379,7 +379,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                         cmd = cmdbyte;
                     }
 
-                    MsgData cmdData = default;
+                    MsgData cmdData = new MsgData();
                     cmdData.messageType = MsgType.CMD_SERIAL;
                     switch (item.CMDType)
                     {

@@ -315,7 +315,8 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 {
                     return;
                 }
-                if (dt.GroupIndex >= 0)
+                int groupIndex = dt.GroupIndex;
+                if (groupIndex >= 0)
                 {
                     // Group changes come in on the network event thread, so the thumb change is
                     // marshalled to the main thread before it touches the slider.
@@ -326,7 +327,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                         // entry is FirstThumbImgStr, the ungrouped image. Example: with 5 images,
                         // group 4 wraps to image 0 and group 5 to image 1. A list of one image
                         // divides by zero.
-                        this.ThumbImgStr = ThumbImg.ListGroupImg[dt.GroupIndex % (ThumbImg.ListGroupImg.Count - 1)];
+                        this.ThumbImgStr = ThumbImg.ListGroupImg[groupIndex % (ThumbImg.ListGroupImg.Count - 1)];
                     });
                 }
                 else
@@ -344,11 +345,12 @@ namespace WelriRia.Clients.Core.Views.UserControls
             {
                 var dt = this.BindingContext as Output;
                 if (dt == null) return;
-                if (dt.GroupIndex >= 0)
+                int groupIndex = dt.GroupIndex;
+                if (groupIndex >= 0)
                 {
                     this.Dispatcher.BeginInvokeOnMainThread(() =>
                     {
-                        this.ThumbImgStr = ThumbImg.ListGroupImg[dt.GroupIndex % (ThumbImg.ListGroupImg.Count - 1)];
+                        this.ThumbImgStr = ThumbImg.ListGroupImg[groupIndex % (ThumbImg.ListGroupImg.Count - 1)];
                     });
                 }
                 else

@@ -2,11 +2,12 @@ using Autofac.Core;
 using WelriRia.Common;
 using WelriRia.Clients.Core.Controls;
 using WelriRia.NetHelper;
-using WelriRia.NetHelper.DataStructs;
+using static WelriRia.NetHelper.DataStructs;
 using WelriRia.Clients.Core.Models;
 using WelriRia.Clients.Core.DSPModels;
 using WelriRia.Clients.InfiniteModels;
 using WelriRia.Clients.InfiniteModels.DSPModels;
+using MainMixer = WelriRia.Clients.InfiniteModels.DSPModels.MainMixer;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -896,7 +897,7 @@ propertyChanged: OnFontAttrChanged);
         /// </summary>
         public override void BindData(BaseParam baseParam)
         {
-            if (RelateBtnType == RelateBtnType.None || RelateBtnType == RelateBtnType.UserMuteButton)
+            if (RelateBtnType == RelateBtnType.CornerToogleButton || RelateBtnType == RelateBtnType.UserMuteButton)
             {
                 BindCheckButtonData(baseParam);
             }

@@ -2,9 +2,11 @@ using WelriRia.Clients.InfiniteModels.DSPModels;
 using Xamarin.Forms;
 using WelriRia.Clients.InfiniteModels;
 using WelriRia.Clients.Core.DSPModels;
+using MainMixer = WelriRia.Clients.InfiniteModels.DSPModels.MainMixer;
 
 namespace WelriRia.Clients.Core.Views.UserControls
 {
+    [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class us_mixerGain : BindView
     {
         public int ChanDir = 0; //mixer通道号：0为output，1为input

@@ -287,11 +287,13 @@ namespace WelriRia.Clients.Core.Views.UserControls
             if (ChanType == EnumSystemCmdype.INPUT)
             {
                 if (!(BindingContext is Input dt)) return;
-                if (dt.GroupIndex >= 0)
+                // Read now: a later group report may reset it before the posted call runs.
+                int groupIndex = dt.GroupIndex;
+                if (groupIndex >= 0)
                 {
                     // ThumbImgStr invalidates a view when it changes, so it is set on the main
                     // thread.
-                    Dispatcher.BeginInvokeOnMainThread(() => { ThumbImgStr = ThumbImg.ListGroupImg[dt.GroupIndex % (ThumbImg.ListGroupImg.Count - 1)]; });
+                    Dispatcher.BeginInvokeOnMainThread(() => { ThumbImgStr = ThumbImg.ListGroupImg[groupIndex % (ThumbImg.ListGroupImg.Count - 1)]; });
                    
                 }
                 else
@@ -303,9 +305,10 @@ namespace WelriRia.Clients.Core.Views.UserControls
             if (ChanType == EnumSystemCmdype.OUTPUT)
             {
                 if (!(BindingContext is Output dt)) return;
-                if (dt.GroupIndex >= 0)
+                int groupIndex = dt.GroupIndex;
+                if (groupIndex >= 0)
                 {
-                    Dispatcher.BeginInvokeOnMainThread(() => { ThumbImgStr = ThumbImg.ListGroupImg[dt.GroupIndex % (ThumbImg.ListGroupImg.Count - 1)]; });
+                    Dispatcher.BeginInvokeOnMainThread(() => { ThumbImgStr = ThumbImg.ListGroupImg[groupIndex % (ThumbImg.ListGroupImg.Count - 1)]; });
                     
                 }
                 else

@@ -233,6 +233,11 @@ namespace WelriRia.Clients.Core.Views.UserControls
         /// </summary>
         public string TempDeviceName { get; set; }
 
+        /// <summary>
+        /// False once the device has gone offline.
+        /// </summary>
+        public bool IsOnLine { get; set; }
+
         private int corner;
         private string mIPAddr;
         private Enum_UserDeviceHB mUserDeviceHB;

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace WelriRia.Clients.Core.Controls
+{
+    /// <summary>
+    /// A Frame around a button; the app style gives it no padding.
+    /// </summary>
+    public class ButtonFrame : Frame
+    {
+    }
+}

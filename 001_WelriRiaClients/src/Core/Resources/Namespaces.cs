@@ -1,0 +1,5 @@
+// Namespaces the first commit's files import that hold no type of their own.
+namespace WelriRia.Clients.Core.Views.Base { }
+namespace WelriRia.Clients.Core.Views.Controls { }
+namespace WelriRia.Clients.Core.Views.FloatingLabelEntry { }
+namespace WelriRia.Clients.Core.Views.Pages { }
