@@ -132,6 +132,7 @@ namespace WelriRia.Clients
                 typeof(us_gainTextbox),
                 typeof(us_userDeviceStatus),
                 typeof(us_mixerGain),
+                typeof(us_skipPage),
                 typeof(BindView),
             };
             foreach (Type bindViewType in bindViewTypes)

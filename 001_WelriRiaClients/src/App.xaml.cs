@@ -273,7 +273,7 @@ namespace WelriRia.Clients
                             //只能在主线程上使用UI控件
                             showProgressAsync(AppResources.tip_synchronizing);
                         }
-                        else if (recDataList.Length != bodyLen)
+                        else if (recDataList.Length < bodyLen)
                         {
                             return;
                         }
@@ -283,7 +283,7 @@ namespace WelriRia.Clients
                         }
                         else if (seq == judge - 1)
                         {
-                            recDataList = recDataList.Concat(buff).ToArray();
+                            recDataList = recDataList.Take(bodyLen).Concat(buff).ToArray();
                         }
 
                         syncProgress = (int)Math.Floor(((seq + 1) * 1f / judge * 100));
@@ -401,6 +401,10 @@ namespace WelriRia.Clients
                     string data = Newtonsoft.Json.JsonConvert.SerializeObject(CommonData.DefaultConfigData);
                     File.WriteAllText(filePath, data);
                     isSaveConfig = true;
+                }
+                if (isSaveConfig)
+                {
+                    Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Core.Views.Privacy());
                 }
             }
             catch (Exception e)

@@ -96,6 +96,8 @@ namespace WelriRia.NlpDevice
                     var user = (tag_users?)d.ToStruct(typeof(tag_users));
                     Program.Print(head + "user '" + user?.username + "' role " + user?.role_id);
                     send(from, MsgType.MSG_LOGIN_RES, 0, DataConvert.IntToBytes((int)strCode.Success), "ok");
+                    // A new client is told the host-mic state at once, as every client is on a change.
+                    send(from, MsgType.MSG_HOST_MIC_GET_RES, 0, State.HostMics(), micText());
                     break;
                 case MsgType.MSG_GET_DEVINFO when msg.subtype == 2:
                     Program.Print(head + "sub 2 (device info)");

@@ -95,10 +95,12 @@ namespace WelriRia.Clients.Tests
             }
         }
 
+        /// <summary>A user's home (data/ is XDG_DATA_HOME) who accepted the privacy agreement at an earlier start.</summary>
         public static string NewHome()
         {
             var home = Path.Combine(Path.GetTempPath(), "welriria-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(home, "data"));
+            File.WriteAllText(Path.Combine(home, "data", "defaultConfig.data"), "{\"IsFirstLoad\":false}");
             return home;
         }
 

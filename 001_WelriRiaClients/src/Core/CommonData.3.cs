@@ -364,7 +364,9 @@ namespace WelriRia.Clients.Core
                                 ModuleParam paramSolution = component.Item1.Params.FirstOrDefault(c => c.m_id == mid);
                                 if (paramSolution != null)
                                 {
-                                    item.SetParam(paramSolution);
+                                    // Applied on the UI thread, as the other parameter paths do,
+                                    // because the values are bound to on-screen controls.
+                                    Device.InvokeOnMainThreadAsync(() => item.SetParam(paramSolution)).Wait();
                                 }
                             }
                         }

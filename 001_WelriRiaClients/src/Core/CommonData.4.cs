@@ -138,8 +138,8 @@ namespace WelriRia.Clients.Core
                 // Entries keyed by the offline IP are re-keyed to the partner IP so that controls
                 // bound under the old key keep receiving the partner's data. ToDictionary throws
                 // an ArgumentException if a rewritten key already exists for the partner.
-                DicDSPModuleParam = DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(mirrorGroup.CurrentIpAddr) ? c.Key.Replace(mirrorGroup.CurrentIpAddr, mirrorGroup.PartnerIpAddr) : c.Key, c => c.Value);
-                mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(mirrorGroup.CurrentIpAddr) ? c.Key.Replace(mirrorGroup.CurrentIpAddr, mirrorGroup.PartnerIpAddr) : c.Key, c => c.Value);
+                DicDSPModuleParam = DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(mirrorGroup.CurrentIpAddr + "_") ? c.Key.Replace(mirrorGroup.CurrentIpAddr, mirrorGroup.PartnerIpAddr) : c.Key, c => c.Value);
+                mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(mirrorGroup.CurrentIpAddr + "|") ? c.Key.Replace(mirrorGroup.CurrentIpAddr, mirrorGroup.PartnerIpAddr) : c.Key, c => c.Value);
                 // Keys alone do not redirect commands. DevIP on each parameter set also has to
                 // point at the partner, because subMeter matches on DevIP.
                 foreach (var dspModuleParams in DicDSPModuleParam.Values.Where(c => c.DevIP.ToString().Equals(mirrorGroup.CurrentIpAddr)))
@@ -155,8 +155,8 @@ namespace WelriRia.Clients.Core
             {
                 // This is the mirror image of the branch above: the partner went offline, so its
                 // entries move over to CurrentIpAddr.
-                DicDSPModuleParam = DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(mirrorGroup.PartnerIpAddr) ? c.Key.Replace(mirrorGroup.PartnerIpAddr, mirrorGroup.CurrentIpAddr) : c.Key, c => c.Value);
-                mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(mirrorGroup.PartnerIpAddr) ? c.Key.Replace(mirrorGroup.PartnerIpAddr, mirrorGroup.CurrentIpAddr) : c.Key, c => c.Value);
+                DicDSPModuleParam = DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(mirrorGroup.PartnerIpAddr + "_") ? c.Key.Replace(mirrorGroup.PartnerIpAddr, mirrorGroup.CurrentIpAddr) : c.Key, c => c.Value);
+                mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(mirrorGroup.PartnerIpAddr + "|") ? c.Key.Replace(mirrorGroup.PartnerIpAddr, mirrorGroup.CurrentIpAddr) : c.Key, c => c.Value);
                 foreach (var dspModuleParams in DicDSPModuleParam.Values.Where(c => c.DevIP.ToString().Equals(mirrorGroup.PartnerIpAddr)))
                 {
                     dspModuleParams.DevIP = IPAddress.Parse(mirrorGroup.CurrentIpAddr);
@@ -275,9 +275,9 @@ namespace WelriRia.Clients.Core
                             {
                                 mConnectingList.Add(ip.ToString());
                             }
-                            // Reconnect attempts use port 8080, while the first connection in
-                            // ConnectAllDevice uses port 8000.
-                            requestResult = await WebSocketHelper.Connect(ip, 8080);
+                            // Reconnect attempts use port 8000, as the first connection in
+                            // ConnectAllDevice does.
+                            requestResult = await WebSocketHelper.Connect(ip, 8000);
                             if (requestResult)
                             {
                                 lock (mConnectingList)
@@ -297,6 +297,14 @@ namespace WelriRia.Clients.Core
                                     {
                                         CmdManager.SubRedundantStatus(ip, true);
                                     }
+                                }
+                            }
+                            else
+                            {
+                                // A failed attempt is no longer in flight, so the next tick tries again.
+                                lock (mConnectingList)
+                                {
+                                    mConnectingList.Remove(ip.ToString());
                                 }
                             }
                         });

@@ -378,7 +378,7 @@ namespace WelriRia.Clients.Core
                                 // unit's address find the same DSPModuleParam objects.
                                 // ToDictionary throws if a rewritten key collides with a key
                                 // already held for the active IP.
-                                DicDSPModuleParam = CommonData.DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(targetgroup.StandbyIp) ? c.Key.Replace(targetgroup.StandbyIp, targetgroup.ActiveIp) : c.Key, c => c.Value);
+                                DicDSPModuleParam = CommonData.DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(targetgroup.StandbyIp + "_") ? c.Key.Replace(targetgroup.StandbyIp, targetgroup.ActiveIp) : c.Key, c => c.Value);
                                 // Each param's own DevIP is moved too, because the preset handler
                                 // finds receivers by DevIP, not by key.
                                 foreach (DSPModuleParam item in CommonData.DicDSPModuleParam.Values.Where(c => c.DevIP.ToString().Equals(targetgroup.StandbyIp)))
@@ -387,7 +387,7 @@ namespace WelriRia.Clients.Core
                                 }
                                 // Meter controls are rekeyed the same way so meter data from the
                                 // active unit reaches the existing controls.
-                                mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(targetgroup.StandbyIp) ? c.Key.Replace(targetgroup.StandbyIp, targetgroup.ActiveIp) : c.Key, c => c.Value);
+                                mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(targetgroup.StandbyIp + "|") ? c.Key.Replace(targetgroup.StandbyIp, targetgroup.ActiveIp) : c.Key, c => c.Value);
                             }
                             // Meters are subscribed and presets pulled from the new active unit
                             // only after the maps point at it, so incoming data lands on rewritten
@@ -413,12 +413,12 @@ namespace WelriRia.Clients.Core
                             targetgroup.StandbyIp = statusex.MasterIP;
                             if (!string.IsNullOrEmpty(targetgroup.StandbyIp))
                             {
-                                DicDSPModuleParam = CommonData.DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(targetgroup.StandbyIp) ? c.Key.Replace(targetgroup.StandbyIp, targetgroup.ActiveIp) : c.Key, c => c.Value);
+                                DicDSPModuleParam = CommonData.DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(targetgroup.StandbyIp + "_") ? c.Key.Replace(targetgroup.StandbyIp, targetgroup.ActiveIp) : c.Key, c => c.Value);
                                 foreach (DSPModuleParam item in CommonData.DicDSPModuleParam.Values.Where(c => c.DevIP.ToString().Equals(targetgroup.StandbyIp)))
                                 {
                                     item.DevIP = IPAddress.Parse(targetgroup.ActiveIp);
                                 }
-                                mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(targetgroup.StandbyIp) ? c.Key.Replace(targetgroup.StandbyIp, targetgroup.ActiveIp) : c.Key, c => c.Value);
+                                mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(targetgroup.StandbyIp + "|") ? c.Key.Replace(targetgroup.StandbyIp, targetgroup.ActiveIp) : c.Key, c => c.Value);
                             }
                             subMeter(IPAddress.Parse(targetgroup.ActiveIp));
                             PullPreset(IPAddress.Parse(targetgroup.ActiveIp));

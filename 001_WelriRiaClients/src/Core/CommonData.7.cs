@@ -194,9 +194,6 @@ namespace WelriRia.Clients.Core
                 {
                     mListMutexCheckBtns.Add(userChkBtnGrid);
                 }
-                // This is the second add of the same control to mNlpControlList. Any code that
-                // walks the list will see this button twice.
-                mNlpControlList.Add(userChkBtnGrid);
                 mSkipPageBtns.Add(userChkBtnGrid);
                 userCheckBtn.UBorderThickness = new Thickness(nUserCheckBtn.MBorderThickness);
                 userChkBtnGrid.ImageMargin = new Thickness(nUserCheckBtn.MBorderThickness);
@@ -577,9 +574,9 @@ namespace WelriRia.Clients.Core
             NUserPreset userComboBoxList = JsonConvert.DeserializeObject<NUserPreset>(jtokenElements[j].ToString());
             if (userComboBoxList != null)
             {
-                // If parsing fails, TryParse overwrites ipAddress with null. The combo box,
-                // initParams, registParam and the DicDSPParam lookups then all receive null rather
-                // than IPAddress.None.
+                // If parsing fails, TryParse overwrites ipAddress with null, so it is set back to
+                // IPAddress.None, which the combo box, initParams and registParam take for "no
+                // device".
                 IPAddress ipAddress = IPAddress.None;
                 if (IPAddress.TryParse(userComboBoxList.IPAddr, out ipAddress))
                 {
@@ -587,6 +584,10 @@ namespace WelriRia.Clients.Core
                     {
                         mListIp.Add(ipAddress);
                     }
+                }
+                else
+                {
+                    ipAddress = IPAddress.None;
                 }
                 us_combobox uComboBox = new us_combobox(ipAddress);
 
@@ -719,6 +720,10 @@ namespace WelriRia.Clients.Core
                 // null. A binding for Mute is made only when it returns an input.
                 if (IPAddress.TryParse(userDeviceList.IPAddr, out IPAddress ipAddress))
                 {
+                    if (!mListIp.Contains(ipAddress))
+                    {
+                        mListIp.Add(ipAddress);
+                    }
                     initParams(ipAddress);
                 }
                 var input = registParam(userDeviceList.ControlType, EnumSystemCmdype.SYSTEM, ipAddress, 0, 0);
@@ -778,6 +783,10 @@ namespace WelriRia.Clients.Core
 
                 if (IPAddress.TryParse(userMicrophone.IPAddr, out IPAddress ipAddress))
                 {
+                    if (!mListIp.Contains(ipAddress))
+                    {
+                        mListIp.Add(ipAddress);
+                    }
                     initParams(ipAddress);
                 }
 

@@ -30,7 +30,7 @@ namespace WelriRia.Clients.Core
                 nog.OutIndex -= 1;
                 // SetData receives indices already shifted down by one, so the control's InIndex
                 // and OutIndex are zero-based. For example, layout input 1 and output 3 become
-                // matrix cell [0, 2].
+                // input 0, output 2: matrix cell [2, 0], since the matrix is indexed [output, input].
                 lbl.SetData(nog);
                 mNlpControlList.Add(lbl);
                 // A BgColor containing "ImageBrush" marks an image background. If the image data
@@ -74,8 +74,8 @@ namespace WelriRia.Clients.Core
                     if (!mListIp.Contains(ip)) {
                         mListIp.Add(ip);
                     }
-                    // Passes the zero-based indices, so registParam reads MixMatrix[InIndex,
-                    // OutIndex] of the shared device model.
+                    // Passes the zero-based indices, so registParam reads MixMatrix[OutIndex,
+                    // InIndex] of the shared device model.
                     var param = registParam(nog.ControlType, EnumSystemCmdype.MATRIX, ip, lbl.InIndex, lbl.OutIndex);
                     if (param != null) {
                         // Rebinding to the shared cell makes every control on the same device and
@@ -112,7 +112,7 @@ namespace WelriRia.Clients.Core
                     return param.MainMixerData;
                 case Enum_ControlType.UserMixerGain:
                     if (param.MainMixerData != null && param.MainMixerData.MixMatrix != null) {
-                        return param.MainMixerData.MixMatrix[inIndex, outIndex];
+                        return param.MainMixerData.MixMatrix[outIndex, inIndex];
                     }
                     // When the matrix is not loaded yet, the caller gets a fresh MixerData that is
                     // not shared with the device model.
@@ -464,10 +464,11 @@ namespace WelriRia.Clients.Core
                                     }
                                 }
                             } else if (index == DSPParmamCommon.DSPIndex_Matrix && data.Length >= 8) {
-                                // Matrix reports carry one-byte input and output indices at
-                                // offsets 4 and 5 instead of a single 2-byte channel.
-                                int inIndex = DataConvert.BytesToInt(data, 4, 1);
-                                int outIndex = DataConvert.BytesToInt(data, 5, 1);
+                                // Matrix reports carry one-byte output and input indices at
+                                // offsets 4 and 5 instead of a single 2-byte channel, as
+                                // MixerData sends them.
+                                int outIndex = DataConvert.BytesToInt(data, 4, 1);
+                                int inIndex = DataConvert.BytesToInt(data, 5, 1);
                                 short sv = BitConverter.ToInt16(data, 6);
                                 // Cells are addressed [out, in], and both indices are checked
                                 // against the matrix dimensions, so out-of-range reports are
@@ -507,8 +508,8 @@ namespace WelriRia.Clients.Core
                             } else if (index == DSPParmamCommon.DSPIndex_VideoMatrix && data.Length >= 8) {
                                 // Video matrix reports use the same layout and bounds rules as the
                                 // audio matrix.
-                                int inIndex = DataConvert.BytesToInt(data, 4, 1);
-                                int outIndex = DataConvert.BytesToInt(data, 5, 1);
+                                int outIndex = DataConvert.BytesToInt(data, 4, 1);
+                                int inIndex = DataConvert.BytesToInt(data, 5, 1);
                                 short sv = BitConverter.ToInt16(data, 6);
                                 if (DSPParmamCommon.DicDSPParam[e.IP].VideoMixerData != null
                                     && DSPParmamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix != null

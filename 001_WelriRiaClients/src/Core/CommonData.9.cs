@@ -329,9 +329,8 @@ namespace WelriRia.Clients.Core
             CmdManager.GetAllInfoV2(e.IP);
             CmdManager.StartLevelNotify(e.IP, string.Empty);
             var compareIp = e.IP;
-            // The indexer is used without a ContainsKey check, so the null check below only helps
-            // if the lookup returns null instead of throwing.
-            var device = DevManager.SearchedDevices[e.IP];
+            // A device known only from the layout has not answered a search yet.
+            DevManager.SearchedDevices.TryGetValue(e.IP, out var device);
             if (device == null) return;
             if (mUserDeviceStatusList != null)
             {
@@ -658,9 +657,9 @@ namespace WelriRia.Clients.Core
 
         private static void DevManager_CurrentDeviceOfflined(object sender, NetEventArgs e)
         {
-            // e.obj is expected to be the IP string. The updates run on the UI thread because the
-            // items are bound to views.
-            var offLineDevices = mUserDeviceStatusList.Where(li => li.IPAddr.Equals(((string)e.obj).ToString()));
+            // DevManager.OfflineDevice gives the address in e.IP. The updates run on the UI thread
+            // because the items are bound to views.
+            var offLineDevices = mUserDeviceStatusList.Where(li => li.IPAddr.Equals(e.IP.ToString()));
             foreach(var item in offLineDevices)
             {
                 Xamarin.Forms.Application.Current.Dispatcher.BeginInvokeOnMainThread(() =>

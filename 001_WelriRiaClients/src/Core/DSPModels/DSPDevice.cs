@@ -131,6 +131,7 @@ namespace WelriRia.Clients.Core.DSPModels
             // IPAddr must be set before registEvent, because it is the key used to find the
             // MsgManager.
             this.IPAddr = ipaddr;
+            initData();
             registEvent();
         }
 
@@ -178,6 +179,7 @@ namespace WelriRia.Clients.Core.DSPModels
             // StartPuls.
             isOnline = false;
             _timerLogin = new System.Timers.Timer();
+            initData();
             isConnectOver = true;
             _listtimeoutCheckThread = new List<MThread>();
 
@@ -241,11 +243,15 @@ namespace WelriRia.Clients.Core.DSPModels
         {
             // Network handlers are attached only when a manager already exists for this address;
             // the login timer hook is always attached.
+            // Removed first, since StartPuls runs this on every status report.
             if (HelperCollection.DicMsgManager.ContainsKey(this.IPAddr))
             {
+                HelperCollection.DicMsgManager[this.IPAddr].DevPulsed -= new EventHandler<NetEventArgs>(MsgManager_DevPulsed);
+                HelperCollection.DicMsgManager[this.IPAddr].DevLoginRes -= new EventHandler<NetEventArgs>(Device_DevLoginRes);
                 HelperCollection.DicMsgManager[this.IPAddr].DevPulsed += new EventHandler<NetEventArgs>(MsgManager_DevPulsed);
                 HelperCollection.DicMsgManager[this.IPAddr].DevLoginRes += new EventHandler<NetEventArgs>(Device_DevLoginRes);
             }
+            _timerLogin.Elapsed -= new ElapsedEventHandler(_timerLogin_Elapsed);
             _timerLogin.Elapsed += new ElapsedEventHandler(_timerLogin_Elapsed);
         }
 

@@ -261,9 +261,9 @@ namespace WelriRia.Clients.Core.DSPModels
                         switch (para)
                         {
                             case InputPara.Ch_gain:
-                                // Gain goes out in hundredths of a dB, cut toward zero: -3.456
-                                // becomes -345.
-                                datas[1] = (int)(this.Gain * 100);
+                                // Gain goes out in hundredths of a dB, rounded as the setter
+                                // compares it: -3.456 becomes -346.
+                                datas[1] = (int)Math.Round(this.Gain * 100);
                                 break;
                             case InputPara.Ch_mute:
                                 datas[1] = this.Mute ? 1 : 0;

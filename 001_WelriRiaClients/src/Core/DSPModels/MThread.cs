@@ -97,6 +97,10 @@ namespace WelriRia.Clients.Core.DSPModels
             {
 
             }
+            catch (System.PlatformNotSupportedException)
+            {
+                // .NET has no Thread.Abort; ThreadEnd already ends the loop.
+            }
         }
     }
 }

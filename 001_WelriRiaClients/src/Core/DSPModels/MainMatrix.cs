@@ -8,7 +8,7 @@ using Xamarin.Forms;
 namespace WelriRia.Clients.Core.DSPModels
 {
     /// <summary>
-    /// 64 by 64 crosspoints of input to output, each starting off at 0 dB.
+    /// 64 by 64 crosspoints of input to output, each starting off at 0 dB, indexed [output, input].
     /// </summary>
     public class MainMixer
     {
@@ -27,7 +27,7 @@ namespace WelriRia.Clients.Core.DSPModels
                     // during construction.
                     md.IsOn = false;
                     md.Gain = 0;
-                    this.MixMatrix[inindex, outindex] = md;
+                    this.MixMatrix[outindex, inindex] = md;
                 }
             }
         }
@@ -113,7 +113,7 @@ namespace WelriRia.Clients.Core.DSPModels
                                 CmdManager.SetDspParam(this.IPAddr, msg.ToBytes());
                                 break;
                             case MixerPara.Gain:
-                                int[] datas2 = new int[] { (this.OutIndex | (this.InIndex << 8)), (int)(this.Gain * 100) };
+                                int[] datas2 = new int[] { (this.OutIndex | (this.InIndex << 8)), (int)Math.Round(this.Gain * 100) };
                                 var msg2 = new cmd_data(DSPParmamCommon.DSPIndex_Matrix, (int)para, -1, datas2);
                                 CmdManager.SetDspParam(this.IPAddr, msg2.ToBytes());
                                 break;

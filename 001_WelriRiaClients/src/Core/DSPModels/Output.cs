@@ -249,9 +249,9 @@ namespace WelriRia.Clients.Core.DSPModels
                     switch (para)
                     {
                         case OutputPara.Ch_gain:
-                            // Gain is sent in hundredths, truncated toward zero, so -6.257 becomes
-                            // -625.
-                            vals[1] = (int)(Gain * 100);
+                            // Gain is sent in hundredths, rounded as the setter compares it, so
+                            // -6.257 becomes -626.
+                            vals[1] = (int)Math.Round(Gain * 100);
                             break;
                         case OutputPara.Ch_mute:
                             vals[1] = (Mute) ? 1 : 0;

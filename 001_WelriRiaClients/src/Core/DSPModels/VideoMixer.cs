@@ -7,7 +7,8 @@ using Xamarin.Forms;
 namespace WelriRia.Clients.Core.DSPModels
 {
     /// <summary>
-    /// 64 by 64 video routing grid; built like the mixing grid but sent to the video module.
+    /// 64 by 64 video routing grid, indexed [output, input]; built like the mixing grid but sent to
+    /// the video module.
     /// </summary>
     public class VideoMixer
     {
@@ -29,7 +30,7 @@ namespace WelriRia.Clients.Core.DSPModels
                     md.OutIndex = outindex;
                     md.IsOn = false;
                     md.Gain = 0;
-                    this.MixMatrix[inindex, outindex] = md;
+                    this.MixMatrix[outindex, inindex] = md;
                 }
             }
         }

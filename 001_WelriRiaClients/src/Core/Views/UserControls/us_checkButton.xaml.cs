@@ -53,7 +53,7 @@ BindableProperty.Create("BorderWidth", typeof(float), typeof(us_checkButton), (f
 propertyChanged: OnBorderWidthValueChanged);
 
         public static BindableProperty IsToggledProperty =
-    BindableProperty.Create("IsToggled", typeof(bool), typeof(us_checkButton), false,
+    BindableProperty.Create("IsToggled", typeof(bool), typeof(us_checkButton), false, BindingMode.TwoWay,
         propertyChanged: OnIsToggledChanged);
 
         #endregion

@@ -157,6 +157,8 @@ namespace WelriRia.Clients.Core.Views.UserControls
 
                         break;
                     case Enum_UserDeviceStatus.DisConnect:
+                    case Enum_UserDeviceStatus.HostError:
+                    case Enum_UserDeviceStatus.BackupError:
                         control.statusLed.BackgroundColor = Color.FromHex("#6D5A46");
                         control.serialStatus.Text = $"{Resx.AppResources.serial}:{Resx.AppResources.serial_disconnect}";
 
