@@ -315,8 +315,39 @@ namespace WelriRia.NetHelper
                         break;
 
                     case MsgType.MSG_USB_CONTROL_RES:  //获取视频切换器参数回复
-                        args.obj = msg.data.ToStruct(typeof(DataStructs.tag_videoXixer));
-                        EventHelper.RaiseNetEvent(this.VideoMixerGetted, null, args);
+                        // The USB player/recorder answers with the SubMsgType it reports; subtype 0
+                        // is the video mixer's report.
+                        switch ((SubMsgType)msg.subtype)
+                        {
+                            case SubMsgType.USB_PLAY_PASTTIME:
+                            case SubMsgType.USB_PLAY_PAUSE:
+                                args.obj = msg.data.ToStruct(typeof(DataStructs.tag_playtime_inf));
+                                EventHelper.RaiseNetEvent(msg.subtype == (byte)SubMsgType.USB_PLAY_PAUSE ? this.Paused : this.ProgressReportted, null, args);
+                                break;
+                            case SubMsgType.USB_REPORT_PLAYLIST:
+                                args.obj = msg.data.ToStruct(typeof(DataStructs.tag_playerlist));
+                                args.tag = msg.totalNum;
+                                args.tag2 = msg.packIndex;
+                                EventHelper.RaiseNetEvent(this.PlayListGetted, null, args);
+                                break;
+                            case SubMsgType.USB_RECORD_START:
+                            case SubMsgType.USB_RECORD_PAUSE:
+                            case SubMsgType.USB_RECORD_CONTINUE:
+                            case SubMsgType.USB_RECORD_STOP:
+                                args.result = (strCode)BitConverter.ToInt32(msg.data, 0);
+                                EventHelper.RaiseNetEvent((SubMsgType)msg.subtype switch
+                                {
+                                    SubMsgType.USB_RECORD_START => this.RecordStartted,
+                                    SubMsgType.USB_RECORD_PAUSE => this.RecordPaused,
+                                    SubMsgType.USB_RECORD_CONTINUE => this.RecordContinued,
+                                    _ => this.RecordStopped,
+                                }, null, args);
+                                break;
+                            default:
+                                args.obj = msg.data.ToStruct(typeof(DataStructs.tag_videoXixer));
+                                EventHelper.RaiseNetEvent(this.VideoMixerGetted, null, args);
+                                break;
+                        }
                         break;
 
                     case MsgType.MSG_HOST_MIC_GET_RES:  //获取主机麦克风信息回复

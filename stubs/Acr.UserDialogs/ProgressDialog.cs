@@ -3,6 +3,7 @@
 // ("NN%") and a cancel button that calls onCancel and closes it. Dispose closes it too. The page
 // changes on the main thread, as the app sets PercentComplete from other threads.
 using System;
+using System.Linq;
 using Xamarin.Forms;
 
 namespace Acr.UserDialogs
@@ -64,7 +65,7 @@ namespace Acr.UserDialogs
         }
 
         /// <summary>
-        /// Runs on the main thread. Closes the page once, and only while it is the top page.
+        /// Runs on the main thread. Closes the page once; under another modal page, once that one is gone.
         /// </summary>
         private void Close()
         {
@@ -79,6 +80,17 @@ namespace Acr.UserDialogs
             {
                 navigation.PopModalAsync(false);
             }
+            else if (modalStack.Contains(_page))
+            {
+                Application.Current.ModalPopped += ClosePending;
+            }
+        }
+
+        private void ClosePending(object sender, ModalPoppedEventArgs e)
+        {
+            Application.Current.ModalPopped -= ClosePending;
+            _closed = false;
+            Device.BeginInvokeOnMainThread(Close);
         }
     }
 }

@@ -9,7 +9,7 @@ using static WelriRia.NetHelper.DataStructs;
 
 namespace WelriRia.NlpDevice
 {
-    public class Device
+    public partial class Device
     {
         private const int PackLen = 1008;
 
@@ -45,6 +45,7 @@ namespace WelriRia.NlpDevice
                 new Thread(() => receive(u)) { IsBackground = true }.Start();
             }
             _levelTimer = new Timer(_ => sendLevels(), null, levelMs, levelMs);
+            startUsb();
             Program.Print("NLP device '" + State.Name + "' on " + _ip + ":" + UDPCollection.DefaultPortDes + "/" + UDPCollection.PortCCDes
                 + ", " + State.In.Length + " in, " + State.Out.Length + " out" + (Silent ? ", silent" : ""));
         }
@@ -164,6 +165,10 @@ namespace WelriRia.NlpDevice
                 case MsgType.MSG_HOST_MIC_GET_REQ:
                     Program.Print(head);
                     send(from, MsgType.MSG_HOST_MIC_GET_RES, 0, State.HostMics(), micText());
+                    break;
+                case MsgType.MSG_USB_CONTROL_REQ:
+                    Program.Print(head + Player.Asked(msg));
+                    Usb(from, msg);
                     break;
                 default:
                     Program.Print(head + "sub " + msg.subtype + ", " + d.Length + " bytes (not answered)");

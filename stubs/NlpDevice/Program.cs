@@ -18,6 +18,7 @@ namespace WelriRia.NlpDevice
             + " | in|out <ch> mute|pol|link on|off | in <ch> phantom on|off | in|out <ch> name <text> | sys mute on|off"
             + " | mix|video <in> <out> on|off|<dB> | videoreport | scene <n> | save <n> | scenename <n> <text>"
             + " | group in|out <g> <ch,ch..> (g -1: none) | groups normal|bd | mic <no> on|off | host <status>"
+            + " | usb [play [<song>] | pause | next | prev | volume <0-100> | disk in|out]"
             + " | redundant <app-address> <standby> <active> | reply hex <hex..> | reply text <text> | levels show|hide | quit";
         private const string ListenHelp = "lines: reply hex <hex..> | reply text <text> | quit";
         private static readonly object printLock = new object();
@@ -158,6 +159,9 @@ namespace WelriRia.NlpDevice
                     break;
                 case "videoreport":
                     dev.Notify(MsgType.MSG_USB_CONTROL_RES, s.VideoReport(), "tag_videoXixer " + s.Video.GetLength(1) + "x" + s.Video.GetLength(0));
+                    return;
+                case "usb":
+                    dev.Usb(w[1..]);
                     return;
                 case "scene":
                     s.LoadScene(int.Parse(w[1]) % MAX_SUPPORT_SENECE);

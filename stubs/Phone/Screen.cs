@@ -162,7 +162,8 @@ namespace WelriRia.Phone
 
         private static string Inner(View view, bool skipUser)
         {
-            var text = view is Label l ? l.Text ?? l.FormattedText?.ToString() : (view as Button)?.Text;
+            // In list rows a shown picture (e.g. the row of the song playing) is named by its file.
+            var text = view is Label l ? l.Text ?? l.FormattedText?.ToString() : !skipUser && view is Image i ? (i.Source as FileImageSource)?.File : (view as Button)?.Text;
             return string.Join(" | ", new[] { text }.Concat(((IElementController)view).LogicalChildren.OfType<View>()
                 .Where(c => c.IsVisible && !(skipUser && IsUser(c))).Select(c => Inner(c, skipUser))).Where(t => !string.IsNullOrEmpty(t)));
         }

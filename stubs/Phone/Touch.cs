@@ -171,12 +171,11 @@ namespace WelriRia.Phone
                 }
             }
             pan.SendPanStarted(view, id);
-            await At(0);
-            double down = await At(step), up = await At(-step);
+            double start = await At(0), down = await At(step), up = await At(-step);
             var first = Math.Abs(down - target) < Math.Abs(up - target) ? 1 : -1;
             foreach (var dir in new[] { first, -first })
             {
-                double prevT = dir * step, prevF = dir > 0 ? down : up;
+                double prevT = 0, prevF = start;
                 for (int i = 0; i < 40 && !Done(); i++)
                 {
                     var t = prevT + dir * step;

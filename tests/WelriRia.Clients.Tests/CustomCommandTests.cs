@@ -10,20 +10,13 @@ namespace WelriRia.Clients.Tests
     [Collection("Serial")]
     public class CustomCommandTests
     {
-        private static string AcceptedHome()
-        {
-            var home = Run.NewHome();
-            File.WriteAllText(Path.Combine(home, "data", "defaultConfig.data"), "{\"IsFirstLoad\":false}");
-            return home;
-        }
-
         // The peers print each line after an "HH:mm:ss.fff " time stamp.
         private static TimeSpan Time(string output, string text) => TimeSpan.Parse(output.Split('\n').First(l => l.Contains(text))[..12]);
 
         // The NLP device on 127.0.0.2 and the phone, once both check buttons have asked their state after the login.
         private static (Run device, Run phone) Start()
         {
-            var home = AcceptedHome();
+            var home = Run.NewHome();
             var device = new Run("NlpDevice", "127.0.0.2", home);
             device.WaitFor("NLP device '");
             device.Send("levels hide");
@@ -35,7 +28,7 @@ namespace WelriRia.Clients.Tests
         [Fact]
         public void Button_SendsItsHexUdpThenItsAsciiTcpCommand_EachAfterItsDelay()
         {
-            var home = AcceptedHome();
+            var home = Run.NewHome();
             using var udp = new Run("NlpDevice", "--listen udp 127.0.0.2 5000", home);
             using var tcp = new Run("NlpDevice", "--listen tcp 127.0.0.3 5001", home);
             udp.WaitFor("listening on");

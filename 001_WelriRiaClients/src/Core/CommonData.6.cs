@@ -218,8 +218,9 @@ namespace WelriRia.Clients.Core
             mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(standbyIp.ToString() + "|") ? c.Key.Replace(standbyIp.ToString(), activedIp.ToString()) : c.Key, c => c.Value);
 
             // The online flag is carried across to the active address with its value unchanged; it
-            // becomes true only once the socket-opened handler sees the new connection.
-            mListIPAddrs = mListIPAddrs.ToDictionary(c => c.Key.Equals(standbyIp) ? activedIp : c.Key, c => c.Value);
+            // becomes true only once the socket-opened handler sees the new connection. A pair the
+            // layout names already holds both addresses and keeps them.
+            mListIPAddrs = mListIPAddrs.ToDictionary(c => c.Key.Equals(standbyIp) && !mListIPAddrs.ContainsKey(activedIp) ? activedIp : c.Key, c => c.Value);
             // The connect result is not checked; meter subscription is sent to the active device
             // whether or not the connection succeeded.
             var result = await WebSocketHelper.Connect(activedIp, 8000);
@@ -336,6 +337,11 @@ namespace WelriRia.Clients.Core
 
                     case "UserDeviceStatus":
                         CreateUserDeviceStatus(ElementsJtoken, j);
+                        break;
+
+                    case "UserPlayer":
+                    case "UserRecorder":
+                        CreateUserPlayer(ElementsJtoken, j, typeStr == "UserRecorder");
                         break;
 
                     default:

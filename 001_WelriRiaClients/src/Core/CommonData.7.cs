@@ -831,6 +831,41 @@ namespace WelriRia.Clients.Core
 
         }
 
-
+        /// <summary>
+        /// A USB player or recorder tile of the device at IPAddr (UPlayer / URecorder); a tap opens
+        /// the device's play list.
+        /// </summary>
+        private static void CreateUserPlayer(JToken jtokenElements, int j, bool isRecorder)
+        {
+            NControlBase playerInfo = JsonConvert.DeserializeObject<NControlBase>(jtokenElements[j].ToString());
+            if (playerInfo != null)
+            {
+                ContentView tile = isRecorder ? (ContentView)new us_recorder() : new us_player();
+                UBorder tileData = isRecorder ? (UBorder)new URecorder { Title = playerInfo.Title } : new UPlayer { Title = playerInfo.Title };
+                tileData.MWidth = playerInfo.MWidth;
+                tileData.MHeight = playerInfo.MHeight;
+                tileData.UCornerRadius = playerInfo.Corner;
+                tileData.UBackground = string.IsNullOrEmpty(playerInfo.BgColor) ? Color.Transparent : Color.FromHex(playerInfo.BgColor);
+                if (IPAddress.TryParse(playerInfo.IPAddr, out IPAddress ipAddress))
+                {
+                    if (!mListIp.Contains(ipAddress))
+                    {
+                        mListIp.Add(ipAddress);
+                    }
+                    initParams(ipAddress);
+                    // The device's parameters hold PlayerGain, which the volume popup shows.
+                    registParam(playerInfo.ControlType, EnumSystemCmdype.SYSTEM, ipAddress, 0, 0);
+                    tileData.IPAddr = ipAddress;
+                    (tileData as UPlayer)?.RegistEvent();
+                    (tileData as URecorder)?.RegistEvent();
+                }
+                var location = (WelriRia.Clients.InfiniteModels.ILocation)tile;
+                location.ZIndex = playerInfo.ZIndex;
+                location.Pt_X = playerInfo.Pt_X;
+                location.Pt_Y = playerInfo.Pt_Y;
+                tile.BindingContext = tileData;
+                mNlpControlList.Add(tile);
+            }
+        }
     }
 }

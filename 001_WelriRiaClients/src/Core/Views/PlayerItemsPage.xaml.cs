@@ -54,7 +54,7 @@ namespace WelriRia.Clients.Core.Views
             // CommonMsgManager's event is static, so the page leaves it when hidden and no scroll
             // requests reach a page that is not shown.
             this.unregistEvent();
-            this._viewModel.Dispose();
+            this._viewModel?.Dispose();
             base.OnDisappearing();
         }
 

@@ -69,6 +69,9 @@ namespace WelriRia.Clients.Core.Views
         /// <param name="e"></param>
         private void SetRecordName_RecordStartted(object sender, NetEventArgs e)
         {
+            // The reply comes on the message thread; the popup answers it on the main thread.
+            Device.BeginInvokeOnMainThread(() =>
+            {
             switch (e.result)
             {
                 case strCode.Success:
@@ -84,6 +87,14 @@ namespace WelriRia.Clients.Core.Views
                     DisplayAlert(AppResources.alert, AppResources.tip_record_error, AppResources.ok);
                     break;
             }
+            });
+        }
+
+        protected override void OnDisappearing()
+        {
+            // A closed popup leaves the device's replies.
+            unregistEvent();
+            base.OnDisappearing();
         }
 
         private void btn_ok_Clicked(object sender, EventArgs e)
@@ -97,8 +108,8 @@ namespace WelriRia.Clients.Core.Views
                 }
                 // The ".wav" extension is added here, so the 48-byte limit applies only to the
                 // base name.
+                // The popup closes on the device's answer; an error leaves it open with an alert.
                 CmdManager.StartRecord(_ipaddr, file_name + ".wav", _pan);
-                PopupNavigation.Instance.PopAsync(true);
             }
         }
 

@@ -18,13 +18,13 @@ namespace WelriRia.Clients.Core.Services.Navigation
     /// </summary>
     public class NavigationService : INavigationService
     {
-        // The player screens add PlayerItemsViewModel -> PlayerItemsPage here.
         private readonly Dictionary<Type, Type> _mappings = new Dictionary<Type, Type>
         {
             { typeof(ExtendedSplashViewModel), typeof(ExtendedSplashView) },
             { typeof(MainViewModel), typeof(MainView) },
             { typeof(HomeViewModel), typeof(HomeView) },
             { typeof(DemoViewModel), typeof(DemoView) },
+            { typeof(PlayerItemsViewModel), typeof(PlayerItemsPage) },
         };
 
         private readonly Dictionary<Type, Type> _popupMappings = new Dictionary<Type, Type>

@@ -32,6 +32,7 @@ namespace WelriRia.Clients.Core.ViewModels.Base
             _containerBuilder.RegisterType<HomeViewModel>();
             _containerBuilder.RegisterType<DemoViewModel>();
             _containerBuilder.RegisterType<ControlPageViewModel>();
+            _containerBuilder.RegisterType<PlayerItemsViewModel>();
         }
 
         public T Resolve<T>()

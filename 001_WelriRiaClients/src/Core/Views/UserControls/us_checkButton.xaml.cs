@@ -965,7 +965,7 @@ propertyChanged: OnFontAttrChanged);
                 {
                     Source = hwChanData,
                     Path = BindField[0],
-                    Mode = BindingMode.OneWay
+                    Mode = BindingMode.TwoWay
                 };
                 switch (item)
                 {
@@ -1011,7 +1011,7 @@ propertyChanged: OnFontAttrChanged);
                                     {
                                         Source = router.MixMatrix[InIndex, OutIndex],
                                         Path = BindField[0],
-                                        Mode = BindingMode.OneWay
+                                        Mode = BindingMode.TwoWay
                                     };
                                     this.SetBinding(IsToggledProperty, MatrixBinding);
                                     this.BindingContext = router.MixMatrix[InIndex, OutIndex];
@@ -1028,7 +1028,7 @@ propertyChanged: OnFontAttrChanged);
                                                 Source = (router as MainMixer).InputMute[InIndex],
                                                 Path = BindField[0],
                                                 StringFormat = BindField.Length > 1 ? BindField[1] : null,
-                                                Mode = BindingMode.OneWay
+                                                Mode = BindingMode.TwoWay
                                             };
                                             this.SetBinding(IsToggledProperty, MatrixBinding);
                                             this.BindingContext = (router as MainMixer).InputMute[InIndex];
@@ -1044,7 +1044,7 @@ propertyChanged: OnFontAttrChanged);
                                             {
                                                 Source = (router as MainMixer).OutputMute[OutIndex],
                                                 Path = BindField[0],
-                                                Mode = BindingMode.OneWay
+                                                Mode = BindingMode.TwoWay
                                             };
                                             this.SetBinding(IsToggledProperty, MatrixBinding);
                                             this.BindingContext = (router as MainMixer).OutputMute[OutIndex];
@@ -1097,7 +1097,7 @@ propertyChanged: OnFontAttrChanged);
                         {
                             Source = router.MixMatrix[InIndex, OutIndex],
                             Path = "Value",
-                            Mode = BindingMode.OneWay
+                            Mode = BindingMode.TwoWay
                         };
                         this.SetBinding(IsToggledProperty, MatrixBinding);
                         this.BindingContext = router.MixMatrix[InIndex, OutIndex];

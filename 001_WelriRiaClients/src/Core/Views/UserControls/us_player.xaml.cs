@@ -2,6 +2,7 @@ using WelriRia.Clients.Core.Models;
 using WelriRia.Clients.Core.Services.Navigation;
 using WelriRia.Clients.Core.ViewModels;
 using WelriRia.Clients.Core.ViewModels.Base;
+using WelriRia.Clients.InfiniteModels;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -9,9 +10,12 @@ using Xamarin.Forms.Xaml;
 namespace WelriRia.Clients.Core.Views.UserControls
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class us_player : ContentView
+    public partial class us_player : ContentView, ILocation
     {
         UPlayer _playerData;
+        public int ZIndex { get; set; }
+        public float Pt_X { get; set; }
+        public float Pt_Y { get; set; }
         public us_player()
         {
             InitializeComponent();

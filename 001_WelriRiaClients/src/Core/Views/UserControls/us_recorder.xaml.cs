@@ -2,6 +2,7 @@ using WelriRia.Clients.Core.Models;
 using WelriRia.Clients.Core.Services.Navigation;
 using WelriRia.Clients.Core.ViewModels;
 using WelriRia.Clients.Core.ViewModels.Base;
+using WelriRia.Clients.InfiniteModels;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms;
 using System;
@@ -9,8 +10,11 @@ using System;
 namespace WelriRia.Clients.Core.Views.UserControls
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class us_recorder : ContentView
+    public partial class us_recorder : ContentView, ILocation
     {
+        public int ZIndex { get; set; }
+        public float Pt_X { get; set; }
+        public float Pt_Y { get; set; }
         /// <summary>
         /// Cached so the tap handler can read IPAddr; null until a URecorder is bound.
         /// </summary>

@@ -111,7 +111,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
         public object _valueChangedLock = false;
         private IPAddress _ipaddr = IPAddress.None;
 
-        public System.Diagnostics.Stopwatch StopwatchTimer = new System.Diagnostics.Stopwatch();
+        public System.Diagnostics.Stopwatch StopwatchTimer = System.Diagnostics.Stopwatch.StartNew();
         private object _tickCountReal = 0;
 
         public us_slider_sound()
@@ -135,6 +135,11 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 // Clearing the flag when the drag ends lets bound value changes move the thumb
                 // again.
                 _valueChangedLock = false;
+            }
+            // Where the drag ends is sent even within the send delay, so the device ends there too.
+            if (!_ipaddr.Equals(IPAddress.None))
+            {
+                CmdManager.SetVolume(_ipaddr, (int)this.Value);
             }
         }
 
@@ -168,7 +173,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 if (!_ipaddr.Equals(IPAddress.None))
                 {
                     // _tickCountReal is a boxed object, so it is read back by parsing its text.
-                    var tickCountTemp_dec = StopwatchTimer.ElapsedMilliseconds & long.MaxValue - long.Parse(this._tickCountReal.ToString()) & long.MaxValue;
+                    var tickCountTemp_dec = (StopwatchTimer.ElapsedMilliseconds & long.MaxValue) - (long.Parse(this._tickCountReal.ToString()) & long.MaxValue);
                     // Below 1000 the thumb and Value still follow the drag, and only the device
                     // send is skipped.
                     if (tickCountTemp_dec < 1000)//增加发送延迟
@@ -176,6 +181,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                         return;
                     }
                     CmdManager.SetVolume(_ipaddr, (int)this.Value);
+                    this._tickCountReal = StopwatchTimer.ElapsedMilliseconds;
                 }
             }
         }
