@@ -17,9 +17,7 @@ namespace WelriRia.Clients.Tests
         private static (Run device, Run phone) Start()
         {
             var home = Run.NewHome();
-            var device = new Run("NlpDevice", "127.0.0.2", home);
-            device.WaitFor("NLP device '");
-            device.Send("levels hide");
+            var device = Run.NlpDevice(home);
             var phone = Run.Phone(home, Run.Layout("nlp-custom.json"));
             device.WaitFor(o => o.Contains("[53 43 52 45 45 4E 3F] \"SCREEN?\"") && o.Contains("Board_485 [AA 3F]"));
             return (device, phone);

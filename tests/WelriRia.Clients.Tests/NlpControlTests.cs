@@ -20,17 +20,13 @@ namespace WelriRia.Clients.Tests
         private static (Run device, Run phone) Start(string layout = null, params string[] lines)
         {
             var home = Run.NewHome();
-            var device = new Run("NlpDevice", "127.0.0.2", home);
-            device.WaitFor("NLP device '");
-            foreach (var line in lines.Append("levels hide"))
-                device.Send(line);
-            device.WaitFor(o => Regex.Matches(o, " set ").Count == lines.Length);
+            var device = Run.NlpDevice(home, "127.0.0.2", lines);
             var phone = Run.Phone(home, layout ?? Run.Layout("nlp-controls.json"));
             try
             {
                 // Level reports are asked for again once the status is applied, and controls send from then on.
                 device.WaitFor(o => Regex.Matches(o, "LEVEL_NOTIFY on").Count >= 2);
-                phone.Screen(s => Line(s, Tile).Contains("DeviceStatus=HostRunning"));
+                phone.Screen(s => Run.Line(s, Tile).Contains("DeviceStatus=HostRunning"));
             }
             catch
             {
@@ -41,7 +37,6 @@ namespace WelriRia.Clients.Tests
             return (device, phone);
         }
 
-        private static string Line(string screen, string element) => screen.Split('\n').FirstOrDefault(l => l.Contains(element)) ?? "";
 
         private static int Count(Run run, string text) => Regex.Matches(run.Output, Regex.Escape(text)).Count;
 
@@ -72,8 +67,8 @@ namespace WelriRia.Clients.Tests
             using (phone)
             {
                 device.Send("in 0 gain -12.5");
-                phone.Screen(s => Line(s, "[6] us_sliderWithMark").Contains("Value=-12.5") && Line(s, "[8] us_gainTextbox").Contains("Value=-12.5")
-                    && Line(s, "[9] us_sliderWithMark").Contains("Value=-12.5"));
+                phone.Screen(s => Run.Line(s, "[6] us_sliderWithMark").Contains("Value=-12.5") && Run.Line(s, "[8] us_gainTextbox").Contains("Value=-12.5")
+                    && Run.Line(s, "[9] us_sliderWithMark").Contains("Value=-12.5"));
             }
         }
 
@@ -85,14 +80,14 @@ namespace WelriRia.Clients.Tests
             using (device)
             using (phone)
             {
-                phone.Screen(s => Line(s, Mix).Contains("IsToggled=True"));
+                phone.Screen(s => Run.Line(s, Mix).Contains("IsToggled=True"));
                 phone.Input("tap 12");
                 device.WaitFor("mix in1->out2 off");
                 phone.Input("drag 17 -6");
                 var gain = Regex.Matches(device.WaitFor("mix in1->out2 gain"), @"mix in1->out2 gain (\S+) dB").Last().Groups[1].Value;
                 Assert.Equal(-6, double.Parse(gain, CultureInfo.InvariantCulture), 1);
                 device.Send("mix 1 2 on");
-                phone.Screen(s => Line(s, Mix).Contains("IsToggled=True"));
+                phone.Screen(s => Run.Line(s, Mix).Contains("IsToggled=True"));
             }
         }
 
@@ -106,9 +101,9 @@ namespace WelriRia.Clients.Tests
                 Assert.Contains("choose: [Scene 1] [Scene 2] [Scene 3] [Cancel]", phone.Input("tap 15"));
                 phone.Input("tap Scene 2");
                 device.WaitFor("MSG_LOADSENCE_RES 1 'Scene 2'");
-                phone.Screen(s => Line(s, "us_combobox").Contains("\"Scene 2\""));
+                phone.Screen(s => Run.Line(s, "us_combobox").Contains("\"Scene 2\""));
                 device.Send("scene 2");
-                phone.Screen(s => Line(s, "us_combobox").Contains("\"Scene 3\""));
+                phone.Screen(s => Run.Line(s, "us_combobox").Contains("\"Scene 3\""));
             }
         }
 
@@ -125,16 +120,16 @@ namespace WelriRia.Clients.Tests
                 device.Send("group in 0 0,1");
                 device.WaitFor("MSG_DEV_SET_GROUP_RES");
                 phone.Input("drag 9 -10");
-                phone.Screen(s => Line(s, "us_sliderWithMark @240,76").Contains("Value=-10"));
+                phone.Screen(s => Run.Line(s, "us_sliderWithMark @240,76").Contains("Value=-10"));
                 Assert.Equal(0, Count(device, "in1 gain"));
                 device.Send("mic 5 on");
-                phone.Screen(s => Line(s, Mic).Contains("IsOn=True"));
+                phone.Screen(s => Run.Line(s, Mic).Contains("IsOn=True"));
                 phone.Input("tap 20");
                 device.WaitFor("mic 5 off");
-                phone.Screen(s => Line(s, Mic).Contains("IsOn=False"));
+                phone.Screen(s => Run.Line(s, Mic).Contains("IsOn=False"));
                 phone.Input("tap System mute");
                 device.WaitFor("system mute 1");
-                phone.Screen(s => Line(s, Tile).Contains("IsMuteOn=True"));
+                phone.Screen(s => Run.Line(s, Tile).Contains("IsMuteOn=True"));
             }
         }
 
@@ -145,9 +140,9 @@ namespace WelriRia.Clients.Tests
             using (device)
             using (phone)
             {
-                Assert.Contains("IsToggled=False", Line(phone.Input("screen"), Video));
+                Assert.Contains("IsToggled=False", Run.Line(phone.Input("screen"), Video));
                 device.Send("videoreport");
-                phone.Screen(s => Line(s, Video).Contains("IsToggled=True"));
+                phone.Screen(s => Run.Line(s, Video).Contains("IsToggled=True"));
             }
         }
 
@@ -179,7 +174,7 @@ namespace WelriRia.Clients.Tests
             using var device = new Run("InfiniteDevice", "127.0.0.2 --module gain1:Gain:8 --module meter1:Meter:8 --module mixer1:Mixer:16x128", home);
             using var phone = Run.Phone(home, Run.Layout("infinite.json"));
             device.WaitFor("\"meter1\",\"subs\":true");
-            Assert.Contains("IsToggled=True", Line(phone.Input("tap 10"), "us_checkButton @440,156"));
+            Assert.Contains("IsToggled=True", Run.Line(phone.Input("tap 10"), "us_checkButton @440,156"));
             device.WaitFor("\"p_id\":6,\"p_type\":3,\"p_value\":\"[0,1,1]\"");
         }
 

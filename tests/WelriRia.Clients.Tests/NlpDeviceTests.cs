@@ -16,15 +16,9 @@ namespace WelriRia.Clients.Tests
         private static (Run device, Run phone) Start(string args = "127.0.0.2", params string[] lines)
         {
             var home = Run.NewHome();
-            var device = new Run("NlpDevice", args, home);
-            device.WaitFor("NLP device '");
-            foreach (var line in lines.Append("levels hide"))
-                device.Send(line);
-            device.WaitFor(o => Regex.Matches(o, " set ").Count == lines.Length);
-            return (device, Run.Phone(home, Run.Layout("nlp-device.json")));
+            return (Run.NlpDevice(home, args, lines), Run.Phone(home, Run.Layout("nlp-device.json")));
         }
 
-        private static string Line(string screen, string element) => screen.Split('\n').FirstOrDefault(l => l.Contains(element)) ?? "";
 
         private static int Logins(Run device) => Regex.Matches(device.Output, "MSG_LOGIN user").Count;
 
@@ -35,7 +29,7 @@ namespace WelriRia.Clients.Tests
             using (device)
             using (phone)
             {
-                var screen = phone.Screen(s => Line(s, Tile).Contains("DeviceStatus=HostRunning") && s.Contains("\"Lectern | 1\""));
+                var screen = phone.Screen(s => Run.Line(s, Tile).Contains("DeviceStatus=HostRunning") && s.Contains("\"Lectern | 1\""));
                 Assert.Contains("\"Mute\" IsToggled=True", screen);
                 Assert.Contains("us_sliderWithMark @160,76 60x300 Value=-6.5", screen);
                 Assert.Contains("MSG_GET_NCP_STATUS_RES pack 4/5 sInfo_status", device.Output);
@@ -49,15 +43,15 @@ namespace WelriRia.Clients.Tests
             using (device)
             using (phone)
             {
-                phone.Screen(s => Line(s, Tile).Contains("DeviceStatus=HostRunning"));
+                phone.Screen(s => Run.Line(s, Tile).Contains("DeviceStatus=HostRunning"));
                 device.Send("silent");
-                phone.Screen(s => Line(s, Tile).Contains("DeviceStatus=HostError"), 16);
+                phone.Screen(s => Run.Line(s, Tile).Contains("DeviceStatus=HostError"), 16);
                 // Then one login every 3 s while the device is away.
                 var tries = Regex.Matches(device.WaitFor(o => Regex.Matches(o, @"MSG_LOGIN \(silent").Count >= 2, 10), @"(\S+) <- \S+ MSG_LOGIN \(silent");
                 Assert.InRange((TimeSpan.Parse(tries[1].Groups[1].Value) - TimeSpan.Parse(tries[0].Groups[1].Value)).TotalSeconds, 2.5, 3.5);
                 int logins = Logins(device);
                 device.Send("resume");
-                phone.Screen(s => Line(s, Tile).Contains("DeviceStatus=HostRunning"), 10);
+                phone.Screen(s => Run.Line(s, Tile).Contains("DeviceStatus=HostRunning"), 10);
                 Assert.True(Logins(device) > logins);
             }
         }
@@ -77,7 +71,7 @@ namespace WelriRia.Clients.Tests
                 phone.Input("wifi off");
                 phone.Input("wifi on");
                 device.WaitFor(o => Logins(device) == logins + 2);
-                phone.Screen(s => Line(s, Tile).Contains("DeviceStatus=HostRunning"));
+                phone.Screen(s => Run.Line(s, Tile).Contains("DeviceStatus=HostRunning"));
                 Assert.Equal(logins + 2, Logins(device));
             }
         }
@@ -90,7 +84,7 @@ namespace WelriRia.Clients.Tests
             using (phone)
             {
                 var meters = new HashSet<string>();
-                phone.Screen(s => meters.Add(Line(s, Meter) + Line(s, "us_label @49,355")) && meters.Count > 3);
+                phone.Screen(s => meters.Add(Run.Line(s, Meter) + Run.Line(s, "us_label @49,355")) && meters.Count > 3);
             }
         }
 
@@ -101,7 +95,7 @@ namespace WelriRia.Clients.Tests
             using (device)
             using (phone)
             {
-                phone.Screen(s => Line(s, Tile).Contains("\"Stage DSP --- Backup\""));
+                phone.Screen(s => Run.Line(s, Tile).Contains("\"Stage DSP --- Backup\""));
                 Assert.Single(Regex.Matches(device.Output, @"\(device info\)"));
             }
         }

@@ -14,9 +14,7 @@ namespace WelriRia.Clients.Tests
         private static (Run device, Run phone) Start()
         {
             var home = Run.NewHome();
-            var device = new Run("NlpDevice", "127.0.0.2", home);
-            device.WaitFor("NLP device '");
-            device.Send("levels hide");
+            var device = Run.NlpDevice(home);
             var phone = Run.Phone(home, Run.Layout("nlp-player.json"));
             phone.Screen("\"Lobby music | 茉莉花.mp3\"");
             return (device, phone);
@@ -29,9 +27,8 @@ namespace WelriRia.Clients.Tests
             phone.Screen(s => s.Contains("Rain 4.mp3") && s.Contains("\"pause.png\""));
         }
 
-        private static string Line(string screen, string text) => screen.Split('\n').FirstOrDefault(l => l.Contains(text)) ?? "";
 
-        private static string Id(string screen, string text) => Regex.Match(Line(screen, text), @"\[([\d.]+)\]").Groups[1].Value;
+        private static string Id(string screen, string text) => Regex.Match(Run.Line(screen, text), @"\[([\d.]+)\]").Groups[1].Value;
 
         private static int Count(Run run, string pattern) => Regex.Matches(run.Output, pattern).Count;
 
@@ -47,8 +44,8 @@ namespace WelriRia.Clients.Tests
                 Assert.Equal(20, Regex.Matches(screen, @"\[3\.\d+\]").Count);
                 phone.Input("tap Morning.mp3");
                 device.WaitFor("USB_PLAY_INDEX 2");
-                screen = phone.Screen(s => Line(s, "Morning.mp3").Contains("playing_bg.png"));
-                Assert.DoesNotContain("playing_bg.png", Line(screen, "茉莉花.mp3"));
+                screen = phone.Screen(s => Run.Line(s, "Morning.mp3").Contains("playing_bg.png"));
+                Assert.DoesNotContain("playing_bg.png", Run.Line(screen, "茉莉花.mp3"));
             }
         }
 
@@ -71,7 +68,7 @@ namespace WelriRia.Clients.Tests
                 var screen = phone.Screen(s => Regex.IsMatch(s, @"Label @\d+,\d+ \S+ ""02:30"""));
                 phone.Input("drag " + Id(screen, "Slider") + " 50");
                 device.WaitFor("USB_PLAY_AT_TIME 01:15");
-                phone.Screen(s => Regex.IsMatch(s, @"Label @\d+,\d+ \S+ ""01:(1[6-9]|2\d)""") && Line(s, "Slider").Contains("Value=5"));
+                phone.Screen(s => Regex.IsMatch(s, @"Label @\d+,\d+ \S+ ""01:(1[6-9]|2\d)""") && Run.Line(s, "Slider").Contains("Value=5"));
                 Assert.Matches(@"USB_PLAY_PAUSE[\s\S]*USB_PLAY_START[\s\S]*USB_PLAY_NEXT[\s\S]*USB_PLAY_PREV", device.Output);
             }
         }
@@ -86,7 +83,7 @@ namespace WelriRia.Clients.Tests
                 Open(phone);
                 var screen = phone.Input("tap sound.png");
                 Assert.Contains("popup 1: SetSound", screen);
-                Assert.Contains("Value=60", Line(screen, "us_slider_sound"));
+                Assert.Contains("Value=60", Run.Line(screen, "us_slider_sound"));
                 phone.Input("drag " + Id(screen, "us_slider_sound") + " 25");
                 device.WaitFor("volume 25");
                 Assert.EndsWith("USB_SET_VOL 25", Regex.Matches(device.Output, @"USB_SET_VOL \d+").Last().Value);

@@ -42,6 +42,20 @@ namespace WelriRia.Clients.Tests
             return new Run("Phone", "", home);
         }
 
+        /// <summary>The NLP device stand-in at its address, once the typed lines (e.g. "in 0 gain -6.5") are applied; its level log hidden.</summary>
+        public static Run NlpDevice(string home, string args = "127.0.0.2", params string[] lines)
+        {
+            var device = new Run("NlpDevice", args, home);
+            device.WaitFor("NLP device '");
+            foreach (var line in lines.Append("levels hide"))
+                device.Send(line);
+            device.WaitFor(o => System.Text.RegularExpressions.Regex.Matches(o, " set ").Count == lines.Length);
+            return device;
+        }
+
+        /// <summary>The first line of a screen that holds the text (an element's line), or "".</summary>
+        public static string Line(string screen, string text) => screen.Split('\n').FirstOrDefault(l => l.Contains(text)) ?? "";
+
         public string Output { get { lock (_out) return _out.ToString(); } }
 
         public bool Exited => _process.HasExited;
