@@ -139,77 +139,57 @@ namespace WelriRia.Phone
         }
 
         /// <summary>
-        /// A finger's pan: Started; Running moves 45 ms apart (a control's throttle lets each through)
-        /// walking the way that brings Value toward the target, then closing in on it (secant and
-        /// bisection once passed, else golden section on the closest point); Completed there.
+        /// A finger moves a fader in short strokes (Started, one Running move, Completed), each from where
+        /// the knob rests, until the control's Value reads the target or moves no more (a limit). The next
+        /// stroke's length comes from how far the last one moved the value (secant), so a device echo that
+        /// moves the knob between strokes does not lead it astray.
         /// </summary>
         private static async Task Pan(View view, Func<double> read, double target)
         {
             var pan = view.GestureRecognizers.OfType<PanGestureRecognizer>().First();
             var vertical = view.Height >= view.Width;
-            var step = Math.Max(vertical ? view.Height : view.Width, 16) / 16;
-            var id = ++_gesture;
-            double lastT = 0, lastF = read(), bestT = 0, bestF = double.PositiveInfinity;
-            var eps = 1e-5 * (1 + Math.Abs(target));
-            bool Done() => Math.Abs(bestF - target) <= eps;
-            if (Math.Abs(lastF - target) <= eps)
-                return;
-            async Task<double> At(double t)
+            var size = Math.Max(vertical ? view.Height : view.Width, 16);
+            var eps = 1e-9 * (1 + Math.Abs(target));
+            async Task<double> Stroke(double d)
             {
-                for (int attempt = 0; ; attempt++)
+                var id = ++_gesture;
+                // 45 ms apart: the control takes one move per 30 ms window.
+                await Task.Delay(45);
+                pan.SendPanStarted(view, id);
+                pan.SendPan(view, vertical ? 0 : d, vertical ? d : 0, id);
+                pan.SendPanCompleted(view, id);
+                // Let the device's echo land before the value is read.
+                double v = read();
+                for (int i = 0; i < 20; i++)
                 {
-                    await Task.Delay(45);
-                    pan.SendPan(view, vertical ? 0 : t, vertical ? t : 0, id);
-                    var f = read();
-                    if (f != lastF || attempt == 1)
-                    {
-                        lastT = t;
-                        if (Math.Abs(f - target) < Math.Abs(bestF - target))
-                            (bestT, bestF) = (t, f);
-                        return lastF = f;
-                    }
-                }
-            }
-            pan.SendPanStarted(view, id);
-            double start = await At(0), down = await At(step), up = await At(-step);
-            var first = Math.Abs(down - target) < Math.Abs(up - target) ? 1 : -1;
-            foreach (var dir in new[] { first, -first })
-            {
-                double prevT = 0, prevF = start;
-                for (int i = 0; i < 40 && !Done(); i++)
-                {
-                    var t = prevT + dir * step;
-                    var f = await At(t);
-                    if ((f - target) * (prevF - target) < 0)
-                    {
-                        double lo = prevT, hi = t, fLo = prevF, fHi = f;
-                        for (int j = 0; j < 16 && !Done(); j++)
-                        {
-                            var m = j % 2 == 0 ? lo + (target - fLo) * (hi - lo) / (fHi - fLo) : (lo + hi) / 2;
-                            var fm = await At(m);
-                            if ((fm - target) * (fLo - target) > 0)
-                                (lo, fLo) = (m, fm);
-                            else
-                                (hi, fHi) = (m, fm);
-                        }
-                    }
-                    if ((f - target) * (prevF - target) < 0 || Math.Abs(f - target) >= Math.Abs(prevF - target))
+                    await Task.Delay(50);
+                    var w = read();
+                    if (w == v && i > 1)
                         break;
-                    (prevT, prevF) = (t, f);
+                    v = w;
                 }
+                return v;
             }
-            double g = (Math.Sqrt(5) - 1) / 2, a = bestT - step, b = bestT + step, c = b - g * (b - a), d = a + g * (b - a);
-            double fc = Done() ? 0 : Math.Abs(await At(c) - target), fd = Done() ? 0 : Math.Abs(await At(d) - target);
-            for (int i = 0; i < 24 && !Done() && fc != fd; i++)
+            double v1 = read(), step = size / 16, slope = 0;
+            for (int i = 0; i < 40 && Math.Abs(v1 - target) > eps; i++)
             {
-                if (fc < fd)
-                    (b, d, fd, c, fc) = (d, c, fc, d - g * (d - a), Math.Abs(await At(d - g * (d - a)) - target));
-                else
-                    (a, c, fc, d, fd) = (c, d, fd, c + g * (b - c), Math.Abs(await At(c + g * (b - c)) - target));
+                var d = slope == 0 ? step : Math.Clamp((target - v1) / slope, -size, size);
+                var v2 = await Stroke(d);
+                if (v2 == v1)
+                {
+                    // A move the control's throttle dropped shows at the next one; none at all: a limit.
+                    v2 = await Stroke(0);
+                    if (v2 == v1)
+                    {
+                        if (slope != 0)
+                            break;
+                        step = -step * 2;
+                        continue;
+                    }
+                }
+                slope = (v2 - v1) / d;
+                v1 = v2;
             }
-            if (lastT != bestT)
-                await At(bestT);
-            pan.SendPanCompleted(view, id);
         }
 
         // Back cancels an alert, else the top popup or navigation page pops; at the root the app goes to the background.
