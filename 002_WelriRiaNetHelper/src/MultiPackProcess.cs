@@ -30,7 +30,6 @@ namespace WelriRia.NetHelper
 
         private object _locker = new object();
         private byte[][] _packs;
-        private int _received;
         private int _retry;
         private IPAddress _ip;
         private string _tag;
@@ -61,19 +60,14 @@ namespace WelriRia.NetHelper
                 if (_packs == null || msg.packIndex == 0 || _packs.Length != msg.totalNum || _subtype != subtype)
                 {
                     _packs = new byte[msg.totalNum][];
-                    _received = 0;
                     _ip = msg.IP;
                     _tag = tag;
                     _subtype = subtype;
                 }
-                if (_packs[msg.packIndex] == null)
-                {
-                    _received++;
-                }
                 _packs[msg.packIndex] = msg.data;
                 _retry = 0;
 
-                if (_received < _packs.Length)
+                if (Array.IndexOf(_packs, null) >= 0)
                 {
                     askMissingPack();
                     result.pType = ProcessType.PROCESSING;

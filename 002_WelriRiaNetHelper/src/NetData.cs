@@ -11,8 +11,6 @@ namespace WelriRia.NetHelper
 
         public byte[] Data { get; private set; }
 
-        public int SourceIndex { get; private set; }
-
         public string Tag { get; private set; }
 
         /// <summary>
@@ -24,7 +22,6 @@ namespace WelriRia.NetHelper
         {
             IP = ip;
             Data = data;
-            SourceIndex = sourceIndex;
             Tag = tag;
             Port = port;
         }

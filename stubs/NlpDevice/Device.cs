@@ -129,9 +129,7 @@ namespace WelriRia.NlpDevice
                     send(from, MsgType.MSG_DISCONNECT, 0, null, string.Empty);
                     break;
                 case MsgType.MSG_SET_DEVPARAM:
-                    var notes = State.Apply(d, out string text);
-                    Program.Print(head + "[" + Dump.Hex(d) + "] " + text);
-                    notes.ForEach(p => Notify(MsgType.MSG_SET_DEVPARAM, p, "[" + Dump.Hex(p) + "]"));
+                    Set(d, head + "[" + DataConvert.BytesToHex(d) + "] ");
                     break;
                 case MsgType.MSG_LOADSENCE:
                 case MsgType.MSG_SAVESENCE:
@@ -199,12 +197,23 @@ namespace WelriRia.NlpDevice
         /// <summary>
         /// Sends to every client of the protocol port.
         /// </summary>
-        public void Notify(MsgType type, byte[] data, string text)
+        public void Notify(MsgType type, byte[] data, string text, byte sub = 0)
         {
             foreach (IPEndPoint ep in Silent ? new List<IPEndPoint>() : _clients.Keys.ToList())
             {
-                send(ep, type, 0, data, text);
+                send(ep, type, sub, data, text);
             }
+        }
+
+        /// <summary>
+        /// Applies a parameter change (a 0x21 payload), prints what it changed after note and
+        /// reports the resulting values to every client.
+        /// </summary>
+        public void Set(byte[] param, string note)
+        {
+            var notes = State.Apply(param, out string text);
+            Program.Print(note + text);
+            notes.ForEach(p => Notify(MsgType.MSG_SET_DEVPARAM, p, "[" + DataConvert.BytesToHex(p) + "]"));
         }
 
         public void NotifyScene()

@@ -259,12 +259,9 @@ namespace WelriRia.NlpDevice
             {
                 lock (Lock)
                 {
-                    if (Player.Tick() && !Silent)
+                    if (Player.Tick())
                     {
-                        foreach (IPEndPoint ep in _clients.Keys.ToList())
-                        {
-                            send(ep, MsgType.MSG_USB_CONTROL_RES, (byte)SubMsgType.USB_PLAY_PASTTIME, Player.Progress(), "USB_PLAY_PASTTIME " + Player.State());
-                        }
+                        Notify(MsgType.MSG_USB_CONTROL_RES, Player.Progress(), "USB_PLAY_PASTTIME " + Player.State(), (byte)SubMsgType.USB_PLAY_PASTTIME);
                     }
                 }
             }, null, 1000, 1000);

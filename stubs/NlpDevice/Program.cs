@@ -198,9 +198,7 @@ namespace WelriRia.NlpDevice
                 default:
                     throw new FormatException(w[0] + "?");
             }
-            var notes = s.Apply(p, out string text);
-            Print("set " + text);
-            notes.ForEach(n => dev.Notify(MsgType.MSG_SET_DEVPARAM, n, "[" + Dump.Hex(n) + "]"));
+            dev.Set(p, "set ");
         }
 
         /// <summary>
@@ -277,14 +275,9 @@ namespace WelriRia.NlpDevice
 
     public static class Dump
     {
-        public static string Hex(byte[] d)
-        {
-            return DataConvert.BytesToHex(d);
-        }
-
         public static string Bytes(byte[] d)
         {
-            return "[" + Hex(d) + "] \"" + new string(d.Select(b => b >= 32 && b < 127 ? (char)b : '.').ToArray()) + "\"";
+            return "[" + DataConvert.BytesToHex(d) + "] \"" + new string(d.Select(b => b >= 32 && b < 127 ? (char)b : '.').ToArray()) + "\"";
         }
 
         /// <summary>

@@ -55,7 +55,6 @@ namespace WelriRia.Phone
                 a.DescendantRemoved += (s, e) => Changed(null);
                 a.ModalPushed += (s, e) => Changed(e.Modal);
                 a.ModalPopped += (s, e) => Changed(null);
-                Enable(a);
                 Sync();
                 a.SendStart();
                 return a;
@@ -72,8 +71,7 @@ namespace WelriRia.Phone
         /// <summary>The screen as text; the numbers in it are what input lines refer to.</summary>
         public static string Screen() => UI.Invoke(() =>
         {
-            if (_dirty)
-                Sync();
+            Idle();
             return Touch.Snapshot(Application.Current, Dialogs, Asleep);
         });
 
@@ -125,7 +123,6 @@ namespace WelriRia.Phone
             {
                 if (e.PropertyName == nameof(Application.MainPage) && app.MainPage != null && UI.IsCurrent)
                 {
-                    Enable(app.MainPage);
                     Sync();
                     Say(Touch.Snapshot(app, Dialogs, Asleep));
                 }

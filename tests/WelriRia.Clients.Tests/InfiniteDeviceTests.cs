@@ -23,7 +23,7 @@ namespace WelriRia.Clients.Tests
         private const string Modules = " --module gain1:Gain:8 --module meter1:Meter:8 --module mixer1:Mixer:16x128";
         private const string Slider = "us_sliderWithMark @60,136", Meter = "us_level_vertical @140,136", Led = "us_led @200,76";
 
-        private static Run Device(string home, string args)
+        internal static Run Device(string home, string args)
         {
             var device = new Run("InfiniteDevice", args + Modules, home);
             device.WaitFor("listening on ws://");
@@ -31,7 +31,7 @@ namespace WelriRia.Clients.Tests
         }
 
         /// <summary>The layout; with each device control's backup ("Redundant") or mirror ("Mirror") address 127.0.0.3.</summary>
-        private static string Layout(string pair = null)
+        internal static string Layout(string pair = null)
         {
             var json = Run.Layout("infinite.json");
             return pair == null ? json : pair == "Redundant"
@@ -65,7 +65,7 @@ namespace WelriRia.Clients.Tests
             using var phone = Run.Phone(home, Layout());
             device.WaitFor(Received("{'msg_type':17,'contents':{'m_id':'meter1','subs':true}}"));
             var levels = new HashSet<string>();
-            phone.Screen(s => levels.Add(s.Split('\n').FirstOrDefault(l => l.Contains(Meter))) && levels.Count > 3);
+            phone.Screen(s => levels.Add(Run.Line(s, Meter)) && levels.Count > 3);
         }
 
         [Fact]
@@ -177,7 +177,7 @@ namespace WelriRia.Clients.Tests
             master.Send("switch");
             backup.WaitFor(Received("{'msg_type':17,'contents':{'m_id':'gain1','subs':true}}"));
             var levels = new HashSet<string>();
-            phone.Screen(s => levels.Add(s.Split('\n').FirstOrDefault(l => l.Contains(Meter))) && levels.Count > 3);
+            phone.Screen(s => levels.Add(Run.Line(s, Meter)) && levels.Count > 3);
         }
 
         [Fact]

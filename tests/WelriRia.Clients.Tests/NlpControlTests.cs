@@ -37,9 +37,6 @@ namespace WelriRia.Clients.Tests
             return (device, phone);
         }
 
-
-        private static int Count(Run run, string text) => Regex.Matches(run.Output, Regex.Escape(text)).Count;
-
         [Fact]
         public void FaderDragAndMuteTap_EachSendOneSet_TheDeviceTakesIt_AndItsEchoSendsNothingBack()
         {
@@ -121,7 +118,7 @@ namespace WelriRia.Clients.Tests
                 device.WaitFor("MSG_DEV_SET_GROUP_RES");
                 phone.Input("drag 9 -10");
                 phone.Screen(s => Run.Line(s, "us_sliderWithMark @240,76").Contains("Value=-10"));
-                Assert.Equal(0, Count(device, "in1 gain"));
+                Assert.DoesNotContain("in1 gain", device.Output);
                 device.Send("mic 5 on");
                 phone.Screen(s => Run.Line(s, Mic).Contains("IsOn=True"));
                 phone.Input("tap 20");
@@ -151,12 +148,10 @@ namespace WelriRia.Clients.Tests
         public void RedundancySwitch_MovesParametersAndMetersToTheBackup()
         {
             var home = Run.NewHome();
-            const string modules = " --module gain1:Gain:8 --module meter1:Meter:8 --module mixer1:Mixer:16x128";
-            using var master = new Run("InfiniteDevice", "127.0.0.2" + modules, home);
-            using var backup = new Run("InfiniteDevice", "127.0.0.3" + modules, home);
+            using var master = InfiniteDeviceTests.Device(home, "127.0.0.2");
+            using var backup = InfiniteDeviceTests.Device(home, "127.0.0.3");
             using var switcher = new Run("NlpDevice", "127.0.0.4", home);
-            using var phone = Run.Phone(home, Run.Layout("infinite.json")
-                .Replace("\"IsRedundant\":false,\"BackupIPAddr\":\"\"", "\"IsRedundant\":true,\"BackupIPAddr\":\"127.0.0.3\""));
+            using var phone = Run.Phone(home, InfiniteDeviceTests.Layout("Redundant"));
             master.WaitFor("\"meter1\",\"subs\":true");
             switcher.Send("redundant 127.0.0.1 127.0.0.2 127.0.0.3");
             backup.WaitFor("\"meter1\",\"subs\":true");
@@ -171,8 +166,8 @@ namespace WelriRia.Clients.Tests
         public void InfiniteMatrixCellTap_ReachesTheDevice()
         {
             var home = Run.NewHome();
-            using var device = new Run("InfiniteDevice", "127.0.0.2 --module gain1:Gain:8 --module meter1:Meter:8 --module mixer1:Mixer:16x128", home);
-            using var phone = Run.Phone(home, Run.Layout("infinite.json"));
+            using var device = InfiniteDeviceTests.Device(home, "127.0.0.2");
+            using var phone = Run.Phone(home, InfiniteDeviceTests.Layout());
             device.WaitFor("\"meter1\",\"subs\":true");
             Assert.Contains("IsToggled=True", Run.Line(phone.Input("tap 10"), "us_checkButton @440,156"));
             device.WaitFor("\"p_id\":6,\"p_type\":3,\"p_value\":\"[0,1,1]\"");

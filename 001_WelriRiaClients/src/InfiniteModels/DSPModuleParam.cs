@@ -21,8 +21,6 @@ namespace WelriRia.Clients.InfiniteModels
         [ThreadStatic]
         private static bool isSetting;
 
-        private readonly object syncRoot = new object();
-
         /// <summary>
         /// Per module: (p_id, first item index or -1) to the value it addresses.
         /// </summary>
@@ -51,11 +49,8 @@ namespace WelriRia.Clients.InfiniteModels
             param.ModuleID = moduleId;
             param.TagID = tagId;
             param.InitParam(tParam);
-            lock (syncRoot)
-            {
-                DicDSPParams[moduleId] = param;
-                dicFieldInfos.Remove(moduleId);
-            }
+            DicDSPParams[moduleId] = param;
+            dicFieldInfos.Remove(moduleId);
             return param;
         }
 
@@ -87,49 +82,47 @@ namespace WelriRia.Clients.InfiniteModels
 
         /// <summary>
         /// Applies the values of a module of this set without sending them back. p_value is read
-        /// in the forms GetJsonParam writes: a scalar, [i,v], [in,out,v] or a list of these.
+        /// in the forms GetJsonParam writes: a scalar, [i,v], [in,out,v] or a list of these. Its
+        /// callers run it on the UI thread.
         /// </summary>
         public void SetParam(ModuleParam p)
         {
-            lock (syncRoot)
+            if (p?.m_id == null || p.datas == null || !DicDSPParams.TryGetValue(p.m_id, out BaseParam param))
             {
-                if (p?.m_id == null || p.datas == null || !DicDSPParams.TryGetValue(p.m_id, out BaseParam param))
+                return;
+            }
+            if (!dicFieldInfos.TryGetValue(p.m_id, out var fields))
+            {
+                fields = new Dictionary<(uint, int), NotifyValueInfo>();
+                foreach (var info in param.CompileFiledList)
                 {
-                    return;
+                    fields[(info.FieldInfo.FieldIndex, info.FieldInfo.ItemIndexs.Length > 0 ? info.FieldInfo.ItemIndexs[0] : -1)] = info;
                 }
-                if (!dicFieldInfos.TryGetValue(p.m_id, out var fields))
+                dicFieldInfos[p.m_id] = fields;
+            }
+            isSetting = true;
+            try
+            {
+                foreach (var item in p.datas)
                 {
-                    fields = new Dictionary<(uint, int), NotifyValueInfo>();
-                    foreach (var info in param.CompileFiledList)
+                    JToken value = toToken(item.p_value);
+                    if (value is JArray array && array.Count > 0)
                     {
-                        fields[(info.FieldInfo.FieldIndex, info.FieldInfo.ItemIndexs.Length > 0 ? info.FieldInfo.ItemIndexs[0] : -1)] = info;
-                    }
-                    dicFieldInfos[p.m_id] = fields;
-                }
-                isSetting = true;
-                try
-                {
-                    foreach (var item in p.datas)
-                    {
-                        JToken value = toToken(item.p_value);
-                        if (value is JArray array && array.Count > 0)
+                        foreach (JArray entry in array[0] is JArray ? array.ToList() : new List<JToken> { array })
                         {
-                            foreach (JArray entry in array[0] is JArray ? array.ToList() : new List<JToken> { array })
-                            {
-                                int index = entry.Count == 3 ? (int)entry[0] * (param as IRouter).OutputNum + (int)entry[1] : (int)entry[0];
-                                setValue(fields, (uint)item.p_id, index, entry[entry.Count - 1]);
-                            }
-                        }
-                        else if (value != null)
-                        {
-                            setValue(fields, (uint)item.p_id, -1, value);
+                            int index = entry.Count == 3 ? (int)entry[0] * (param as IRouter).OutputNum + (int)entry[1] : (int)entry[0];
+                            setValue(fields, (uint)item.p_id, index, entry[entry.Count - 1]);
                         }
                     }
+                    else if (value != null)
+                    {
+                        setValue(fields, (uint)item.p_id, -1, value);
+                    }
                 }
-                finally
-                {
-                    isSetting = false;
-                }
+            }
+            finally
+            {
+                isSetting = false;
             }
         }
 

@@ -2,4 +2,3 @@
 namespace WelriRia.Clients.Core.Views.Base { }
 namespace WelriRia.Clients.Core.Views.Controls { }
 namespace WelriRia.Clients.Core.Views.FloatingLabelEntry { }
-namespace WelriRia.Clients.Core.Views.Pages { }

@@ -109,7 +109,8 @@ namespace WelriRia.Clients.Core.Services.Navigation
                 // A page of the type already shown is shown again with the new parameter, not
                 // created anew (HomeView shows one layout page at a time, and a layout page can
                 // have one parent only).
-                if (mainView.Detail is NavigationPage detailPage && detailPage.CurrentPage.GetType() == viewType)
+                NavigationPage detailPage = (NavigationPage)mainView.Detail;
+                if (detailPage.CurrentPage.GetType() == viewType)
                 {
                     page = detailPage.CurrentPage;
                     // MainView's own HomeView has only the view model it inherits from MainView.
@@ -121,14 +122,7 @@ namespace WelriRia.Clients.Core.Services.Navigation
                 else
                 {
                     page = CreatePage(viewModelType, viewType);
-                    if (mainView.Detail is NavigationPage navigationPage)
-                    {
-                        await navigationPage.PushAsync(page);
-                    }
-                    else
-                    {
-                        mainView.Detail = new NavigationPage(page);
-                    }
+                    await detailPage.PushAsync(page);
                 }
                 mainView.IsPresented = false;
             }

@@ -31,7 +31,6 @@ namespace WelriRia.Clients.Core.ViewModels.Base
             _containerBuilder.RegisterType<MenuViewModel>().SingleInstance();
             _containerBuilder.RegisterType<HomeViewModel>();
             _containerBuilder.RegisterType<DemoViewModel>();
-            _containerBuilder.RegisterType<ControlPageViewModel>();
             _containerBuilder.RegisterType<PlayerItemsViewModel>();
         }
 
