@@ -23,14 +23,15 @@ namespace WelriRia.Clients.Tests
         private static int Logins(Run device) => Regex.Matches(device.Output, "MSG_LOGIN user").Count;
 
         [Fact]
-        public void Login_TheStatusFillsTheChannelControls_AndTheTileGoesOnline()
+        public void Login_TheStatusFillsTheChannelControls_AndTheTileGoesOnlineWithTheSystemMute()
         {
-            var (device, phone) = Start("127.0.0.2", "in 0 gain -6.5", "in 0 mute on", "in 0 name Lectern");
+            var (device, phone) = Start("127.0.0.2", "in 0 gain -6.5", "in 0 mute on", "in 0 name Lectern", "sys mute on");
             using (device)
             using (phone)
             {
                 var screen = phone.Screen(s => Run.Line(s, Tile).Contains("DeviceStatus=HostRunning") && s.Contains("\"Lectern | 1\""));
                 Assert.Contains("\"Mute\" IsToggled=True", screen);
+                Assert.Contains("IsMuteOn=True", Run.Line(screen, Tile));
                 Assert.Contains("us_sliderWithMark @160,76 60x300 Value=-6.5", screen);
                 Assert.Contains("MSG_GET_NCP_STATUS_RES pack 4/5 sInfo_status", device.Output);
             }

@@ -578,6 +578,16 @@ namespace WelriRia.Clients.Core
                                 break;
                         }
                     }
+                    // The state query's device is logged in like a system command's, so the
+                    // query goes after its login and its replies reach the button.
+                    if (userBtn.ListCmdGet.Count > 0 && IPAddress.TryParse(userBtn.ListCmdGet[0].IPAddr, out IPAddress cmdIp))
+                    {
+                        initParams(cmdIp);
+                        if (!mListIp.Contains(cmdIp))
+                        {
+                            mListIp.Add(cmdIp);
+                        }
+                    }
                 }
                 if (!string.IsNullOrEmpty(oControl.CheckedBackground))
                 {

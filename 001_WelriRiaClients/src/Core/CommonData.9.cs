@@ -459,6 +459,8 @@ namespace WelriRia.Clients.Core
                             }
                         }
 
+                        dsParam.SystemSettingData.Mute = data.system_mute == 1;
+
                         // The raw status is stored before the matrix and groups are derived from
                         // it.
                         dsParam.InfoStatus = data;
@@ -556,6 +558,8 @@ namespace WelriRia.Clients.Core
                                 }
                             }
                         }
+
+                        dsParam.SystemSettingData.Mute = data.system_mute == 1;
 
                         // V1 carries no group masks, so analysisGroup returns early and groups
                         // stay unchanged.
