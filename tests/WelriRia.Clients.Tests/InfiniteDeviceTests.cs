@@ -30,13 +30,18 @@ namespace WelriRia.Clients.Tests
             return device;
         }
 
-        /// <summary>The layout; with each device control's backup ("Redundant") or mirror ("Mirror") address 127.0.0.3.</summary>
+        /// <summary>
+        /// The layout; with each device control's backup ("Redundant") or mirror ("Mirror") address 127.0.0.3. With a pair
+        /// (or "Partner": 127.0.0.3 as a device of its own) 127.0.0.3 has a StatusLED at 240,20.
+        /// </summary>
         internal static string Layout(string pair = null)
         {
             var json = Run.Layout("infinite.json");
-            return pair == null ? json : pair == "Redundant"
+            var led = json.Split('\n').First(l => l.Contains("StatusLED"));
+            json = pair == "Redundant"
                 ? json.Replace("\"IsRedundant\":false,\"BackupIPAddr\":\"\"", "\"IsRedundant\":true,\"BackupIPAddr\":\"127.0.0.3\"")
-                : json.Replace("\"IsMirrorImage\":false,\"MirrorImageIPAddr\":\"\"", "\"IsMirrorImage\":true,\"MirrorImageIPAddr\":\"127.0.0.3\"");
+                : pair == "Mirror" ? json.Replace("\"IsMirrorImage\":false,\"MirrorImageIPAddr\":\"\"", "\"IsMirrorImage\":true,\"MirrorImageIPAddr\":\"127.0.0.3\"") : json;
+            return pair == null ? json : json.Replace("\"ListControls\": [", "\"ListControls\": [\n" + led.Replace("\"Pt_X\":200", "\"Pt_X\":240").Replace("127.0.0.2", "127.0.0.3"));
         }
 
         /// <summary>The element line of the screen that contains element, with value among its words.</summary>

@@ -143,7 +143,7 @@ namespace WelriRia.Clients.Tests
             }
         }
 
-        /// <summary>An Infinite pair 127.0.0.2/127.0.0.3 in the layout; the NLP stand-in on 127.0.0.4 sends the switch.</summary>
+        /// <summary>Infinite devices 127.0.0.2 and 127.0.0.3, each with its StatusLED; the NLP stand-in on 127.0.0.4 sends the switch.</summary>
         [Fact]
         public void RedundancySwitch_MovesParametersAndMetersToTheBackup()
         {
@@ -151,7 +151,7 @@ namespace WelriRia.Clients.Tests
             using var master = InfiniteDeviceTests.Device(home, "127.0.0.2");
             using var backup = InfiniteDeviceTests.Device(home, "127.0.0.3");
             using var switcher = new Run("NlpDevice", "127.0.0.4", home);
-            using var phone = Run.Phone(home, InfiniteDeviceTests.Layout("Redundant"));
+            using var phone = Run.Phone(home, InfiniteDeviceTests.Layout("Partner"));
             master.WaitFor("\"meter1\",\"subs\":true");
             switcher.Send("redundant 127.0.0.1 127.0.0.2 127.0.0.3");
             backup.WaitFor("\"meter1\",\"subs\":true");

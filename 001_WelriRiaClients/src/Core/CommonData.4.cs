@@ -136,10 +136,10 @@ namespace WelriRia.Clients.Core
             if (mirrorGroup.CurrentIpAddr == offlineIP.ToString())
             {
                 // Entries keyed by the offline IP are re-keyed to the partner IP so that controls
-                // bound under the old key keep receiving the partner's data. ToDictionary throws
-                // an ArgumentException if a rewritten key already exists for the partner.
-                DicDSPModuleParam = DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(mirrorGroup.CurrentIpAddr + "_") ? c.Key.Replace(mirrorGroup.CurrentIpAddr, mirrorGroup.PartnerIpAddr) : c.Key, c => c.Value);
-                mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(mirrorGroup.CurrentIpAddr + "|") ? c.Key.Replace(mirrorGroup.CurrentIpAddr, mirrorGroup.PartnerIpAddr) : c.Key, c => c.Value);
+                // bound under the old key keep receiving the partner's data. A key the partner
+                // already holds (its own StatusLED, say) keeps its entry, and the old key stays.
+                DicDSPModuleParam = DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(mirrorGroup.CurrentIpAddr + "_") && !DicDSPModuleParam.ContainsKey(c.Key.Replace(mirrorGroup.CurrentIpAddr, mirrorGroup.PartnerIpAddr)) ? c.Key.Replace(mirrorGroup.CurrentIpAddr, mirrorGroup.PartnerIpAddr) : c.Key, c => c.Value);
+                mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(mirrorGroup.CurrentIpAddr + "|") && !mListMeterControl.ContainsKey(c.Key.Replace(mirrorGroup.CurrentIpAddr, mirrorGroup.PartnerIpAddr)) ? c.Key.Replace(mirrorGroup.CurrentIpAddr, mirrorGroup.PartnerIpAddr) : c.Key, c => c.Value);
                 // Keys alone do not redirect commands. DevIP on each parameter set also has to
                 // point at the partner, because subMeter matches on DevIP.
                 foreach (var dspModuleParams in DicDSPModuleParam.Values.Where(c => c.DevIP.ToString().Equals(mirrorGroup.CurrentIpAddr)))
@@ -155,8 +155,8 @@ namespace WelriRia.Clients.Core
             {
                 // This is the mirror image of the branch above: the partner went offline, so its
                 // entries move over to CurrentIpAddr.
-                DicDSPModuleParam = DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(mirrorGroup.PartnerIpAddr + "_") ? c.Key.Replace(mirrorGroup.PartnerIpAddr, mirrorGroup.CurrentIpAddr) : c.Key, c => c.Value);
-                mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(mirrorGroup.PartnerIpAddr + "|") ? c.Key.Replace(mirrorGroup.PartnerIpAddr, mirrorGroup.CurrentIpAddr) : c.Key, c => c.Value);
+                DicDSPModuleParam = DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(mirrorGroup.PartnerIpAddr + "_") && !DicDSPModuleParam.ContainsKey(c.Key.Replace(mirrorGroup.PartnerIpAddr, mirrorGroup.CurrentIpAddr)) ? c.Key.Replace(mirrorGroup.PartnerIpAddr, mirrorGroup.CurrentIpAddr) : c.Key, c => c.Value);
+                mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(mirrorGroup.PartnerIpAddr + "|") && !mListMeterControl.ContainsKey(c.Key.Replace(mirrorGroup.PartnerIpAddr, mirrorGroup.CurrentIpAddr)) ? c.Key.Replace(mirrorGroup.PartnerIpAddr, mirrorGroup.CurrentIpAddr) : c.Key, c => c.Value);
                 foreach (var dspModuleParams in DicDSPModuleParam.Values.Where(c => c.DevIP.ToString().Equals(mirrorGroup.PartnerIpAddr)))
                 {
                     dspModuleParams.DevIP = IPAddress.Parse(mirrorGroup.CurrentIpAddr);
