@@ -86,6 +86,11 @@ namespace WelriRia.NetHelper
         public event EventHandler<NetEventArgs> AtsCmdGetted;
         public event EventHandler<NetEventArgs> GetMixGain;
 
+        /// <summary>
+        /// The USB player's last progress report (tag_playtime_inf), null before the first.
+        /// </summary>
+        public DataStructs.tag_playtime_inf? Playtime { get; private set; }
+
 
 
 
@@ -322,6 +327,7 @@ namespace WelriRia.NetHelper
                             case SubMsgType.USB_PLAY_PASTTIME:
                             case SubMsgType.USB_PLAY_PAUSE:
                                 args.obj = msg.data.ToStruct(typeof(DataStructs.tag_playtime_inf));
+                                Playtime = (DataStructs.tag_playtime_inf)args.obj;
                                 EventHelper.RaiseNetEvent(msg.subtype == (byte)SubMsgType.USB_PLAY_PAUSE ? this.Paused : this.ProgressReportted, null, args);
                                 break;
                             case SubMsgType.USB_REPORT_PLAYLIST:

@@ -50,26 +50,30 @@ namespace WelriRia.Clients.Tests
         }
 
         [Fact]
-        public void PlayButtonsAndSeek_ReachTheDevice_AndItsProgressMovesTheTimeAndSlider()
+        public void OpenedOnAPausedPlayer_ItShowsItsSongAndTime_SeekAndThePlayButtonsReachTheDevice_AndItsProgressMovesTheTimeAndSlider()
         {
             var (device, phone) = Start();
             using (device)
             using (phone)
             {
-                Open(phone);
                 phone.Input("tap pause.png");
-                phone.Screen("\"play.png\"");
+                device.WaitFor("USB_PLAY_PAUSE");
+                phone.Input("tap Lobby music");
+                // A paused player reports nothing more: the page shows the report the app holds.
+                var screen = phone.Screen(s => s.Contains("Rain 4.mp3") && s.Contains("\"play.png\""));
+                Assert.Contains("\"playing_bg.png | 01 | 茉莉花.mp3 | 02:30\"", screen);
+                Assert.Matches(@"Label @\d+,\d+ \S+ ""02:30""", screen);
+                phone.Input("drag " + Id(screen, "Slider") + " 50");
+                device.WaitFor("USB_PLAY_AT_TIME 01:15");
                 int starts = Count(device, "USB_PLAY_START");
                 phone.Input("tap play.png");
                 device.WaitFor(o => Count(device, "USB_PLAY_START") > starts);
+                phone.Screen(s => Regex.IsMatch(s, @"Label @\d+,\d+ \S+ ""01:(1[6-9]|2\d)""") && Run.Line(s, "Slider").Contains("Value=5"));
+                phone.Input("tap pause.png");
                 phone.Input("tap next.png");
                 phone.Input("tap pre.png");
                 device.WaitFor("USB_PLAY_PREV");
-                var screen = phone.Screen(s => Regex.IsMatch(s, @"Label @\d+,\d+ \S+ ""02:30"""));
-                phone.Input("drag " + Id(screen, "Slider") + " 50");
-                device.WaitFor("USB_PLAY_AT_TIME 01:15");
-                phone.Screen(s => Regex.IsMatch(s, @"Label @\d+,\d+ \S+ ""01:(1[6-9]|2\d)""") && Run.Line(s, "Slider").Contains("Value=5"));
-                Assert.Matches(@"USB_PLAY_PAUSE[\s\S]*USB_PLAY_START[\s\S]*USB_PLAY_NEXT[\s\S]*USB_PLAY_PREV", device.Output);
+                Assert.Matches(@"USB_PLAY_AT_TIME[\s\S]*USB_PLAY_START[\s\S]*USB_PLAY_PAUSE[\s\S]*USB_PLAY_NEXT[\s\S]*USB_PLAY_PREV", device.Output);
             }
         }
 

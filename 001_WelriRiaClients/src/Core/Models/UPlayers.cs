@@ -31,7 +31,7 @@ namespace WelriRia.Clients.Core.Models
         private bool isPlaying;
         private bool isPausing = true;
         private int index = -1;
-        private int askedPack = -1;
+        private int askedIndex = -1;
         private Dictionary<int, string> songNames = new Dictionary<int, string>();
 
         public string Title
@@ -137,10 +137,11 @@ namespace WelriRia.Clients.Core.Models
             {
                 SongName = name;
             }
-            else if (index >= 0 && askedPack != index / MAX_SONG_NUMS)
+            else if (index >= 0 && askedIndex != index)
             {
-                askedPack = index / MAX_SONG_NUMS;
-                CmdManager.GetPlayList(IPAddr, 0, askedPack);
+                // Each song not known yet asks for its page again: the list grows with recordings.
+                askedIndex = index;
+                CmdManager.GetPlayList(IPAddr, 0, index / MAX_SONG_NUMS);
             }
         }
 

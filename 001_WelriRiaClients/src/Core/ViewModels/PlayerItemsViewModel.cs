@@ -116,6 +116,11 @@ namespace WelriRia.Clients.Core.ViewModels
             _ipaddr = navigationData as IPAddress;
             Title = _ipaddr?.ToString();
             Restore();
+            // The page starts from the last report of the device; a paused one sends no other.
+            if (_ipaddr != null && HelperCollection.DicMsgManager.TryGetValue(_ipaddr, out MsgManager manager) && manager.Playtime != null)
+            {
+                showPlaytime(manager.Playtime.Value, true);
+            }
             getPlayList();
             return base.InitializeAsync(navigationData);
         }
