@@ -16,6 +16,7 @@ namespace WelriRia.Phone
         private static readonly string[] TextNames = { "Text", "Title", "DeviceName" };
         private static readonly string[] ValueNames = { "Value", "IsToggled", "IsChecked", "IsOn", "IsActive", "IsMuteOn", "DeviceStatus", "IsRunning" };
         private static List<Item> _items = new List<Item>();
+        private static List<ToolbarItem> _toolbar = new List<ToolbarItem>();
 
         private sealed record Item(string Id, View View, int Row, string Text);
 
@@ -23,6 +24,7 @@ namespace WelriRia.Phone
         {
             var sb = new StringBuilder(asleep ? "(asleep)\n" : "");
             _items = new List<Item>();
+            _toolbar = new List<ToolbarItem>();
             var main = app?.MainPage;
             if (main == null)
                 sb.AppendLine("(no page)");
@@ -53,6 +55,12 @@ namespace WelriRia.Phone
             while (!(page is FlyoutPage) && page is IPageContainer<Page> container && container.CurrentPage != null)
                 head += " > " + Name(page = container.CurrentPage);
             sb.Append(indent).Append(role).Append(": ").AppendLine(head);
+            // The action bar shows the toolbar items of the page on top.
+            if (page.ToolbarItems.Count > 0)
+            {
+                _toolbar.AddRange(page.ToolbarItems);
+                sb.Append(indent).Append("  toolbar: ").AppendLine(string.Join(" ", page.ToolbarItems.Select(t => "[" + t.Text + "]")));
+            }
             if (!(page is FlyoutPage flyout))
                 Views(sb, page, indent + "  ", null);
             else

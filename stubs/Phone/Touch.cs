@@ -64,6 +64,14 @@ namespace WelriRia.Phone
                 PhoneHost.Answer(dialog, button);
                 return null;
             }
+            // A toolbar item of the page on top (not under a popup) is activated as the action bar does.
+            var top = Application.Current?.MainPage?.Navigation.ModalStack.LastOrDefault();
+            var tool = _toolbar.FirstOrDefault(t => string.Equals(t.Text, target, StringComparison.OrdinalIgnoreCase) && (top == null || t.Parent == top));
+            if (tool != null)
+            {
+                ((IMenuItemController)tool).Activate();
+                return null;
+            }
             var item = Find(target, out string error);
             if (item?.Row >= 0)
                 ((ListView)item.View).NotifyRowTapped(item.Row, Cells((ListView)item.View)[item.Row]);

@@ -1,8 +1,3 @@
-using WelriRia.Clients.Core.Services.Navigation;
-using WelriRia.Clients.Core.ViewModels;
-using WelriRia.Clients.Core.ViewModels.Base;
-using WelriRia.NetHelper;
-using WelriRia.Phone;
 using Xunit;
 
 namespace WelriRia.Clients.Tests
@@ -45,30 +40,17 @@ namespace WelriRia.Clients.Tests
             Assert.DoesNotContain("alert", screen);
         }
 
-        // In the test process: a popup menu has no opener on screen, only NavigateToPopupAsync.
         [Fact]
-        public void MenuTaps_InTheFlyoutAndInThePopupMenu_ShowThatPage()
+        public void MenuTaps_InTheFlyoutAndInThePopupMenuFromTheToolbar_ShowThatPage()
         {
-            var home = Run.NewHome();
-            Run.SaveLayout(home, Run.Pack(Run.Layout("nlp.json").Replace("127.0.0.2", "127.0.0.1")));
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, "data"));
-            try
-            {
-                PhoneHost.Out = TextWriter.Null;
-                PhoneHost.Start();
-                Assert.Contains("HomeView \"Hall\"", PhoneHost.Input("tap 1.2"));
-                PhoneHost.Run(() => Locator.Instance.Resolve<INavigationService>().NavigateToPopupAsync<MenuViewModel>(true));
-                var screen = PhoneHost.WaitForScreen(s => s.Contains("popup 1: MoreItemMenu"), TimeSpan.FromSeconds(10));
-                var row = screen.Split('\n').Last(l => l.Contains("\"Room\""));
-                screen = PhoneHost.Input("tap " + row.Trim().Split(' ')[0].Trim('[', ']'));
-                Assert.Contains("HomeView \"Room\"", screen);
-                Assert.DoesNotContain("MoreItemMenu", screen);
-            }
-            finally
-            {
-                FileUDPServer.Instance.Stop();
-                Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
-            }
+            using var phone = Run.Phone(Run.NewHome(), Run.Layout("nlp.json").Replace("127.0.0.2", "127.0.0.1"));
+            phone.Screen("HomeView \"Room\"");
+            Assert.Contains("HomeView \"Hall\"", phone.Input("tap 1.2"));
+            Assert.Contains("toolbar: [⋮]", phone.Input("screen"));
+            phone.Input("tap ⋮");
+            var row = phone.Screen("popup 1: MoreItemMenu").Split('\n').Last(l => l.Contains("\"Room\""));
+            phone.Input("tap " + row.Trim().Split(' ')[0].Trim('[', ']'));
+            phone.Screen(s => s.Contains("HomeView \"Room\"") && !s.Contains("MoreItemMenu"));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using Acr.UserDialogs;
 using WelriRia.Clients.Core.Exceptions;
 using WelriRia.Clients.Core.Services.Device;
@@ -32,6 +33,11 @@ namespace WelriRia.Clients.Core.ViewModels
             get { return selectedPage; }
             set { SetProperty(ref selectedPage, value); }
         }
+
+        /// <summary>
+        /// The popup menu of the layout's pages (MoreItemMenu), from the toolbar.
+        /// </summary>
+        public ICommand MoreItemMenuCommand => new Xamarin.Forms.Command(async () => await NavigationService.NavigateToPopupAsync<MenuViewModel>(true));
 
         public override async Task InitializeAsync(object navigationData)
         {
