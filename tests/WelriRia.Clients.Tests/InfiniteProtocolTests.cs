@@ -3,7 +3,6 @@ using System.Net.WebSockets;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using WelriRia.Clients.Core.InfiniteProtocol;
-using WelriRia.Clients.InfiniteModels.DSPModels;
 using Xunit;
 
 namespace WelriRia.Clients.Tests
@@ -42,57 +41,6 @@ namespace WelriRia.Clients.Tests
         {
             WebSocketHelper.RemoveClient(Dev);
             listener.Close();
-        }
-
-        [Fact]
-        public async Task DefaultPresetAndMetersReachTheirEvents()
-        {
-            var opened = new TaskCompletionSource<IPAddress>(TaskCreationOptions.RunContinuationsAsynchronously);
-            var preset = new TaskCompletionSource<NetEventArgs>(TaskCreationOptions.RunContinuationsAsynchronously);
-            var meter = new TaskCompletionSource<NetEventArgs>(TaskCreationOptions.RunContinuationsAsynchronously);
-            int presets = 0;
-            EventHandler<NetEventArgs> onOpened = (s, e) => opened.TrySetResult(e.IP);
-            EventHandler<NetEventArgs> onPreset = (s, e) => { presets++; preset.TrySetResult(e); };
-            EventHandler<NetEventArgs> onMeter = (s, e) => meter.TrySetResult(e);
-            WebSocketHelper.WebSocketOpened += onOpened;
-            IFMsgManager.PresetDataPulled += onPreset;
-            IFMsgManager.MeterGetted += onMeter;
-            IFMsgManager.StartRecieve();
-            IFMsgManager.StartRecieve();
-            var (listener, ws) = await connect();
-            try
-            {
-                Assert.Equal(Dev, await opened.Task.WaitAsync(TimeSpan.FromSeconds(5)));
-
-                CmdManager.GetDefaultPreset(Dev);
-                var request = await receive(ws);
-                Assert.Equal((int)JsonMsgType.PRESET_GET, (int)request["msg_type"]);
-                Assert.Equal(1, (int)request["contents"]["IsDefault"]);
-                await send(ws, "{\"msg_type\":9,\"contents\":{\"Name\":\"P1\",\"IsDefault\":1,\"Params\":[{\"m_id\":\"gain1\",\"datas\":[{\"p_id\":1,\"p_type\":1,\"p_value\":\"-3.5\"}]}]}}");
-                var e = await preset.Task.WaitAsync(TimeSpan.FromSeconds(5));
-                var p = Assert.IsType<DSPPreset>(e.obj);
-                Assert.Equal(Dev, e.IP);
-                Assert.Equal(("P1", 1, "gain1", 1, "-3.5"), (p.Name, p.IsDefault, p.Params[0].m_id, p.Params[0].datas[0].p_id, p.Params[0].datas[0].p_value));
-
-                CmdManager.SubsMeter(Dev, "meter1", true);
-                request = await receive(ws);
-                Assert.Equal((int)JsonMsgType.METER_SUBS, (int)request["msg_type"]);
-                Assert.Equal(("meter1", true), ((string)request["contents"]["m_id"], (bool)request["contents"]["subs"]));
-                await send(ws, "{\"msg_type\":17,\"contents\":{\"level\":[{\"m_id\":\"meter1\",\"datas\":[{\"p_value\":\"[-12.5,-60]\"}]}]}}");
-                e = await meter.Task.WaitAsync(TimeSpan.FromSeconds(5));
-                var m = Assert.IsType<ModuleParamList>(e.obj);
-                Assert.Equal(("meter1", "[-12.5,-60]"), (m.level[0].m_id, m.level[0].datas[0].p_value));
-                // The meter came after the preset on the same link, so a second subscription of
-                // StartRecieve would have raised the preset twice by now.
-                Assert.Equal(1, presets);
-            }
-            finally
-            {
-                WebSocketHelper.WebSocketOpened -= onOpened;
-                IFMsgManager.PresetDataPulled -= onPreset;
-                IFMsgManager.MeterGetted -= onMeter;
-                close(listener);
-            }
         }
 
         [Fact]

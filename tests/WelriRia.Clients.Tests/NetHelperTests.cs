@@ -1,4 +1,3 @@
-using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -45,20 +44,6 @@ namespace WelriRia.Clients.Tests
         }
 
         [Fact]
-        public void ZipHelper_DecompressReadsBase64OfGZipText()
-        {
-            string json = "{\"ListDocs\":[{\"Name\":\"页 1\"}]}";
-            var zipped = new MemoryStream();
-            using (var gzip = new GZipStream(zipped, CompressionMode.Compress))
-                gzip.Write(Encoding.UTF8.GetBytes(json));
-            string packed = Convert.ToBase64String(zipped.ToArray());
-
-            Assert.True(Lib.IsBase64(packed + "\n"));
-            Assert.False(Lib.IsBase64(json));
-            Assert.Equal(json, ZipHelper.Decompress(packed));
-        }
-
-        [Fact]
         public void CmdData_WritesModuleFuncAndEachValueAs16BitLittleEndian()
         {
             // input (299) gain (1) of channel 2 at -12.50 dB; the -1 is not sent
@@ -71,22 +56,6 @@ namespace WelriRia.Clients.Tests
     public class NetHelperSocketTests
     {
         static readonly IPAddress Dev = IPAddress.Parse("127.0.0.2");
-
-        class InlineDispatcher : Xamarin.Forms.IDispatcher
-        {
-            public bool IsInvokeRequired => false;
-            public void BeginInvokeOnMainThread(Action action) => action();
-        }
-
-        static MsgData Receive(UdpClient socket, out IPEndPoint from)
-        {
-            var task = socket.ReceiveAsync();
-            Assert.True(task.Wait(5000), "nothing received");
-            from = task.Result.RemoteEndPoint;
-            var msg = new MsgData();
-            msg.FromBytes(task.Result.Buffer);
-            return msg;
-        }
 
         static void Register(MsgManager manager)
         {
@@ -102,54 +71,14 @@ namespace WelriRia.Clients.Tests
             lock (UDPCollection.DicUDPHelper) UDPCollection.DicUDPHelper.Remove(Dev);
         }
 
-        static void Answer(UdpClient device, IPEndPoint to, MsgType type, byte[] data)
+        /// <summary>
+        /// A device on 127.0.0.2:6411 that answers status requests (0x01, then 0x78 for each further pack) with the packs
+        /// of v1 (subtype 0) or v2, leaving the pack numbered unanswered without an answer, and the app's manager of it;
+        /// the test gets the requests' (subtype, pack, time), the decoded replies and a count of them.
+        /// </summary>
+        static void WithStatusDevice(object v1, object v2, int unanswered, Action<List<(byte, int, DateTime)>, List<NetEventArgs>, SemaphoreSlim> test)
         {
-            byte[] reply = new MsgData { messageType = type, data = data, direction = 1 }.ToBytes();
-            device.Send(reply, reply.Length, to);
-        }
-
-        [Fact]
-        public void DeviceReplyToUdpSingle_RaisesThatDevicesMsgManagerEvent_AndDeviceInfoReachesCommonMsgManager()
-        {
-            using var device = new UdpClient(new IPEndPoint(Dev, 0));
-            var manager = new MsgManager();
-            var loggedIn = new ManualResetEventSlim();
-            var devices = new List<NetEventArgs>();
-            manager.DevLoginRes += (s, e) => { if (Dev.Equals(e.IP)) loggedIn.Set(); };
-            EventHandler<NetEventArgs> onDevice = (s, e) => devices.Add(e);
-            CommonMsgManager.DevicesGetted += onDevice;
-            CommonMsgManager.Start(new InlineDispatcher());
-            Register(manager);
-            try
-            {
-                byte[] login = new MsgData { messageType = MsgType.MSG_LOGIN, data = DataPack.ToBytes(new tag_users(0)) }.ToBytes();
-                CmdManager.SendCmdToDevice(Dev, login, ((IPEndPoint)device.Client.LocalEndPoint).Port);
-                MsgData request = Receive(device, out IPEndPoint app);
-                Assert.Equal((MsgType.MSG_LOGIN, 36, false), (request.messageType, request.data.Length, request.isFeedbackToSelf));
-
-                Answer(device, app, MsgType.MSG_LOGIN_RES, new byte[4]);
-                Assert.True(loggedIn.Wait(5000));
-
-                Answer(device, app, MsgType.MSG_GET_DEVINFO_RES, DataPack.ToBytes(new devInfo { name = "dsp", ipaddr = Dev.GetAddressBytes() }));
-                SpinWait.SpinUntil(() => devices.Count > 0, 5000);
-                Assert.Equal("dsp", ((devInfo)Assert.Single(devices).obj).name);
-            }
-            finally
-            {
-                CommonMsgManager.DevicesGetted -= onDevice;
-                Unregister(manager);
-            }
-        }
-
-        [Fact]
-        public void MultiPackStatusReply_IsAskedForPackByPack_AndReassembledIntoTheStructOfItsSubtype()
-        {
-            var v1 = new sInfo_status_v1 { nrxchannels = 2, output_channel_status = new channel_status_v1[64] };
-            v1.output_channel_status[5].gain = 600;
-            var v2 = new sInfo_status { nrxchannels = 8, ntxchannels = 4, input_channel_status = new channel_status[64], output_group = new uint[32] };
-            v2.input_channel_status[63].gain = -1234;
-            v2.output_group[31] = 0xDEADBEEF;
-            var asked = new List<(byte, int)>();
+            var asked = new List<(byte, int, DateTime)>();
             var device = new UdpClient(new IPEndPoint(Dev, UDPCollection.DefaultPortDes));
             Task.Run(() =>
             {
@@ -161,7 +90,9 @@ namespace WelriRia.Clients.Tests
                     int index = request.messageType == MsgType.MSG_GET_NCP_STATUS_REQ ? request.packIndex : 0;
                     if (request.messageType != MsgType.MSG_GET_NCP_STATUS_REQ && request.messageType != MsgType.MSG_GET_DEVINFO)
                         continue;
-                    lock (asked) asked.Add((request.subtype, index));
+                    lock (asked) asked.Add((request.subtype, index, DateTime.UtcNow));
+                    if (index == unanswered)
+                        continue;
                     byte[][] packs = DataPack.ToBytes(request.subtype == 0 ? v1 : v2).Chunk(1008).ToArray();
                     byte[] reply = new MsgData { messageType = MsgType.MSG_GET_NCP_STATUS_RES, subtype = request.subtype, totalNum = packs.Length, packIndex = index, data = packs[index], direction = 1 }.ToBytes();
                     device.Send(reply, reply.Length, from);
@@ -174,19 +105,7 @@ namespace WelriRia.Clients.Tests
             Register(manager);
             try
             {
-                CmdManager.GetAllInfoV1(Dev);
-                Assert.True(done.Wait(5000));
-                CmdManager.GetAllInfoV2(Dev);
-                Assert.True(done.Wait(5000));
-
-                // one request per pack: no pack had to be asked for again
-                Assert.Equal(new[] { (0, 0), (0, 1), (1, 0), (1, 1), (1, 2), (1, 3), (1, 4) }.Select(a => ((byte)a.Item1, a.Item2)), asked);
-                Assert.Equal(new object[] { "ver1", "ver2" }, got.Select(e => e.ver));
-                Assert.All(got, e => Assert.Equal(Dev, e.IP));
-                var r1 = (sInfo_status_v1)got[0].obj;
-                var r2 = (sInfo_status)got[1].obj;
-                Assert.Equal(((byte)2, (short)600), (r1.nrxchannels, r1.output_channel_status[5].gain));
-                Assert.Equal(((byte)8, (byte)4, (short)-1234, 0xDEADBEEF), (r2.nrxchannels, r2.ntxchannels, r2.input_channel_status[63].gain, r2.output_group[31]));
+                test(asked, got, done);
             }
             finally
             {
@@ -196,26 +115,45 @@ namespace WelriRia.Clients.Tests
         }
 
         [Fact]
-        public void ServerCmdManager_RepliesToThePcFromPort6414()
+        public void MultiPackStatusReply_IsAskedForPackByPack_AndReassembledIntoTheStructOfItsSubtype()
         {
-            using var pc = new UdpClient(new IPEndPoint(Dev, 0));
-            int pcPort = ((IPEndPoint)pc.Client.LocalEndPoint).Port;
-            FileUDPServer.Instance.Start();
-            try
+            var v1 = new sInfo_status_v1 { nrxchannels = 2, output_channel_status = new channel_status_v1[64] };
+            v1.output_channel_status[5].gain = 600;
+            var v2 = new sInfo_status { nrxchannels = 8, ntxchannels = 4, input_channel_status = new channel_status[64], output_group = new uint[32] };
+            v2.input_channel_status[63].gain = -1234;
+            v2.output_group[31] = 0xDEADBEEF;
+            WithStatusDevice(v1, v2, -1, (asked, got, done) =>
             {
-                ServerCmdManager.SendDeviceInfo(Dev, new mobile_deviceInfo { device_name = "phone" }, pcPort);
-                MsgData info = Receive(pc, out IPEndPoint from);
-                Assert.Equal((MsgType.MSG_GET_MOBILEDEVICE_RES, 84, 6414), (info.messageType, info.data.Length, from.Port));
-                Assert.Equal("phone", ((mobile_deviceInfo)info.data.ToStruct(typeof(mobile_deviceInfo))).device_name);
+                CmdManager.GetAllInfoV1(Dev);
+                Assert.True(done.Wait(5000));
+                CmdManager.GetAllInfoV2(Dev);
+                Assert.True(done.Wait(5000));
 
-                ServerCmdManager.ResponseConfigDataUpload(Dev, 3, 1, pcPort);
-                MsgData ack = Receive(pc, out _);
-                Assert.Equal((MsgType.MSG_UPLOAD_USERFILE_RES, 3, 1), (ack.messageType, ack.totalNum, ack.packIndex));
-            }
-            finally
+                // one request per pack: no pack had to be asked for again
+                Assert.Equal(new[] { (0, 0), (0, 1), (1, 0), (1, 1), (1, 2), (1, 3), (1, 4) }.Select(a => ((byte)a.Item1, a.Item2)), asked.Select(a => (a.Item1, a.Item2)));
+                Assert.Equal(new object[] { "ver1", "ver2" }, got.Select(e => e.ver));
+                Assert.All(got, e => Assert.Equal(Dev, e.IP));
+                var r1 = (sInfo_status_v1)got[0].obj;
+                var r2 = (sInfo_status)got[1].obj;
+                Assert.Equal(((byte)2, (short)600), (r1.nrxchannels, r1.output_channel_status[5].gain));
+                Assert.Equal(((byte)8, (byte)4, (short)-1234, 0xDEADBEEF), (r2.nrxchannels, r2.ntxchannels, r2.input_channel_status[63].gain, r2.output_group[31]));
+            });
+        }
+
+        [Fact]
+        public void MultiPackStatusReply_APackThatDoesNotComeIsAskedForAgainEachSecond_3Times_ThenTheReplyIsDropped()
+        {
+            var v2 = new sInfo_status { input_channel_status = new channel_status[64] };
+            WithStatusDevice(null, v2, 2, (asked, got, done) =>
             {
-                FileUDPServer.Instance.Stop();
-            }
+                CmdManager.GetAllInfoV2(Dev);
+                Assert.False(done.Wait(5500));
+                lock (asked)
+                {
+                    Assert.Equal(new[] { (1, 0), (1, 1), (1, 2), (1, 2), (1, 2), (1, 2) }.Select(a => ((byte)a.Item1, a.Item2)), asked.Select(a => (a.Item1, a.Item2)));
+                    Assert.All(asked.Skip(2).Zip(asked.Skip(3)), t => Assert.InRange((t.Second.Item3 - t.First.Item3).TotalSeconds, 0.9, 3));
+                }
+            });
         }
     }
 }

@@ -1,28 +1,17 @@
 using System;
 using System.Globalization;
-using WelriRia.Clients.Core.Models;
 using Xamarin.Forms;
 
 namespace WelriRia.Clients.Core.Converters
 {
     /// <summary>
-    /// A NotificationType to the file name of its icon.
+    /// A NotificationType, shown by its own name.
     /// </summary>
     public class NotificationTypeToIconConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            switch ((NotificationType)value)
-            {
-                case NotificationType.BeGreen:
-                    return "ic_begreen.png";
-                case NotificationType.Room:
-                    return "ic_room.png";
-                case NotificationType.Hotel:
-                    return "ic_hotel.png";
-                default:
-                    return "ic_notification.png";
-            }
+            return value?.ToString();
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -1,28 +1,17 @@
 using System;
 using System.Globalization;
-using WelriRia.Clients.Core.Models;
 using Xamarin.Forms;
 
 namespace WelriRia.Clients.Core.Converters
 {
     /// <summary>
-    /// A NotificationType to the title shown above its notifications.
+    /// A NotificationType, shown by its own name.
     /// </summary>
     public class NotificationTypeToTitleConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            switch ((NotificationType)value)
-            {
-                case NotificationType.BeGreen:
-                    return "Be green";
-                case NotificationType.Room:
-                    return "Room";
-                case NotificationType.Hotel:
-                    return "Hotel";
-                default:
-                    return "Other";
-            }
+            return value?.ToString();
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
