@@ -138,8 +138,8 @@ namespace WelriRia.Clients.Core
                 // Entries keyed by the offline IP are re-keyed to the partner IP so that controls
                 // bound under the old key keep receiving the partner's data. A key the partner
                 // already holds (its own StatusLED, say) keeps its entry, and the old key stays.
-                DicDSPModuleParam = DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(mirrorGroup.CurrentIpAddr + "_") && !DicDSPModuleParam.ContainsKey(c.Key.Replace(mirrorGroup.CurrentIpAddr, mirrorGroup.PartnerIpAddr)) ? c.Key.Replace(mirrorGroup.CurrentIpAddr, mirrorGroup.PartnerIpAddr) : c.Key, c => c.Value);
-                mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(mirrorGroup.CurrentIpAddr + "|") && !mListMeterControl.ContainsKey(c.Key.Replace(mirrorGroup.CurrentIpAddr, mirrorGroup.PartnerIpAddr)) ? c.Key.Replace(mirrorGroup.CurrentIpAddr, mirrorGroup.PartnerIpAddr) : c.Key, c => c.Value);
+                DicDSPModuleParam = rekey(DicDSPModuleParam, mirrorGroup.CurrentIpAddr, mirrorGroup.PartnerIpAddr, '_');
+                mListMeterControl = rekey(mListMeterControl, mirrorGroup.CurrentIpAddr, mirrorGroup.PartnerIpAddr, '|');
                 // Keys alone do not redirect commands. DevIP on each parameter set also has to
                 // point at the partner, because subMeter matches on DevIP.
                 foreach (var dspModuleParams in DicDSPModuleParam.Values.Where(c => c.DevIP.ToString().Equals(mirrorGroup.CurrentIpAddr)))
@@ -155,8 +155,8 @@ namespace WelriRia.Clients.Core
             {
                 // This is the mirror image of the branch above: the partner went offline, so its
                 // entries move over to CurrentIpAddr.
-                DicDSPModuleParam = DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(mirrorGroup.PartnerIpAddr + "_") && !DicDSPModuleParam.ContainsKey(c.Key.Replace(mirrorGroup.PartnerIpAddr, mirrorGroup.CurrentIpAddr)) ? c.Key.Replace(mirrorGroup.PartnerIpAddr, mirrorGroup.CurrentIpAddr) : c.Key, c => c.Value);
-                mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(mirrorGroup.PartnerIpAddr + "|") && !mListMeterControl.ContainsKey(c.Key.Replace(mirrorGroup.PartnerIpAddr, mirrorGroup.CurrentIpAddr)) ? c.Key.Replace(mirrorGroup.PartnerIpAddr, mirrorGroup.CurrentIpAddr) : c.Key, c => c.Value);
+                DicDSPModuleParam = rekey(DicDSPModuleParam, mirrorGroup.PartnerIpAddr, mirrorGroup.CurrentIpAddr, '_');
+                mListMeterControl = rekey(mListMeterControl, mirrorGroup.PartnerIpAddr, mirrorGroup.CurrentIpAddr, '|');
                 foreach (var dspModuleParams in DicDSPModuleParam.Values.Where(c => c.DevIP.ToString().Equals(mirrorGroup.PartnerIpAddr)))
                 {
                     dspModuleParams.DevIP = IPAddress.Parse(mirrorGroup.CurrentIpAddr);
@@ -164,6 +164,15 @@ namespace WelriRia.Clients.Core
                 subMeter(IPAddress.Parse(mirrorGroup.CurrentIpAddr));
                 PullPreset(IPAddress.Parse(mirrorGroup.CurrentIpAddr));
             }
+        }
+
+        /// <summary>
+        /// The entries whose key begins with from and the separator, moved to the same key with to
+        /// in place of from; a key the dictionary already holds keeps its entry, and the old key stays.
+        /// </summary>
+        private static Dictionary<string, T> rekey<T>(Dictionary<string, T> dictionary, string from, string to, char separator)
+        {
+            return dictionary.ToDictionary(c => c.Key.StartsWith(from + separator) && !dictionary.ContainsKey(c.Key.Replace(from, to)) ? c.Key.Replace(from, to) : c.Key, c => c.Value);
         }
 
         private static void PullPreset(IPAddress ipaddr)

@@ -207,14 +207,14 @@ namespace WelriRia.Clients.Core
 
             // ToDictionary builds a new dictionary, so readers holding the old instance keep the
             // old keys. A key already held for the active address keeps its entry.
-            DicDSPModuleParam = DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(standbyIp.ToString() + "_") && !DicDSPModuleParam.ContainsKey(c.Key.Replace(standbyIp.ToString(), activedIp.ToString())) ? c.Key.Replace(standbyIp.ToString(), activedIp.ToString()) : c.Key, c => c.Value);
+            DicDSPModuleParam = rekey(DicDSPModuleParam, standbyIp.ToString(), activedIp.ToString(), '_');
             // The DevIP on each parameter object must be moved as well as its key, because the
             // parameter handlers filter on DevIP rather than on the key.
             foreach (var param in DicDSPModuleParam.Values.Where(c => c.DevIP.Equals(standbyIp)))
             {
                 param.DevIP = activedIp;
             }
-            mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(standbyIp.ToString() + "|") && !mListMeterControl.ContainsKey(c.Key.Replace(standbyIp.ToString(), activedIp.ToString())) ? c.Key.Replace(standbyIp.ToString(), activedIp.ToString()) : c.Key, c => c.Value);
+            mListMeterControl = rekey(mListMeterControl, standbyIp.ToString(), activedIp.ToString(), '|');
 
             // The online flag is carried across to the active address with its value unchanged; it
             // becomes true only once the socket-opened handler sees the new connection. A pair the
