@@ -145,14 +145,14 @@ namespace WelriRia.NetHelper
 
         public static void GetNextPack(System.Net.IPAddress ip, int totalNum, int packIndex, string tag, MsgType msgType)
         {
-            // Both counters are cast to byte before being widened back to int, so values above 255
-            // wrap, e.g. a pack index of 300 goes out as 44.
-            sendDataToDevice(msgType, ip, null, (byte)totalNum, (byte)packIndex, 0, tag);
+            // Both counters go out whole in the header's 16-bit fields, so a pack index of 300
+            // stays 300.
+            sendDataToDevice(msgType, ip, null, totalNum, packIndex, 0, tag);
         }
 
         public static void GetNextPack(System.Net.IPAddress ip, int totalNum, int packIndex, string tag, MsgType msgType, byte subType)
         {
-            sendDataToDevice(msgType, subType, ip, null, (byte)totalNum, (byte)packIndex, 0, tag);
+            sendDataToDevice(msgType, subType, ip, null, totalNum, packIndex, 0, tag);
         }
 
         public static void MuteAll(System.Net.IPAddress ip, bool flag, string tag)

@@ -116,8 +116,8 @@ namespace WelriRia.NetHelper
 
 			public tag_normalGroup(int flag)
 			{
-				input_group = new uint[MAX_INPUT_NUM / 2];
-				output_group = new uint[MAX_OUTPUT_NUM / 2];
+				input_group = new uint[MAX_INPUT_NUM / 4];
+				output_group = new uint[MAX_OUTPUT_NUM / 4];
 			}
 		}
 		/// <summary>
@@ -217,7 +217,7 @@ namespace WelriRia.NetHelper
 				input_num = 0;
 				output_num = 0;
 
-				input_mask = new mixer_intput_mask[MAX_MIXER_INPUT / 2];
+				input_mask = new mixer_intput_mask[MAX_MIXER_INPUT];
 				for (int i = 0; i < input_mask.Length; i++)
 				{
 					input_mask[i] = new mixer_intput_mask(0);

@@ -46,9 +46,12 @@ namespace WelriRia.NetHelper {
         }
 
         private void process() {
+            // What the last pass left in the buffer (an unfinished message); only the receive
+            // path adds to it, so more than that means data arrived, pulsed or not.
+            int leftCount = 0;
             while (!_threadEnd) {
                 lock (_lockerMsgList) {
-                    Monitor.Wait(_lockerMsgList);
+                    if (_receivedData.Count == leftCount) Monitor.Wait(_lockerMsgList);
                 }
                 lock (_receivedData) {
                     while (_receivedData.Count > 0) {
@@ -76,6 +79,7 @@ namespace WelriRia.NetHelper {
                             break;
                         }
                     }
+                    leftCount = _receivedData.Count;
                 }
             }
         }

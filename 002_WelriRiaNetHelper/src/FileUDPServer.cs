@@ -237,8 +237,8 @@ namespace WelriRia.NetHelper
                 // 得到异步调用的对象
                 UdpClient udp = Result.AsyncState as UdpClient;
                 // Re-arming BeginReceive right after EndReceive lets the next datagram arrive
-                // while this one is queued. If EndReceive throws, for example after Stop closes
-                // the socket, no new receive is started and the loop ends.
+                // while this one is queued. If EndReceive throws after Stop closes the socket,
+                // no new receive is started and the loop ends.
                 if (udp != null)
                 {
                     // 创建一个代表异步发送数据报的终结点（IP地址和端口号）
@@ -251,6 +251,18 @@ namespace WelriRia.NetHelper
                     // Source index 0 and an empty tag mark the packet as coming from this UDP
                     // listener.
                     CommonMsgManager.AddDataToList1(IP, ref data, 0, string.Empty, IP.Port);
+                }
+            }
+            catch (SocketException)
+            {
+                // A socket error on an open socket (a reset reported for an earlier send) ends
+                // only this receive, so the next one is armed; a closed socket refuses it.
+                try
+                {
+                    (Result.AsyncState as UdpClient)?.BeginReceive(new AsyncCallback(UdpRecvFunc), Result.AsyncState);
+                }
+                catch (System.Exception)
+                {
                 }
             }
             catch (System.Exception ex)

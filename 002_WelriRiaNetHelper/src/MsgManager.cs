@@ -536,7 +536,8 @@ namespace WelriRia.NetHelper
 
 
         /// <summary>
-        /// Only starts a worker when none is running, as tracked by _threadEnd.
+        /// Only starts the workers, one for each queue, when none is running, as tracked by
+        /// _threadEnd.
         /// </summary>
         public void Start()
         {
@@ -547,6 +548,12 @@ namespace WelriRia.NetHelper
                 _procThread.Name = "NetMsgThread";
                 _procThread.IsBackground = true;
                 _procThread.Start();
+
+                _threadEnd2 = false;
+                _procThread2 = new Thread(NetDataProc2);
+                _procThread2.Name = "NetMsgThread2";
+                _procThread2.IsBackground = true;
+                _procThread2.Start();
             }
         }
 
@@ -557,10 +564,16 @@ namespace WelriRia.NetHelper
         public void Stop()
         {
             _threadEnd = true;
-            _msgList.Clear();
+            lock (_msgList)
+            {
+                _msgList.Clear();
+            }
 
             _threadEnd2 = true;
-            _msgList2.Clear();
+            lock (_msgList2)
+            {
+                _msgList2.Clear();
+            }
 
             lock (_lockerMsgList)
             {
@@ -609,7 +622,7 @@ namespace WelriRia.NetHelper
             {
                 lock (_lockerMsgList2)
                 {
-                    Monitor.Wait(_lockerMsgList2);
+                    if (_msgList2.Count == 0) Monitor.Wait(_lockerMsgList2);
                 }
 
                 lock (_msgList2)

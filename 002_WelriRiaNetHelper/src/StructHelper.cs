@@ -423,15 +423,13 @@ namespace WelriRia.NetHelper
     }
 
     /// <summary>
-    /// Explicit layout fixes the struct at 128 bytes. Both fields start at offset 0, so writing one
-    /// overwrites the start of the other.
+    /// The struct is fixed at 128 bytes. The two views of the packet lie side by side: an array
+    /// reference may not overlap the integer id, or the type fails to load.
     /// </summary>
-    [StructLayout(LayoutKind.Explicit, Size = 128)]
+    [StructLayout(LayoutKind.Sequential, Size = 128)]
     public struct MsgContent  // 所有发送给客户端的数据包
     {
-        [FieldOffset(0)]
         public MsgContent_U msgContent_u;
-        [FieldOffset(0)]
         public byte[] data;
     };
     /// <summary>

@@ -141,6 +141,37 @@ namespace WelriRia.Clients.Tests
         }
 
         [Fact]
+        public void MultiPackStatusReply_OfMoreThan255Packs_IsAskedForWithItsWholeTotal()
+        {
+            using var device = new UdpClient(new IPEndPoint(Dev, UDPCollection.DefaultPortDes));
+            device.Client.ReceiveTimeout = 5000;
+            IPEndPoint from = null;
+            MsgData receive(MsgType type)
+            {
+                var request = new MsgData();
+                do request.FromBytes(device.Receive(ref from)); while (request.messageType != type);
+                return request;
+            }
+            var manager = new MsgManager();
+            Register(manager);
+            try
+            {
+                CmdManager.GetAllInfoV2(Dev);
+                byte[] reply = new MsgData { messageType = MsgType.MSG_GET_NCP_STATUS_RES, subtype = receive(MsgType.MSG_GET_DEVINFO).subtype, totalNum = 300, data = new byte[1008], direction = 1 }.ToBytes();
+                device.Send(reply, reply.Length, from);
+                var next = receive(MsgType.MSG_GET_NCP_STATUS_REQ);
+                Assert.Equal((300, 1), (next.totalNum, next.packIndex));
+                // and again, whole, until its retries run out (so none reaches the next test's device)
+                for (int retry = 0; retry < 3; retry++)
+                    Assert.Equal(300, receive(MsgType.MSG_GET_NCP_STATUS_REQ).totalNum);
+            }
+            finally
+            {
+                Unregister(manager);
+            }
+        }
+
+        [Fact]
         public void MultiPackStatusReply_APackThatDoesNotComeIsAskedForAgainEachSecond_3Times_ThenTheReplyIsDropped()
         {
             var v2 = new sInfo_status { input_channel_status = new channel_status[64] };
