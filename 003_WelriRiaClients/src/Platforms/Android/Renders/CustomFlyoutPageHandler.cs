@@ -23,27 +23,32 @@ public class CustomFlyoutPageHandler : Microsoft.Maui.Handlers.FlyoutViewHandler
             // This has to be done to force the backdrop filter to work on Android
             flyoutLayout.SetLayerType(LayerType.Hardware, null!);
 
-            // Custom FlyoutPage width (150)
+            // Custom FlyoutPage width (150), set on the drawer pane: the platform view is the whole
+            // drawer container, detail included, and keeps its size. The pane is the container's
+            // last child, after the detail; with no pane there is nothing to narrow.
+            var flyoutPane = flyoutLayout.ChildCount > 1 ? flyoutLayout.GetChildAt(flyoutLayout.ChildCount - 1) : null;
+            if (flyoutPane == null)
+                return;
             if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
-                if (flyoutLayout.LayoutParameters is DrawerLayout.LayoutParams layoutParams)
+                if (flyoutPane.LayoutParameters is DrawerLayout.LayoutParams layoutParams)
                 {
                     // 150 device-independent units converted to pixels, e.g. 300 px at density
                     // 2.0.
                     layoutParams.Width = (int)Context.ToPixels(150);
                     // Reassigning the parameters makes the view request a new layout with the
                     // changed width.
-                    flyoutLayout.LayoutParameters = layoutParams;
+                    flyoutPane.LayoutParameters = layoutParams;
                 }
                 else
                 {
                     // Parameters of any other type are replaced, and the drawer is anchored to the
                     // end edge.
-                    flyoutLayout.LayoutParameters = new DrawerLayout.LayoutParams((int)Context.ToPixels(150), ViewGroup.LayoutParams.WrapContent, (int)GravityFlags.End );
+                    flyoutPane.LayoutParameters = new DrawerLayout.LayoutParams((int)Context.ToPixels(150), ViewGroup.LayoutParams.WrapContent, (int)GravityFlags.End );
                 }
             }
             else
-                flyoutLayout.LayoutParameters = new DrawerLayout.LayoutParams((int)Context.ToPixels(150), ViewGroup.LayoutParams.WrapContent, (int)GravityFlags.Start);
+                flyoutPane.LayoutParameters = new DrawerLayout.LayoutParams((int)Context.ToPixels(150), ViewGroup.LayoutParams.WrapContent, (int)GravityFlags.Start);
         }
     }
 

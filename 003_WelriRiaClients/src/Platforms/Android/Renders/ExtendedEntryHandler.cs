@@ -12,7 +12,7 @@ namespace WelriRia.Clients.Platforms.Android.Renders;
 //https://learn.microsoft.com/en-us/dotnet/maui/developer-tools/customentry
 public class ExtendedEntryHandler : EntryHandler
 {
-    public ExtendedEntryHandler()
+    public ExtendedEntryHandler() : base(PropertyMapper)
     {
     }
 
@@ -50,7 +50,12 @@ public class ExtendedEntryHandler : EntryHandler
 
         if (this.VirtualView is ExtendedEntry customEntry)
         {
-            platformView.SetBackgroundColor(customEntry.BackgroundColor.ToAndroid());
+            // The background is a GradientDrawable filled with the background colour (none set:
+            // no fill), so its stroke can take the line colour; a plain colour background has none.
+            var background = new GradientDrawable();
+            if (customEntry.BackgroundColor != null)
+                background.SetColor(customEntry.BackgroundColor.ToAndroid());
+            platformView.Background = background;
             UpdateLineColor(platformView, customEntry.LineColor);
             //Désactiver le focus
             platformView.Focusable = false;
@@ -61,10 +66,10 @@ public class ExtendedEntryHandler : EntryHandler
 
     private static void UpdateLineColor(AppCompatEditText platformView, Microsoft.Maui.Graphics.Color color)
     {
-        if (platformView.Background is GradientDrawable lineColor)
+        if (color != null && platformView.Background is GradientDrawable lineColor)
         {
             // The stroke width is 1 pixel; only a GradientDrawable background has a stroke to
-            // recolour.
+            // recolour, and no line colour leaves it without one.
             lineColor.SetStroke(1, color.ToAndroid());
         }
     }
@@ -97,8 +102,8 @@ public class ExtendedEntryHandler : EntryHandler
             try
             {
                 // Below API 29 there is no public setter for the cursor drawable, so the private
-                // resource id is read through reflection.
-                var field = Java.Lang.Class.FromType(typeof(global::Android.Widget.EditText))
+                // resource id is read through reflection. TextView declares it, and mEditor.
+                var field = Java.Lang.Class.FromType(typeof(global::Android.Widget.TextView))
                                    .GetDeclaredField("mCursorDrawableRes");
                 field.Accessible = true;
                 var drawableResId = field.GetInt(editText);
@@ -110,7 +115,7 @@ public class ExtendedEntryHandler : EntryHandler
                     var cursorDrawable = AppCompatResources.GetDrawable(editText.Context, drawableResId);
                     cursorDrawable?.SetTint(androidColor);
 
-                    var editorField = Java.Lang.Class.FromType(typeof(global::Android.Widget.EditText))
+                    var editorField = Java.Lang.Class.FromType(typeof(global::Android.Widget.TextView))
                                                .GetDeclaredField("mEditor");
                     editorField.Accessible = true;
 
