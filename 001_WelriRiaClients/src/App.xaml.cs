@@ -175,7 +175,14 @@ namespace WelriRia.Clients
             CommonMsgManager.UserFileUploading += CommonMsgManager_UserFileUploading;
             Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
             CommonMsgManager.AgreementRejectted += CommonMsgManager_AgreementRejectted;
+            registeredApp = this;
         }
+
+        /// <summary>
+        /// The App whose handlers are on the static events; a new App (the activity recreated)
+        /// takes them off it.
+        /// </summary>
+        static App registeredApp;
 
         private void CommonMsgManager_AgreementRejectted(object sender, EventArgs e)
         {
@@ -187,11 +194,12 @@ namespace WelriRia.Clients
         /// </summary>
         private void unregistEvent()
         {
-            CommonMsgManager.MobileDeviceSearched -= CommonMsgManager_MobileDeviceSearched;
-            CommonMsgManager.UserFileUploading -= CommonMsgManager_UserFileUploading;
-            CommonMsgManager.AnalizeUserDataFailed -= CommonMsgManager_AnalizeUserDataFailed;
-            Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
-            CommonMsgManager.AgreementRejectted -= CommonMsgManager_AgreementRejectted;
+            var app = registeredApp ?? this;
+            CommonMsgManager.MobileDeviceSearched -= app.CommonMsgManager_MobileDeviceSearched;
+            CommonMsgManager.UserFileUploading -= app.CommonMsgManager_UserFileUploading;
+            CommonMsgManager.AnalizeUserDataFailed -= app.CommonMsgManager_AnalizeUserDataFailed;
+            Connectivity.ConnectivityChanged -= app.Connectivity_ConnectivityChanged;
+            CommonMsgManager.AgreementRejectted -= app.CommonMsgManager_AgreementRejectted;
         }
 
         /// <summary>

@@ -31,8 +31,11 @@ namespace WelriRia.Clients.Tests
             using var tcp = new Run("NlpDevice", "--listen tcp 127.0.0.3 5001", home);
             udp.WaitFor("listening on");
             tcp.WaitFor("listening on");
-            using var phone = Run.Phone(home, Run.Layout("nlp-custom.json"));
-            phone.Screen("\"Projector\"");
+            // A button and a check button whose layout gives no command list are on the page too.
+            using var phone = Run.Phone(home, Run.Layout("nlp-custom.json").Replace("\"ListControls\": [", "\"ListControls\": [\n"
+                + "{ \"TypeName\": \"Controls.UserButton\", \"ControlType\": \"UserButton\", \"Pt_X\": 320, \"Pt_Y\": 20, \"MWidth\": 120, \"MHeight\": 40, \"Title\": \"Spare\", \"ListCmd\": null },\n"
+                + "{ \"TypeName\": \"Controls.UserCheckButton\", \"ControlType\": \"UserCheckButton\", \"Pt_X\": 460, \"Pt_Y\": 20, \"MWidth\": 120, \"MHeight\": 40, \"Title\": \"Spare check\", \"ListCmd\": null },"));
+            phone.Screen(s => s.Contains("\"Projector\"") && s.Contains("\"Spare\"") && s.Contains("\"Spare check\""));
             var tapped = DateTime.Now.TimeOfDay;
             phone.Send("tap Projector");
             var hex = Time(udp.WaitFor("[01 02 0A]"), "[01 02 0A]");

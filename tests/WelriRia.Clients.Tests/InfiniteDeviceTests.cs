@@ -155,8 +155,12 @@ namespace WelriRia.Clients.Tests
             using var master = Device(home, "127.0.0.2 --pair 127.0.0.3 --master");
             using var backup = Device(home, "127.0.0.3 --pair 127.0.0.2");
             backup.Send("set gain1 1 [0,-30]");
-            using var phone = Run.Phone(home, Layout("Redundant"));
+            using var phone = Run.Phone(home, string.Join("\n", Layout("Redundant").Split('\n')
+                .Select(l => l.Contains("Save P1") ? l.Replace("127.0.0.3", "127.0.0.4") : l)));
             master.WaitFor(Received("{'msg_type':66,'contents':{'subs':true}}"));
+            // The master with another backup is a pair of its own, active on the master.
+            phone.Input("tap Save P1");
+            master.WaitFor("saved preset P1");
             master.Send("switch");
             phone.Screen(s => Has(s, Slider, "Value=-30"));
             phone.Input("drag 3 -6");

@@ -366,7 +366,12 @@ namespace WelriRia.Clients.Core
                                 {
                                     // Applied on the UI thread, as the other parameter paths do,
                                     // because the values are bound to on-screen controls.
-                                    Device.InvokeOnMainThreadAsync(() => item.SetParam(paramSolution)).Wait();
+                                    // A module that fails to apply leaves the rest of the preset going.
+                                    try
+                                    {
+                                        Device.InvokeOnMainThreadAsync(() => item.SetParam(paramSolution)).Wait();
+                                    }
+                                    catch (Exception) { }
                                 }
                             }
                         }
@@ -464,12 +469,12 @@ namespace WelriRia.Clients.Core
                             }
                         }
 
-                        // An existing group is reused if either the master matches or the slave
-                        // matches. This keeps a pair from being added twice when controls list it
-                        // with different partners. A new group starts with the master as the
+                        // An existing group is reused only for the same master and backup, the
+                        // pair the preset buttons look up, so a master listed with another backup
+                        // gets a group of its own. A new group starts with the master as the
                         // active unit.
                         var group = groups.Find(g => g.MasterIp == devModule.IPAddr
-                                                     || g.SlaveIp == devModule.BackupIPAddr);
+                                                     && g.SlaveIp == devModule.BackupIPAddr);
                         if (group == null)
                         {
                             var subGroup = new RedundantGroup();

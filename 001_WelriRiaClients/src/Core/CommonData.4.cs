@@ -196,9 +196,10 @@ namespace WelriRia.Clients.Core
                     }
                 }
             });
-            try
+            // Each device is tried on its own, so a failure with one leaves the others connecting.
+            foreach (IPAddress ip in mListIPAddrs.Keys)
             {
-                foreach (IPAddress ip in mListIPAddrs.Keys)
+                try
                 {
                     bool result = await WebSocketHelper.Connect(ip, 8000);
                     if (result)
@@ -249,8 +250,8 @@ namespace WelriRia.Clients.Core
                         mTimer.Start();
                     }
                 }
+                catch (Exception ex) { }
             }
-            catch (Exception ex) { }
         }
 
         private static async void MTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)

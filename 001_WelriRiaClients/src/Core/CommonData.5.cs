@@ -373,12 +373,11 @@ namespace WelriRia.Clients.Core
 
                             if (!string.IsNullOrEmpty(targetgroup.StandbyIp))
                             {
-                                // On changeover, every parameter key that starts with the standby
-                                // IP is rewritten to the active IP, so lookups by the active
-                                // unit's address find the same DSPModuleParam objects.
-                                // ToDictionary throws if a rewritten key collides with a key
-                                // already held for the active IP.
-                                DicDSPModuleParam = CommonData.DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(targetgroup.StandbyIp + "_") ? c.Key.Replace(targetgroup.StandbyIp, targetgroup.ActiveIp) : c.Key, c => c.Value);
+                                // On changeover, every parameter key of the standby IP is
+                                // rewritten to the active IP, so lookups by the active unit's
+                                // address find the same DSPModuleParam objects. A key already
+                                // held for the active IP keeps its entry.
+                                DicDSPModuleParam = rekey(DicDSPModuleParam, targetgroup.StandbyIp, targetgroup.ActiveIp, '_');
                                 // Each param's own DevIP is moved too, because the preset handler
                                 // finds receivers by DevIP, not by key.
                                 foreach (DSPModuleParam item in CommonData.DicDSPModuleParam.Values.Where(c => c.DevIP.ToString().Equals(targetgroup.StandbyIp)))
@@ -387,7 +386,7 @@ namespace WelriRia.Clients.Core
                                 }
                                 // Meter controls are rekeyed the same way so meter data from the
                                 // active unit reaches the existing controls.
-                                mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(targetgroup.StandbyIp + "|") ? c.Key.Replace(targetgroup.StandbyIp, targetgroup.ActiveIp) : c.Key, c => c.Value);
+                                mListMeterControl = rekey(mListMeterControl, targetgroup.StandbyIp, targetgroup.ActiveIp, '|');
                             }
                             // Meters are subscribed and presets pulled from the new active unit
                             // only after the maps point at it, so incoming data lands on rewritten
@@ -413,12 +412,12 @@ namespace WelriRia.Clients.Core
                             targetgroup.StandbyIp = statusex.MasterIP;
                             if (!string.IsNullOrEmpty(targetgroup.StandbyIp))
                             {
-                                DicDSPModuleParam = CommonData.DicDSPModuleParam.ToDictionary(c => c.Key.StartsWith(targetgroup.StandbyIp + "_") ? c.Key.Replace(targetgroup.StandbyIp, targetgroup.ActiveIp) : c.Key, c => c.Value);
+                                DicDSPModuleParam = rekey(DicDSPModuleParam, targetgroup.StandbyIp, targetgroup.ActiveIp, '_');
                                 foreach (DSPModuleParam item in CommonData.DicDSPModuleParam.Values.Where(c => c.DevIP.ToString().Equals(targetgroup.StandbyIp)))
                                 {
                                     item.DevIP = IPAddress.Parse(targetgroup.ActiveIp);
                                 }
-                                mListMeterControl = mListMeterControl.ToDictionary(c => c.Key.StartsWith(targetgroup.StandbyIp + "|") ? c.Key.Replace(targetgroup.StandbyIp, targetgroup.ActiveIp) : c.Key, c => c.Value);
+                                mListMeterControl = rekey(mListMeterControl, targetgroup.StandbyIp, targetgroup.ActiveIp, '|');
                             }
                             subMeter(IPAddress.Parse(targetgroup.ActiveIp));
                             PullPreset(IPAddress.Parse(targetgroup.ActiveIp));

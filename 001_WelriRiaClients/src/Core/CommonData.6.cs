@@ -559,8 +559,8 @@ namespace WelriRia.Clients.Core
                 }
                 else
                 {
-                    // ListCmd is not null-checked on this path, unlike the earlier loop.
-                    foreach (var item in oControl.ListCmd)
+                    // A layout without a command list has no commands to split.
+                    foreach (var item in oControl.ListCmd ?? new List<CustomCmd>())
                     {
                         switch (item.CmdActionType)
                         {
@@ -662,7 +662,10 @@ namespace WelriRia.Clients.Core
                 userBtn.UBorderThickness = oControl.MBorderThickness;
                 userBtn.MWidth = oControl.MWidth;
                 userBtn.MHeight = oControl.MHeight;
-                userBtn.ListCmd = new ObservableCollection<CustomCmd>(oControl.ListCmd);
+                if (oControl.ListCmd != null)
+                {
+                    userBtn.ListCmd = new ObservableCollection<CustomCmd>(oControl.ListCmd);
+                }
                 userControl.BindingContext = userBtn;
                 userControl.WidthRequest = oControl.MWidth;
                 userControl.HeightRequest = oControl.MHeight;

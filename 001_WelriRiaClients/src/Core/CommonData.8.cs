@@ -300,7 +300,7 @@ namespace WelriRia.Clients.Core
                                             // applied, so the property change is not sent back to
                                             // the device. It is set true again before the lock is
                                             // released.
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 // The gain handler is detached around the assignment
                                                 // and reattached afterwards, so it does not run for
@@ -312,7 +312,7 @@ namespace WelriRia.Clients.Core
                                             }
                                             break;
                                         case 2:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 // Flags are true only when the value is exactly 1.
                                                 // Any other value clears them.
@@ -321,21 +321,21 @@ namespace WelriRia.Clients.Core
                                             }
                                             break;
                                         case 4:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParmamCommon.DicDSPParam[e.IP].DicInput[iIndex].Phant = sv == 1;
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 9:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParmamCommon.DicDSPParam[e.IP].DicInput[iIndex].Phase = sv == 1;
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 8:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 // The name fills the rest of the packet from offset
                                                 // 6 as UTF-8 and is cut at the first NUL. For
@@ -351,7 +351,7 @@ namespace WelriRia.Clients.Core
                                             }
                                             break;
                                         case 10:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 // Link handlers are detached during the step, so the
                                                 // change is not passed on to a linked partner as
@@ -365,7 +365,7 @@ namespace WelriRia.Clients.Core
                                             }
                                             break;
                                         case 11:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParmamCommon.DicDSPParam[e.IP].UnregistPropertyChanged(iIndex, 0);//注销连接更新方法
                                                 DSPParmamCommon.DicDSPParam[e.IP].DicInput[iIndex].IsLink = sv == 1;
@@ -399,28 +399,28 @@ namespace WelriRia.Clients.Core
                                     // name, 6 a relative gain step, 7 the link state.
                                     switch (funcser) {
                                         case 1:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParmamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Gain = sv / 100f;
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 2:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParmamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Mute = sv == 1;
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 4:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParmamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Phase = sv == 1;
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 3:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 string str = Encoding.UTF8.GetString(data, 6, data.Length - 6);
                                                 //删掉后面的\0
@@ -433,7 +433,7 @@ namespace WelriRia.Clients.Core
                                             }
                                             break;
                                         case 6:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParmamCommon.DicDSPParam[e.IP].UnregistPropertyChanged(oIndex, 1);//注销连接更新方法
                                                 DSPParmamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Gain += sv / 100f;
@@ -442,7 +442,7 @@ namespace WelriRia.Clients.Core
                                             }
                                             break;
                                         case 7:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParmamCommon.DicDSPParam[e.IP].UnregistPropertyChanged(oIndex, 1);//注销连接更新方法
                                                 DSPParmamCommon.DicDSPParam[e.IP].DicOutput[oIndex].IsLink = sv == 1;
@@ -479,21 +479,21 @@ namespace WelriRia.Clients.Core
                                     && inIndex >= 0 && inIndex < DSPParmamCommon.DicDSPParam[e.IP].MainMixerData.MixMatrix.GetLength(1)) {
                                     switch (funcser) {
                                         case 1:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParmamCommon.DicDSPParam[e.IP].MainMixerData.MixMatrix[outIndex, inIndex].IsOn = sv == 1;
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 2:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParmamCommon.DicDSPParam[e.IP].MainMixerData.MixMatrix[outIndex, inIndex].Gain = sv / 100f;
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 4:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 // Function 4 adds to the cell gain in hundredths.
                                                 // For example, 0 with sv = -300 gives -3.
@@ -517,21 +517,21 @@ namespace WelriRia.Clients.Core
                                     && inIndex >= 0 && inIndex < DSPParmamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix.GetLength(1)) {
                                     switch (funcser) {
                                         case 1:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParmamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix[outIndex, inIndex].IsOn = sv == 1;
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 2:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParmamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix[outIndex, inIndex].Gain = sv / 100f;
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 4:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParmamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix[outIndex, inIndex].Gain += sv / 100f;
                                                 DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
@@ -547,7 +547,7 @@ namespace WelriRia.Clients.Core
                                 int iIndex = BitConverter.ToInt16(data, 4);
                                 switch (funcser) {
                                     case 2:
-                                        lock (DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice) {//加锁同步操作
+                                        lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                             DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                             // Device-wide mute is on only when the value is 1.
                                             DSPParmamCommon.DicDSPParam[e.IP].SystemSettingData.Mute = iIndex == 1;

@@ -342,7 +342,7 @@ namespace WelriRia.Clients.Core
                     if (device.DeviceType == Enum_ProductType.TYPE_AM || device.DeviceType == Enum_ProductType.TYPE_MIC)
                     {
                         foreach (var item in mUserDeviceStatusList.Where(a =>
-                            a.IPAddr.Equals(compareIp.ToString())))
+                            !string.IsNullOrEmpty(a.IPAddr) && a.IPAddr.Equals(compareIp.ToString())))
                         {
                             if (device.DevMaster)
                             {
@@ -371,103 +371,109 @@ namespace WelriRia.Clients.Core
                 if (DSPParmamCommon.DicDSPParam.ContainsKey(key: e.IP))
                 {
                     var dsParam = DSPParmamCommon.DicDSPParam[key: e.IP];
-                    // lock needs a reference type, so CanSendToDevice is not a bool. Note that it
-                    // is reassigned inside the lock.
-                    lock (dsParam.CanSendToDevice)
+                    // CanSendToDevice is reassigned inside the lock, so the lock is on the
+                    // DSPPamram that holds it, as every sender's is.
+                    lock (dsParam)
                     {
                         // Sending stays off while the model is filled from the report, so property
                         // setters do not echo the values back to the device.
                         dsParam.CanSendToDevice = false;
-                        int i = 0;
-                        ParamManagerCollection.DicParamManager[key: e.IP].OutNum = data.ntxchannels;
-                        ParamManagerCollection.DicParamManager[key: e.IP].InNum = data.nrxchannels;
-
-                        // Channel status entries are matched to dictionary keys by position;
-                        // entries with no matching channel are skipped.
-                        foreach (channel_status channel in data.input_channel_status)
+                        // Sending comes back on even when a report cannot be applied whole.
+                        try
                         {
-                            //设定某通道参数
-                            if (dsParam.DicInput.ContainsKey(key: i))
+                            int i = 0;
+                            ParamManagerCollection.DicParamManager[key: e.IP].OutNum = data.ntxchannels;
+                            ParamManagerCollection.DicParamManager[key: e.IP].InNum = data.nrxchannels;
+
+                            // Channel status entries are matched to dictionary keys by position;
+                            // entries with no matching channel are skipped.
+                            foreach (channel_status channel in data.input_channel_status)
                             {
-                                var input = dsParam.DicInput[key: i];
-                                input.Name = DataConvert.BytesToUTF8(channel.name);
-                                input.IsLink = channel.link == 1;
-                                // Gains come in hundredths. For example -600 becomes -6.00.
-                                input.Gain = channel.gain / 100f;
-                                input.MaxGain = channel.maxgain / 100f;
-                                input.MinGain = channel.mingain / 100f;
-                                input.Mute = channel.mute == 1;
-                                // GroupIndex is reset here and set again by analysisTop from the
-                                // group masks.
-                                input.GroupIndex = -1;
-                            }
-
-                            i++;
-                        }
-
-                        i = 0;
-
-                        foreach (channel_status channel in data.output_channel_status)
-                        {
-                            //设定某通道参数
-                            if (dsParam.DicOutput.ContainsKey(key: i))
-                            {
-                                var output = dsParam.DicOutput[key: i];
-                                output.Name = DataConvert.BytesToUTF8(channel.name);
-                                output.IsLink = channel.link == 1;
-                                output.Gain = channel.gain / 100f;
-                                output.MaxGain = channel.maxgain / 100f;
-                                output.MinGain = channel.mingain / 100f;
-                                output.Mute = channel.mute == 1;
-                                output.GroupIndex = -1;
-                            }
-
-                            i++;
-                        }
-
-                        //解析情景列表并更新
-                        if (dsParam.PresetDatas != null)
-                        {
-                            foreach (UCombobox presetData in dsParam.PresetDatas)
-                            {
-                                var curData = dsParam.CurrentPresets.FirstOrDefault(a => a.Guid.Equals(presetData.Guid));
-
-                                foreach (ComboboxItem item in presetData.MyList)
+                                //设定某通道参数
+                                if (dsParam.DicInput.ContainsKey(key: i))
                                 {
-                                    // An item is renamed only if the device sent a name slot for
-                                    // its Id.
-                                    if (data.sName.Length > item.Id)
+                                    var input = dsParam.DicInput[key: i];
+                                    input.Name = DataConvert.BytesToUTF8(channel.name);
+                                    input.IsLink = channel.link == 1;
+                                    // Gains come in hundredths. For example -600 becomes -6.00.
+                                    input.Gain = channel.gain / 100f;
+                                    input.MaxGain = channel.maxgain / 100f;
+                                    input.MinGain = channel.mingain / 100f;
+                                    input.Mute = channel.mute == 1;
+                                    // GroupIndex is reset here and set again by analysisTop from the
+                                    // group masks.
+                                    input.GroupIndex = -1;
+                                }
+
+                                i++;
+                            }
+
+                            i = 0;
+
+                            foreach (channel_status channel in data.output_channel_status)
+                            {
+                                //设定某通道参数
+                                if (dsParam.DicOutput.ContainsKey(key: i))
+                                {
+                                    var output = dsParam.DicOutput[key: i];
+                                    output.Name = DataConvert.BytesToUTF8(channel.name);
+                                    output.IsLink = channel.link == 1;
+                                    output.Gain = channel.gain / 100f;
+                                    output.MaxGain = channel.maxgain / 100f;
+                                    output.MinGain = channel.mingain / 100f;
+                                    output.Mute = channel.mute == 1;
+                                    output.GroupIndex = -1;
+                                }
+
+                                i++;
+                            }
+
+                            //解析情景列表并更新
+                            if (dsParam.PresetDatas != null)
+                            {
+                                foreach (UCombobox presetData in dsParam.PresetDatas)
+                                {
+                                    var curData = dsParam.CurrentPresets.FirstOrDefault(a => a.Guid.Equals(presetData.Guid));
+
+                                    foreach (ComboboxItem item in presetData.MyList)
                                     {
-                                        string curName = Encoding.UTF8.GetString(data.sName[item.Id].name);
-                                        // Names are fixed-size and zero-padded; the text is cut at
-                                        // the first NUL.
-                                        int lastIndex = curName.IndexOf('\0');
-                                        if (lastIndex >= 0)
+                                        // An item is renamed only if the device sent a name slot for
+                                        // its Id.
+                                        if (data.sName.Length > item.Id)
                                         {
-                                            curName = curName.Remove(lastIndex);
-                                        }
+                                            string curName = Encoding.UTF8.GetString(data.sName[item.Id].name);
+                                            // Names are fixed-size and zero-padded; the text is cut at
+                                            // the first NUL.
+                                            int lastIndex = curName.IndexOf('\0');
+                                            if (lastIndex >= 0)
+                                            {
+                                                curName = curName.Remove(lastIndex);
+                                            }
 
-                                        item.Name = curName;
+                                            item.Name = curName;
 
-                                        if (item.Id == data.current_scene && curData != null)
-                                        {
-                                            curData.Index = item.Id;
-                                            curData.CurrentPresetText = item.Name;
+                                            if (item.Id == data.current_scene && curData != null)
+                                            {
+                                                curData.Index = item.Id;
+                                                curData.CurrentPresetText = item.Name;
+                                            }
                                         }
                                     }
                                 }
                             }
+
+                            dsParam.SystemSettingData.Mute = data.system_mute == 1;
+
+                            // The raw status is stored before the matrix and groups are derived from
+                            // it.
+                            dsParam.InfoStatus = data;
+
+                            analysisTop(dspparam: ref dsParam, ip: e.IP, inputmask: data.mixer_mask, inGroup: data.input_group, outGroup: data.output_group);
                         }
-
-                        dsParam.SystemSettingData.Mute = data.system_mute == 1;
-
-                        // The raw status is stored before the matrix and groups are derived from
-                        // it.
-                        dsParam.InfoStatus = data;
-
-                        analysisTop(dspparam: ref dsParam, ip: e.IP, inputmask: data.mixer_mask, inGroup: data.input_group, outGroup: data.output_group);
-
-                        dsParam.CanSendToDevice = true;
+                        finally
+                        {
+                            dsParam.CanSendToDevice = true;
+                        }
                     }
                 }
             }
@@ -494,78 +500,84 @@ namespace WelriRia.Clients.Core
                 if (DSPParmamCommon.DicDSPParam.ContainsKey(key: e.IP))
                 {
                     var dsParam = DSPParmamCommon.DicDSPParam[key: e.IP];
-                    lock (dsParam.CanSendToDevice)
+                    lock (dsParam)
                     {
                         dsParam.CanSendToDevice = false;
-                        int i = 0;
-                        ParamManagerCollection.DicParamManager[key: e.IP].OutNum = data.ntxchannels;
-                        ParamManagerCollection.DicParamManager[key: e.IP].InNum = data.nrxchannels;
-
-                        foreach (channel_status_v1 channel in data.input_channel_status)
+                        // Sending comes back on even when a report cannot be applied whole.
+                        try
                         {
-                            //设定某通道参数
-                            if (dsParam.DicInput.ContainsKey(key: i))
+                            int i = 0;
+                            ParamManagerCollection.DicParamManager[key: e.IP].OutNum = data.ntxchannels;
+                            ParamManagerCollection.DicParamManager[key: e.IP].InNum = data.nrxchannels;
+
+                            foreach (channel_status_v1 channel in data.input_channel_status)
                             {
-                                var input = dsParam.DicInput[key: i];
-                                input.Gain = channel.gain / 100f;
-                                input.Mute = channel.mute == 1;
-                            }
-
-                            i++;
-                        }
-
-                        i = 0;
-
-                        foreach (channel_status_v1 channel in data.output_channel_status)
-                        {
-                            //设定某通道参数
-                            if (dsParam.DicOutput.ContainsKey(key: i))
-                            {
-                                var output = dsParam.DicOutput[key: i];
-                                output.Gain = channel.gain / 100f;
-                                output.Mute = channel.mute == 1;
-                            }
-
-                            i++;
-                        }
-
-                        //解析情景列表并更新
-                        if (dsParam.PresetDatas != null)
-                        {
-                            foreach (UCombobox presetData in dsParam.PresetDatas)
-                            {
-                                var curData = dsParam.CurrentPresets.FirstOrDefault(a => a.Guid.Equals(presetData.Guid));
-
-                                foreach (ComboboxItem item in presetData.MyList)
+                                //设定某通道参数
+                                if (dsParam.DicInput.ContainsKey(key: i))
                                 {
-                                    if (data.sName.Length > item.Id)
+                                    var input = dsParam.DicInput[key: i];
+                                    input.Gain = channel.gain / 100f;
+                                    input.Mute = channel.mute == 1;
+                                }
+
+                                i++;
+                            }
+
+                            i = 0;
+
+                            foreach (channel_status_v1 channel in data.output_channel_status)
+                            {
+                                //设定某通道参数
+                                if (dsParam.DicOutput.ContainsKey(key: i))
+                                {
+                                    var output = dsParam.DicOutput[key: i];
+                                    output.Gain = channel.gain / 100f;
+                                    output.Mute = channel.mute == 1;
+                                }
+
+                                i++;
+                            }
+
+                            //解析情景列表并更新
+                            if (dsParam.PresetDatas != null)
+                            {
+                                foreach (UCombobox presetData in dsParam.PresetDatas)
+                                {
+                                    var curData = dsParam.CurrentPresets.FirstOrDefault(a => a.Guid.Equals(presetData.Guid));
+
+                                    foreach (ComboboxItem item in presetData.MyList)
                                     {
-                                        string curName = Encoding.UTF8.GetString(data.sName[item.Id].name);
-                                        int lastIndex = curName.IndexOf('\0');
-                                        if (lastIndex >= 0)
+                                        if (data.sName.Length > item.Id)
                                         {
-                                            curName = curName.Remove(lastIndex);
-                                        }
+                                            string curName = Encoding.UTF8.GetString(data.sName[item.Id].name);
+                                            int lastIndex = curName.IndexOf('\0');
+                                            if (lastIndex >= 0)
+                                            {
+                                                curName = curName.Remove(lastIndex);
+                                            }
 
-                                        item.Name = curName;
+                                            item.Name = curName;
 
-                                        if (item.Id == data.current_scene && curData != null)
-                                        {
-                                            curData.Index = item.Id;
-                                            curData.CurrentPresetText = item.Name;
+                                            if (item.Id == data.current_scene && curData != null)
+                                            {
+                                                curData.Index = item.Id;
+                                                curData.CurrentPresetText = item.Name;
+                                            }
                                         }
                                     }
                                 }
                             }
+
+                            dsParam.SystemSettingData.Mute = data.system_mute == 1;
+
+                            // V1 carries no group masks, so analysisGroup returns early and groups
+                            // stay unchanged.
+                            analysisTop(dspparam: ref dsParam, ip: e.IP, inputmask: data.mixer_mask, inGroup: null, outGroup: null);
                         }
-
-                        dsParam.SystemSettingData.Mute = data.system_mute == 1;
-
-                        // V1 carries no group masks, so analysisGroup returns early and groups
-                        // stay unchanged.
-                        analysisTop(dspparam: ref dsParam, ip: e.IP, inputmask: data.mixer_mask, inGroup: null, outGroup: null);
-
-                        dsParam.CanSendToDevice = true;
+                        finally
+                        {
+                            dsParam.CanSendToDevice = true;
+                        }
                     }
                 }
             }
@@ -604,7 +616,7 @@ namespace WelriRia.Clients.Core
                 if (e.obj is tag_videoXixer videoMixer && DSPParmamCommon.DicDSPParam.ContainsKey(key: e.IP))
                 {
                     var dsParam = DSPParmamCommon.DicDSPParam[key: e.IP];
-                    lock (dsParam.CanSendToDevice)
+                    lock (dsParam)
                     {
                         dsParam.CanSendToDevice = false;
                         analysisVideoMixMatrix(dspparam: ref dsParam, inputmask: videoMixer.input_mask);
@@ -663,7 +675,7 @@ namespace WelriRia.Clients.Core
         {
             // DevManager.OfflineDevice gives the address in e.IP. The updates run on the UI thread
             // because the items are bound to views.
-            var offLineDevices = mUserDeviceStatusList.Where(li => li.IPAddr.Equals(e.IP.ToString()));
+            var offLineDevices = mUserDeviceStatusList.Where(li => !string.IsNullOrEmpty(li.IPAddr) && li.IPAddr.Equals(e.IP.ToString()));
             foreach(var item in offLineDevices)
             {
                 Xamarin.Forms.Application.Current.Dispatcher.BeginInvokeOnMainThread(() =>

@@ -169,9 +169,9 @@ namespace WelriRia.Clients.Core
                     if (!string.IsNullOrEmpty(page.BgImage.ImageDataStr))
                     {
                         byte[] imageBytes = Convert.FromBase64String(page.BgImage.ImageDataStr);
-                        // The lambda returns this same stream instance on every call.
-                        Stream imageStream = new MemoryStream(imageBytes);
-                        detailPageView.ImgBackground.Source = ImageSource.FromStream(() => imageStream);
+                        // The lambda gives a new stream on every call, since a stream read once
+                        // cannot be read again.
+                        detailPageView.ImgBackground.Source = ImageSource.FromStream(() => new MemoryStream(imageBytes));
                         detailPageView.ImgBackground.Aspect = Aspect.Fill;
                     }
                 }

@@ -168,9 +168,9 @@ namespace WelriRia.Clients.InfiniteModels
                 }
 
                 var itemIndex = string.Empty;
-                // Only the first item index is used; an empty index list gives -1, meaning the
-                // value is sent as a plain single item.
-                var index = info.FieldInfo.ItemIndexs.Length != 0 ? info.FieldInfo.ItemIndexs[0] : -1;//小数组有多个索引值，可能为-1表示为大数组
+                // Only the first item index is used; an empty or missing index list gives -1,
+                // meaning the value is sent as a plain single item.
+                var index = info.FieldInfo.ItemIndexs != null && info.FieldInfo.ItemIndexs.Length != 0 ? info.FieldInfo.ItemIndexs[0] : -1;//小数组有多个索引值，可能为-1表示为大数组
                 var pid = (int)info.FieldInfo.FieldIndex;
 
                 // For router point flags the flat index is split into input and output, e.g. index

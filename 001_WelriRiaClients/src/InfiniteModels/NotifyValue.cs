@@ -226,8 +226,9 @@ namespace WelriRia.Clients.InfiniteModels
             ss.min = min;
             ss.max = max;
             ss.newValue = newValue;
-            ss.oldValue = oldValue;
             ss.Value = Value;
+            // Copied after Value, whose setter overwrites it.
+            ss.oldValue = oldValue;
             return ss;
         }
 

@@ -272,9 +272,9 @@ namespace WelriRia.Clients.Core.Controls
             // -30, 0, 24 }, linear -46 falls in the second segment: -30 - 14 * 30 / 28 = -45.
             for (var i = 0; i < DividedPoints.Length; i++)
             {
-                if (valueData == DividedPoints[i])
+                if (valueData == valueDiviedPoints[i])
                 {
-                    return valueDiviedPoints[i];
+                    return DividedPoints[i];
                 }
                 else if (valueData < valueDiviedPoints[i] && i > 0)
                 {

@@ -536,7 +536,10 @@ namespace WelriRia.Clients.Core.DSPModels
                 this.registEvent();
                 MThread node = new MThread(this);
                 node.Start();
-                _listtimeoutCheckThread.Add(node);
+                lock (_listtimeoutCheckThread)
+                {
+                    _listtimeoutCheckThread.Add(node);
+                }
             }
         }
 

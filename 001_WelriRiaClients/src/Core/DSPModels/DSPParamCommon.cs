@@ -83,8 +83,8 @@ namespace WelriRia.Clients.Core.DSPModels
         public Dictionary<int, Output> DicOutput = new Dictionary<int, Output>();
 
         /// <summary>
-        /// Held as a boxed object so the same instance serves both as the send flag and as the lock
-        /// that every sendCmd takes; only a bool may be stored here, since each sender casts it.
+        /// The send flag, a boxed bool that each sender casts. Every change boxes a new object, so
+        /// the senders and setters lock the DSPPamram that holds it, never the flag itself.
         /// </summary>
         public object CanSendToDevice = false;//是否可以发指令至设备
 
@@ -121,12 +121,9 @@ namespace WelriRia.Clients.Core.DSPModels
                                 // Sending is switched off while followers are updated, so only the
                                 // output the user changed sends a command; the earlier flag value
                                 // is put back afterwards.
-                                lock (this.CanSendToDevice)
+                                lock (this)
                                 {
                                     bool b = (bool)CanSendToDevice;
-                                    // CanSendToDevice is replaced with a new boxed bool inside a
-                                    // lock on the old object, so later locks are taken on a
-                                    // different object.
                                     CanSendToDevice = false;
                                     // The handler is removed while setting the follower so its own
                                     // change is not fanned out again to the group.
@@ -141,7 +138,7 @@ namespace WelriRia.Clients.Core.DSPModels
                             var tarList2 = DicOutput.Values.Where(c => c.GroupIndex == output.GroupIndex && c.Index != output.Index).ToList();
                             foreach (Output item in tarList2)
                             {
-                                lock (this.CanSendToDevice)
+                                lock (this)
                                 {
                                     bool b = (bool)CanSendToDevice;
                                     CanSendToDevice = false;
@@ -270,7 +267,7 @@ namespace WelriRia.Clients.Core.DSPModels
                                 {
                                     continue;
                                 }
-                                lock (this.CanSendToDevice)
+                                lock (this)
                                 {
                                     bool b = (bool)CanSendToDevice;
                                     CanSendToDevice = false;
@@ -285,7 +282,7 @@ namespace WelriRia.Clients.Core.DSPModels
                             var tarList2 = DicInput.Values.Where(c => c.GroupIndex == input.GroupIndex && c.Index != input.Index).ToList();
                             foreach (Input item in tarList2)
                             {
-                                lock (this.CanSendToDevice)
+                                lock (this)
                                 {
                                     bool b = (bool)CanSendToDevice;
                                     CanSendToDevice = false;
@@ -308,23 +305,20 @@ namespace WelriRia.Clients.Core.DSPModels
                             {
                                 if (DicInput.ContainsKey(input.Index + 1))
                                 {
-                                    // Output_TValueChanged is detached and reattached here, not
-                                    // Input_TValueChanged, so the partner's change does reach
-                                    // Input_TValueChanged again; the recursion stops because the
-                                    // partner's value then equals the source and the setter raises
-                                    // nothing.
-                                    DicInput[input.Index + 1].TValueChanged -= Output_TValueChanged;
+                                    // Input_TValueChanged is detached around the copy, so the
+                                    // partner's change is not fanned out again.
+                                    DicInput[input.Index + 1].TValueChanged -= Input_TValueChanged;
                                     DicInput[input.Index + 1].Gain = input.Gain;
-                                    DicInput[input.Index + 1].TValueChanged += Output_TValueChanged;
+                                    DicInput[input.Index + 1].TValueChanged += Input_TValueChanged;
                                 }
                             }
                             else
                             {
                                 if (DicInput.ContainsKey(input.Index - 1))
                                 {
-                                    DicInput[input.Index - 1].TValueChanged -= Output_TValueChanged;
+                                    DicInput[input.Index - 1].TValueChanged -= Input_TValueChanged;
                                     DicInput[input.Index - 1].Gain = input.Gain;
-                                    DicInput[input.Index - 1].TValueChanged += Output_TValueChanged;
+                                    DicInput[input.Index - 1].TValueChanged += Input_TValueChanged;
                                 }
                             }
                             break;
@@ -333,18 +327,18 @@ namespace WelriRia.Clients.Core.DSPModels
                             {
                                 if (DicInput.ContainsKey(input.Index + 1))
                                 {
-                                    DicInput[input.Index + 1].TValueChanged -= Output_TValueChanged;
+                                    DicInput[input.Index + 1].TValueChanged -= Input_TValueChanged;
                                     DicInput[input.Index + 1].Mute = input.Mute;
-                                    DicInput[input.Index + 1].TValueChanged += Output_TValueChanged;
+                                    DicInput[input.Index + 1].TValueChanged += Input_TValueChanged;
                                 }
                             }
                             else
                             {
                                 if (DicInput.ContainsKey(input.Index - 1))
                                 {
-                                    DicInput[input.Index - 1].TValueChanged -= Output_TValueChanged;
+                                    DicInput[input.Index - 1].TValueChanged -= Input_TValueChanged;
                                     DicInput[input.Index - 1].Mute = input.Mute;
-                                    DicInput[input.Index - 1].TValueChanged += Output_TValueChanged;
+                                    DicInput[input.Index - 1].TValueChanged += Input_TValueChanged;
                                 }
                             }
                             break;
@@ -353,18 +347,18 @@ namespace WelriRia.Clients.Core.DSPModels
                             {
                                 if (DicInput.ContainsKey(input.Index + 1))
                                 {
-                                    DicInput[input.Index + 1].TValueChanged -= Output_TValueChanged;
+                                    DicInput[input.Index + 1].TValueChanged -= Input_TValueChanged;
                                     DicInput[input.Index + 1].Phase = input.Phase;
-                                    DicInput[input.Index + 1].TValueChanged += Output_TValueChanged;
+                                    DicInput[input.Index + 1].TValueChanged += Input_TValueChanged;
                                 }
                             }
                             else
                             {
                                 if (DicInput.ContainsKey(input.Index - 1))
                                 {
-                                    DicInput[input.Index - 1].TValueChanged -= Output_TValueChanged;
+                                    DicInput[input.Index - 1].TValueChanged -= Input_TValueChanged;
                                     DicInput[input.Index - 1].Phase = input.Phase;
-                                    DicInput[input.Index - 1].TValueChanged += Output_TValueChanged;
+                                    DicInput[input.Index - 1].TValueChanged += Input_TValueChanged;
                                 }
                             }
                             break;

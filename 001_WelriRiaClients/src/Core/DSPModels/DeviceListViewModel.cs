@@ -28,12 +28,16 @@ namespace WelriRia.Clients.Core.DSPModels
         }
 
         /// <summary>
-        /// Replaces the collection instead of reordering it, so views bound to the old instance do
-        /// not update.
+        /// Reorders the collection in place, so views bound to it follow. Addresses compare byte by
+        /// byte in network order, IPv6 too.
         /// </summary>
         public void SortDevices()
         {
-            DeviceList = new ObservableCollection<DSPDevice>(deviceList.OrderBy(d=>d.IPAddr.Address));
+            var sorted = deviceList.OrderBy(d => string.Concat(d.IPAddr.GetAddressBytes().Select(b => b.ToString("X2"))), System.StringComparer.Ordinal).ToList();
+            for (int i = 0; i < sorted.Count; i++)
+            {
+                deviceList.Move(deviceList.IndexOf(sorted[i]), i);
+            }
         }
 
         private void registEvent()

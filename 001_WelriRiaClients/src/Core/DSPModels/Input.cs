@@ -252,7 +252,7 @@ namespace WelriRia.Clients.Core.DSPModels
             // CanSendToDevice is true.
             if (DSPParmamCommon.DicDSPParam.ContainsKey(this.IPAddr))
             {
-                lock (DSPParmamCommon.DicDSPParam[this.IPAddr].CanSendToDevice)
+                lock (DSPParmamCommon.DicDSPParam[this.IPAddr])
                 {
                     if ((bool)DSPParmamCommon.DicDSPParam[this.IPAddr].CanSendToDevice)
                     {

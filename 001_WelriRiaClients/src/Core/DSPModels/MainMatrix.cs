@@ -98,7 +98,7 @@ namespace WelriRia.Clients.Core.DSPModels
         {
             if (DSPParmamCommon.DicDSPParam.ContainsKey(this.IPAddr))
             {
-                lock (DSPParmamCommon.DicDSPParam[this.IPAddr].CanSendToDevice)
+                lock (DSPParmamCommon.DicDSPParam[this.IPAddr])
                 {
                     if ((bool)DSPParmamCommon.DicDSPParam[this.IPAddr].CanSendToDevice)
                     {

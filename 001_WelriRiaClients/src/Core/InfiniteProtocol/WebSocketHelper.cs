@@ -135,27 +135,24 @@ namespace WelriRia.Clients.Core.InfiniteProtocol
         /// </summary>
         public static void SendMessage(IPAddress ip, string message)
         {
-            if (WebSocketClients.ContainsKey(ip))
+            if (WebSocketClients.TryGetValue(ip, out WSocketClient client))
             {
-                WSocketClient client = WebSocketClients[ip];
                 client.QData(message);
             }
         }
 
         public static void SendMessage(IPAddress ip, byte[] data)
         {
-            if (WebSocketClients.ContainsKey(ip))
+            if (WebSocketClients.TryGetValue(ip, out WSocketClient client))
             {
-                WSocketClient client = WebSocketClients[ip];
                 client.QData(data);
             }
         }
 
         public static void SendMessage(IPAddress ip, JsonMsg jsonMsg)
         {
-            if (WebSocketClients.ContainsKey(ip))
+            if (WebSocketClients.TryGetValue(ip, out WSocketClient client))
             {
-                WSocketClient client = WebSocketClients[ip];
                 client.QData(JsonConvert.SerializeObject(jsonMsg));
             }
         }
@@ -166,9 +163,8 @@ namespace WelriRia.Clients.Core.InfiniteProtocol
         /// </summary>
         public static void SendFileData(IPAddress ip, byte[] data)
         {
-            if (WebSocketClients.ContainsKey(ip))
+            if (WebSocketClients.TryGetValue(ip, out WSocketClient client))
             {
-                WSocketClient client = WebSocketClients[ip];
                 client.SendFileData(data);
             }
         }
@@ -289,8 +285,11 @@ namespace WelriRia.Clients.Core.InfiniteProtocol
             if (mWebSocket != null && mWebSocket.State == WebSocketState.Open)
             {
                 // Blocks the timer thread until the frame is written, so frames leave in queue
-                // order.
-                mWebSocket.SendAsync(data, WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+                // order. A socket takes one send at a time, so every send holds its lock.
+                lock (mWebSocket)
+                {
+                    mWebSocket.SendAsync(data, WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+                }
             }
         }
 
@@ -298,7 +297,10 @@ namespace WelriRia.Clients.Core.InfiniteProtocol
         {
             if (mWebSocket != null && mWebSocket.State == WebSocketState.Open)
             {
-                mWebSocket.SendAsync(data, WebSocketMessageType.Binary, true, CancellationToken.None).Wait();
+                lock (mWebSocket)
+                {
+                    mWebSocket.SendAsync(data, WebSocketMessageType.Binary, true, CancellationToken.None).Wait();
+                }
             }
         }
 
@@ -308,7 +310,10 @@ namespace WelriRia.Clients.Core.InfiniteProtocol
             {
                 try
                 {
-                    mWebSocket.SendAsync(new ArraySegment<byte>(data), WebSocketMessageType.Binary, true, CancellationToken.None).Wait();
+                    lock (mWebSocket)
+                    {
+                        mWebSocket.SendAsync(new ArraySegment<byte>(data), WebSocketMessageType.Binary, true, CancellationToken.None).Wait();
+                    }
                 }
                 catch (Exception ex)
                 {

@@ -9,7 +9,7 @@ namespace WelriRia.Clients.Core.Models
     {
         public bool enableRoot;
 
-        private List<User> listUsers;
+        public List<User> listUsers;
         /// <summary>
         /// The user list is created here, so it is never null after construction.
         /// </summary>

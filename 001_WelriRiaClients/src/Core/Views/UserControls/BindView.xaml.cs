@@ -106,30 +106,30 @@ namespace WelriRia.Clients.Core.Views.UserControls
         #region 背景图片
 
         /// <summary>
-        /// Runs only on a real value change; the cast assumes the owner is a BindView.
+        /// Runs only on a real value change, however the value is set (a binding or style too);
+        /// the cast assumes the owner is a BindView. Text that is not valid Base64 throws
+        /// FormatException after the value is stored; null clears the image.
         /// </summary>
         private static void BgImageStrChanged(BindableObject bindable, object oldValue, object newValue)
         {
             BindView control = bindable as BindView;
+            control.BgImageBytes = newValue == null ? null : Convert.FromBase64String((string)newValue);
             control.RefreshBgImg();
         }
 
         /// <summary>
         /// 图片地址
         /// </summary>
-        public static readonly BindableProperty BgImageStrProperty = BindableProperty.Create("BgImageBytes",
+        public static readonly BindableProperty BgImageStrProperty = BindableProperty.Create("BgImageStr",
             typeof(string), typeof(BindView), null, BindingMode.OneWay, propertyChanged: BgImageStrChanged);
 
         public string BgImageStr
         {
             set
             {
-                // Setting the bindable value fires BgImageStrChanged and invalidates the canvas
-                // before BgImageBytes is updated on the next line.
+                // Setting the bindable value fires BgImageStrChanged, which decodes BgImageBytes
+                // and invalidates the canvas.
                 SetValue(BgImageStrProperty, value);
-                // Throws FormatException on text that is not valid Base64, after the bindable
-                // value has already been stored; a null value throws ArgumentNullException.
-                BgImageBytes = Convert.FromBase64String(value);
             }
             get { return (string)GetValue(BgImageStrProperty); }
         }

@@ -267,11 +267,11 @@ namespace WelriRia.Clients.Core.Views.UserControls
 
         System.Timers.Timer mPresetTimer;
         /// <summary>
-        /// Runs on a timer thread, and the opacity is set here without the dispatcher.
+        /// Runs on a timer thread, so the opacity is set on the main thread.
         /// </summary>
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            this.Opacity = 1;
+            this.Dispatcher.BeginInvokeOnMainThread(() => this.Opacity = 1);
             mPresetTimer.Stop();
         }
 

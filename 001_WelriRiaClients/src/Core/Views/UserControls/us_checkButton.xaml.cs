@@ -210,7 +210,7 @@ propertyChanged: OnFontAttrChanged);
             if (newValue == null)
                 return;
             var view = (us_checkButton)bindable;
-            view.BorderColor = (Color)newValue;
+            view.btn_main.BorderColor = (Color)newValue;
         }
 
         static void OnTextChanged(BindableObject bindable, object oldValue, object newValue)
@@ -365,7 +365,7 @@ propertyChanged: OnFontAttrChanged);
                 boxview_background.Margin = _userCheckedButton.UBorderThickness.Left;
                 gradientView_highlight.Margin = new Thickness(_userCheckedButton.UBorderThickness.Left,
                                                    _userCheckedButton.UBorderThickness.Top,
-                                                   _userCheckedButton.UBorderThickness.Bottom, 0);
+                                                   _userCheckedButton.UBorderThickness.Right, 0);
                 Corner = _userCheckedButton.UCornerRadius;
                 bindGradientData();
             }
@@ -700,7 +700,9 @@ propertyChanged: OnFontAttrChanged);
 
         void getCMD()
         {
-
+            // A sequence still being sent holds its head command in the queue until it is sent; that
+            // chain of timers goes on with the commands queued here, so no second chain starts.
+            bool isSending = _queueCmdSend.Count > 0;
             try
             {
                 if (_userCheckedButton != null)
@@ -728,7 +730,10 @@ propertyChanged: OnFontAttrChanged);
             {
                 // Runs even when nothing was queued, so with an empty queue the button is enabled
                 // again.
-                startSendCustomCmd();
+                if (!isSending)
+                {
+                    startSendCustomCmd();
+                }
             }
         }
 

@@ -169,7 +169,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
             SKSurface surface = args.Surface;
             var canvas = surface.Canvas;
             canvas.Clear();
-           SKPath path = new SKPath();
+           using SKPath path = new SKPath();
             // With IgnorePixelScaling the canvas works in device-independent units, so the arrow
             // stays 7.5 units wide on every screen.
             float length = 7.5f;

@@ -216,6 +216,8 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 // After BindData, Value is bound two-way to the channel's Gain, so this assignment
                 // also updates the model.
                 Value = val;
+                // A clamp to the value already held raises no change, so the box is set here too.
+                tbox_gain.Text = string.Format("{0:N1}", Value);
             }
             else
             {

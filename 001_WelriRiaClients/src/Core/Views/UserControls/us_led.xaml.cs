@@ -109,7 +109,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                     else if (ctrl.Value > arr[1])
                     {
                         ctrl.ValueLevel = Enum_ValueLevel.YELLOW;
-                        ctrl.boxview_background.BackgroundColor = Color.Green;
+                        ctrl.boxview_background.BackgroundColor = Color.Yellow;
                     }
                     else if (ctrl.Value > arr[0])
                     {

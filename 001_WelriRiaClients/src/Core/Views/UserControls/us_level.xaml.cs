@@ -76,6 +76,8 @@ namespace WelriRia.Clients.Core.Views.UserControls
             switch (((Models.Enum_MarkAlign)newValue))
             {
                 case Models.Enum_MarkAlign.Left:
+                    us.canvasView_mark.IsVisible = true;
+                    Grid.SetColumnSpan(us.grid_level, 1);
                     Grid.SetColumn(us.canvasView_mark, 0);
                     Grid.SetColumn(us.grid_level, 1);
                     us.grid_level.HorizontalOptions = LayoutOptions.Start;
@@ -85,6 +87,8 @@ namespace WelriRia.Clients.Core.Views.UserControls
                     break;
 
                 case Models.Enum_MarkAlign.Right:
+                    us.canvasView_mark.IsVisible = true;
+                    Grid.SetColumnSpan(us.grid_level, 1);
                     Grid.SetColumn(us.canvasView_mark, 1);
                     Grid.SetColumn(us.grid_level, 0);
                     us.grid_level.HorizontalOptions = LayoutOptions.End;

@@ -314,14 +314,14 @@ namespace WelriRia.Clients.Core.Views.UserControls
             {
                 var y = (i * offsetValue);
 
-                SKPaint paint = new SKPaint
+                using SKPaint paint = new SKPaint
                 {
                     Style = SKPaintStyle.Stroke,
                     Color = LineColor.ToSKColor(),
                     StrokeWidth = 1
                 };
 
-                SKPaint textPaint = new SKPaint
+                using SKPaint textPaint = new SKPaint
                 {
                     Style = SKPaintStyle.Fill,
                     Color = LineColor.ToSKColor(),
@@ -329,9 +329,9 @@ namespace WelriRia.Clients.Core.Views.UserControls
                     IsAntialias = true
                 };
 
-                // The labels are fixed at 0 down to -72 in steps of 12. They do not follow
-                // MinValue or MaxValue.
-                var txt = i == 0 ? "0" : (-12 * i).ToString();
+                // The labels run from MaxValue at the top down to MinValue in _largeSection
+                // steps, as the bar does: 0 down to -72 in steps of 12 for a user level.
+                var txt = (MaxValue - (MaxValue - MinValue) / _largeSection * i).ToString();
 
                 // Text size is 9 units times the display density, because this canvas draws in
                 // pixels.
@@ -375,7 +375,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 for (int j = 1; j < _smallSection; j++)
                 {
                     var offsetY = (j * smallValue) + y;
-                    SKPaint smalltPaint = new SKPaint
+                    using SKPaint smalltPaint = new SKPaint
                     {
                         Style = SKPaintStyle.Stroke,
                         Color = LineColor.ToSKColor(),

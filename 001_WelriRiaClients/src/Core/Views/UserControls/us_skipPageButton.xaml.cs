@@ -202,7 +202,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
             if (newValue == null)
                 return;
             var button = (us_skipPageButton)bindable;
-            button.BorderColor = (Color)newValue;
+            button.btn_main.BorderColor = (Color)newValue;
         }
         private static void OnTextChanged(BindableObject bindable, object oldValue, object newValue)
         {
@@ -340,7 +340,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 boxview_background.CornerRadius = (int)_userCheckedButton.UCornerRadius;
                 boxview_background.Margin = _userCheckedButton.UBorderThickness.Left;
 
-                gradientView_highlight.Margin = new Thickness(_userCheckedButton.UBorderThickness.Left, _userCheckedButton.UBorderThickness.Top, _userCheckedButton.UBorderThickness.Bottom, 0);
+                gradientView_highlight.Margin = new Thickness(_userCheckedButton.UBorderThickness.Left, _userCheckedButton.UBorderThickness.Top, _userCheckedButton.UBorderThickness.Right, 0);
                 // When the value differs, this runs OnCornerValueChanged, which rewrites the three
                 // radii set above.
                 Corner = _userCheckedButton.UCornerRadius;

@@ -334,7 +334,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                     // so it is moved up one pixel to stay visible.
                     y--;
                 }
-                var pLine = new SKPaint
+                using var pLine = new SKPaint
                 {
                     Style = SKPaintStyle.Stroke,
                     Color = SKColor.Parse(TextColor.ToHex()),
@@ -346,7 +346,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 for (int j = 1; j < _smallSection; j++)
                 {
                     var all = j * smallSectionLength + y;
-                    var paint = new SKPaint
+                    using var paint = new SKPaint
                     {
                         Style = SKPaintStyle.Stroke,
                         Color = SKColor.Parse(TextColor.ToHex()),

@@ -424,9 +424,9 @@ namespace WelriRia.Clients.Core.Views.UserControls
 
             for (var i = 0; i < DividedPoints.Length; i++)
             {
-                if (valueData == DividedPoints[i])
+                if (valueData == valueDiviedPoints[i])
                 {
-                    return valueDiviedPoints[i];
+                    return DividedPoints[i];
                 }
                 if (valueData < valueDiviedPoints[i] && i > 0)
                 {
@@ -476,9 +476,12 @@ namespace WelriRia.Clients.Core.Views.UserControls
             if (newValue != null)
             {
                 sliderWithMark.us_panContainer.MaxValue = (float)newValue;
+                // The mark points are mapped onto the new range again, here and for the drag.
+                sliderWithMark.DividedPoints = sliderWithMark.DividedPoints;
+                sliderWithMark.us_panContainer.DividedPoints = sliderWithMark.DividedPoints;
                 // Setting the same value raises no change, so Value is nudged up and back to make
                 // OnValueChanged place the knob against the new range. Both writes also reach a
-                // TwoWay-bound source. The mark points are not recomputed here.
+                // TwoWay-bound source.
                 sliderWithMark.Value += 1;
                 sliderWithMark.Value -= 1;
             }
@@ -491,6 +494,8 @@ namespace WelriRia.Clients.Core.Views.UserControls
             if (newValue != null)
             {
                 sliderWithMark.us_panContainer.MinValue = (float)newValue;
+                sliderWithMark.DividedPoints = sliderWithMark.DividedPoints;
+                sliderWithMark.us_panContainer.DividedPoints = sliderWithMark.DividedPoints;
                 sliderWithMark.Value += 1;
                 sliderWithMark.Value -= 1;
             }

@@ -294,7 +294,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 paint.FilterQuality = SKFilterQuality.High;
 
                 // Parse SVG path
-                SKPath path = SKPath.ParseSvgPathData(strPath);
+                using SKPath path = SKPath.ParseSvgPathData(strPath);
 
                 // Get bounds of path for centering
                 path.GetTightBounds(out SKRect bounds);

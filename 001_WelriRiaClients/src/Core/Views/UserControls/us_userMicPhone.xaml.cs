@@ -75,8 +75,11 @@ namespace WelriRia.Clients.Core.Views.UserControls
          object oldValue, object newValue)
         {
             us_userMicPhone aa = bindable as us_userMicPhone;
+            // The image is decoded from base64 once here, however the value is set, rather than
+            // on every repaint. A string that isn't valid base64 throws FormatException.
+            aa.MicImageBytes = newValue == null ? null : Convert.FromBase64String((string)newValue);
             // skCanvas is null until InitializeComponent has run, so an early value change only
-            // stores the string.
+            // stores the image.
             aa.skCanvas?.InvalidateSurface();
         }
 
@@ -100,9 +103,6 @@ namespace WelriRia.Clients.Core.Views.UserControls
             set
             {
                 SetValue(MicImageStrProperty, value);
-                // The image is decoded from base64 once here rather than on every repaint. A
-                // string that isn't valid base64 throws FormatException.
-                MicImageBytes = value == null ? null : Convert.FromBase64String(value);
             }
         }
         public byte[] MicImageBytes
@@ -179,9 +179,9 @@ namespace WelriRia.Clients.Core.Views.UserControls
             float gap = (float)(info.Rect.Height / this.grid.HeightRequest);
             if (MicImageBytes != null)
             {
-                SKBitmap sKBitmap = SKBitmap.Decode(MicImageBytes); ;
                 var rect = (SKRect)info.Rect;
 
+                using (SKBitmap sKBitmap = SKBitmap.Decode(MicImageBytes))
                 using (var path = new SKPath())
                 {
                     // Only the bottom-left corner radius is used, for all four corners. It is
@@ -189,14 +189,15 @@ namespace WelriRia.Clients.Core.Views.UserControls
                     path.AddRoundRect(rect, (int)MicCorner.BottomLeft * gap, (int)MicCorner.BottomLeft * gap);
                     canvas.ClipPath(path, SKClipOperation.Intersect, false);
 
-                    var paint = new SKPaint()
+                    using (var paint = new SKPaint()
                     {
                         IsAntialias = true,
                         FilterQuality = SKFilterQuality.High
-                    };
-
-                    // The bitmap is stretched to the whole canvas, so its aspect ratio isn't kept.
-                    canvas.DrawBitmap(sKBitmap, rect, paint);
+                    })
+                    {
+                        // The bitmap is stretched to the whole canvas, so its aspect ratio isn't kept.
+                        canvas.DrawBitmap(sKBitmap, rect, paint);
+                    }
                 }
 
             }
