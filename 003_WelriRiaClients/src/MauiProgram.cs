@@ -23,7 +23,6 @@ namespace WelriRia.Clients
             builder
                 .UseMauiApp<App>()
                 .UseMauiCommunityToolkit()
-                .UseMauiCommunityToolkit()
                 .UseSkiaSharp(true)
                 .UseFFImageLoading()
                 .ConfigureFonts(fonts =>

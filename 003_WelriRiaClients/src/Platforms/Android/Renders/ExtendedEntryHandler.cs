@@ -66,11 +66,11 @@ public class ExtendedEntryHandler : EntryHandler
 
     private static void UpdateLineColor(AppCompatEditText platformView, Microsoft.Maui.Graphics.Color color)
     {
-        if (color != null && platformView.Background is GradientDrawable lineColor)
+        if (color != null && platformView.Background is GradientDrawable background)
         {
             // The stroke width is 1 pixel; only a GradientDrawable background has a stroke to
             // recolour, and no line colour leaves it without one.
-            lineColor.SetStroke(1, color.ToAndroid());
+            background.SetStroke(1, color.ToAndroid());
         }
     }
 
