@@ -85,8 +85,7 @@ namespace WelriRia.NetHelper
 
         public static void GetAtsCmd(System.Net.IPAddress ip, string tag)
         {
-            byte[] data = null;
-            sendDataToDevice(MsgType.MSG_GET_ATS_CMD, 0, ip, data, tag);
+            sendDataToDevice(MsgType.MSG_GET_ATS_CMD, 0, ip, null, tag);
         }
 
         public static void SetAtsCmd(System.Net.IPAddress ip, byte[] data, int totalNum, int indexNum, string tag)
@@ -350,7 +349,7 @@ namespace WelriRia.NetHelper
 
         /// <summary>
         /// With isCustom the bytes are sent raw to the control port with no message header;
-        /// otherwise they are wrapped as an MSG_IFNITINECMD message and sent to the default port.
+        /// otherwise they are wrapped as an MSG_INFINITECMD message and sent to the default port.
         /// </summary>
         public static void SendDataToDevice(System.Net.IPAddress ip, byte[] data, bool isCustom = true, byte subType = 0)
         {
@@ -362,7 +361,7 @@ namespace WelriRia.NetHelper
                     UDPCollection.CommonUDP.UdpSend(ip, ref data, data.Length, UDPCollection.PortCCDes);
             }
             else
-                sendDataToDevice(MsgType.MSG_IFNITINECMD, subType, ip, data, string.Empty, UDPCollection.DefaultPortDes);
+                sendDataToDevice(MsgType.MSG_INFINITECMD, subType, ip, data, string.Empty, UDPCollection.DefaultPortDes);
         }
 
         /// <summary>
@@ -380,7 +379,7 @@ namespace WelriRia.NetHelper
 
             }
             else
-                sendDataToDevice(MsgType.MSG_IFNITINECMD, subType, ip, cmdData, string.Empty, port);
+                sendDataToDevice(MsgType.MSG_INFINITECMD, subType, ip, cmdData, string.Empty, port);
         }
 
         public static void SendCmdToDeviceByTcp(System.Net.IPAddress ip, byte[] cmdData, int port, bool isCustom = true, byte subType = 0)
@@ -393,7 +392,7 @@ namespace WelriRia.NetHelper
             else
             {
                 MsgData msgData = new MsgData();
-                msgData.messageType = MsgType.MSG_IFNITINECMD;
+                msgData.messageType = MsgType.MSG_INFINITECMD;
                 msgData.subtype = subType;
                 // This test reads msgData.port, not the port argument, so the argument is used
                 // only when a freshly built MsgData reports -1; otherwise the default port stays

@@ -202,17 +202,17 @@ namespace WelriRia.NetHelper
 		}
 
 		/// <summary>
-		/// videoXixer
+		/// videoMixer
 		/// </summary>
 		[StructLayout(LayoutKind.Sequential, Pack = 4)]
-		public struct tag_videoXixer
+		public struct tag_videoMixer
 		{
 			public Int16 input_num;
 			public Int16 output_num;
-			[MarshalAs(UnmanagedType.ByValArray, SizeConst = 64)]
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = MAX_MIXER_INPUT)]
 			public mixer_intput_mask[] input_mask;
 	
-			public tag_videoXixer(int flag)
+			public tag_videoMixer(int flag)
 			{
 				input_num = 0;
 				output_num = 0;
@@ -390,13 +390,13 @@ namespace WelriRia.NetHelper
 			public Int16 system_gain;
 			public byte system_mute;
 			public byte pad1;
-			[MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = MAX_SUPPORT_SENECE)]
 			public scene_name[] sName;
 			[MarshalAs(UnmanagedType.ByValArray, SizeConst = 64)]
 			public mixer_intput_mask[] mixer_mask;
-			[MarshalAs(UnmanagedType.ByValArray, SizeConst = (64))]
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = MAX_INPUT_NUM)]
 			public channel_status[] input_channel_status;
-			[MarshalAs(UnmanagedType.ByValArray, SizeConst = (64))]
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = MAX_OUTPUT_NUM)]
 			public channel_status[] output_channel_status;
 			[MarshalAs(UnmanagedType.ByValArray, SizeConst = (32))]
 			public uint[] input_group;
@@ -412,11 +412,11 @@ namespace WelriRia.NetHelper
 			public Int16 system_gain;
 			public byte system_mute;
 			public byte pad1;
-			[MarshalAs(UnmanagedType.ByValArray, SizeConst = (64))]
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = MAX_INPUT_NUM)]
 			public channel_status_v1[] input_channel_status;
-			[MarshalAs(UnmanagedType.ByValArray, SizeConst = (64))]
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = MAX_OUTPUT_NUM)]
 			public channel_status_v1[] output_channel_status;
-			[MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = MAX_SUPPORT_SENECE)]
 			public scene_name[] sName;
 			[MarshalAs(UnmanagedType.ByValArray, SizeConst = 64)]
 			public mixer_intput_mask[] mixer_mask;
@@ -515,7 +515,7 @@ namespace WelriRia.NetHelper
 			public byte songNum;
 			[MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
 			public Int16[] tag;
-			[MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = MAX_SONG_NUMS)]
 			public tag_song_info[] playlist;
 		}
 		/// <summary>

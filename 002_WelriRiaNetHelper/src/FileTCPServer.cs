@@ -59,7 +59,7 @@ namespace WelriRia.NetHelper {
                             byte[] headerData = new byte[_msgHeadLen];
                             Array.ConstrainedCopy(_receivedData.ToArray(), 0, headerData, 0, _msgHeadLen);
                             tcp_msg_header header = (tcp_msg_header)DataPack.ToStruct(headerData, typeof(tcp_msg_header));
-                            if ((UInt16)header.tag == 0xa55a && header.data_len >= 0 && header.data_len <= int.MaxValue - _msgHeadLen) {
+                            if (header.tag == 0xa55a && header.data_len >= 0 && header.data_len <= int.MaxValue - _msgHeadLen) {
                                 _dataLen = header.data_len;
                                 if (_receivedData.Count >= _dataLen + _msgHeadLen) {
                                     // 读取指定长度数据

@@ -81,16 +81,13 @@ namespace WelriRia.NetHelper
                 //绑定
                 try
                 {
-                    var flag1 = UDPCollection.IOC_IN;
-                    var flag2 = UDPCollection.IOC_VENDOR;
-
                     // Binding to IPAddress.Any accepts datagrams on every local interface.
                     _udpClient = new UdpClient(new IPEndPoint(IPAddress.Any, _port));
                 }
                 catch (System.Exception ex)
                 {
                     _udpClient = new UdpClient(new IPEndPoint(IPAddress.Any, _port_bak));
-                    _binedPort = 64144;
+                    _binedPort = _port_bak;
                 }
 
 

@@ -282,15 +282,15 @@ namespace WelriRia.NetHelper
                             _dicMultiPack.Add(MsgType.MSG_GET_NCP_STATUS_RES, multi);
                         }
 
-                        ProcessResult prresult1 = _dicMultiPack[MsgType.MSG_GET_NCP_STATUS_RES].ProcParamDownProc(msg,
+                        ProcessResult prresultStatus = _dicMultiPack[MsgType.MSG_GET_NCP_STATUS_RES].ProcParamDownProc(msg,
                             netData.Tag.ToString(), typeof(DataStructs.sInfo_status), msg.subtype);
 
                         // Only a completed reassembly raises AllInfoGetted; every other
                         // ProcessType result is absorbed silently.
-                        switch (prresult1.pType)
+                        switch (prresultStatus.pType)
                         {
                             case ProcessType.FINISHED:
-                                EventHelper.RaiseNetEvent(this.AllInfoGetted, null, (NetEventArgs?)prresult1.resultObj);
+                                EventHelper.RaiseNetEvent(this.AllInfoGetted, null, (NetEventArgs?)prresultStatus.resultObj);
                                 break;
                         }
 
@@ -350,7 +350,7 @@ namespace WelriRia.NetHelper
                                 }, null, args);
                                 break;
                             default:
-                                args.obj = msg.data.ToStruct(typeof(DataStructs.tag_videoXixer));
+                                args.obj = msg.data.ToStruct(typeof(DataStructs.tag_videoMixer));
                                 EventHelper.RaiseNetEvent(this.VideoMixerGetted, null, args);
                                 break;
                         }
@@ -629,7 +629,7 @@ namespace WelriRia.NetHelper
                 {
                     while (_msgList2.Count > 0)
                     {
-                        NetData data = _msgList2.Dequeue();
+                        _msgList2.Dequeue();
                     }
                 }
             }

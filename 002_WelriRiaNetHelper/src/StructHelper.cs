@@ -335,7 +335,7 @@ namespace WelriRia.NetHelper
         MSG_HOST_MIC_CTRL_REQ     =  0xB4,   /* 控制单Mic开关通道状态 */
         MSG_HOST_MIC_CTRL_RES     =  0xB5,   /* 返回控制单Mic开关通道状态 */           
 
-        MSG_IFNITINECMD            =  0xB6,       /* 初始化载波设备群发的带宽和衰减的配置 */   
+        MSG_INFINITECMD            =  0xB6,       /* 初始化载波设备群发的带宽和衰减的配置 */   
 
         /// <summary>
         /// Names the send side uses for codes named above.

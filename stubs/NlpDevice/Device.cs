@@ -82,7 +82,7 @@ namespace WelriRia.NlpDevice
                 Program.Print(head + "(silent: no answer)");
                 return;
             }
-            if (cc || !framed || msg.messageType == MsgType.MSG_IFNITINECMD)
+            if (cc || !framed || msg.messageType == MsgType.MSG_INFINITECMD)
             {
                 // Custom commands: raw, or framed (0x74 / 0x00 on the control port, 0xB6 with the
                 // board type as subtype on the protocol port).

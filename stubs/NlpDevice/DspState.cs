@@ -147,7 +147,7 @@ namespace WelriRia.NlpDevice
 
         public byte[] VideoReport()
         {
-            return DataPack.ToBytes(new tag_videoXixer { input_num = (short)Video.GetLength(1), output_num = (short)Video.GetLength(0), input_mask = masks(Video) });
+            return DataPack.ToBytes(new tag_videoMixer { input_num = (short)Video.GetLength(1), output_num = (short)Video.GetLength(0), input_mask = masks(Video) });
         }
 
         public byte[] Groups()

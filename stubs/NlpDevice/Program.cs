@@ -158,7 +158,7 @@ namespace WelriRia.NlpDevice
                     p = w[3] == "on" || w[3] == "off" ? DspState.Param(module, 1, cell, on(w[3])) : DspState.Param(module, 2, cell, db(w[3]));
                     break;
                 case "videoreport":
-                    dev.Notify(MsgType.MSG_USB_CONTROL_RES, s.VideoReport(), "tag_videoXixer " + s.Video.GetLength(1) + "x" + s.Video.GetLength(0));
+                    dev.Notify(MsgType.MSG_USB_CONTROL_RES, s.VideoReport(), "tag_videoMixer " + s.Video.GetLength(1) + "x" + s.Video.GetLength(0));
                     return;
                 case "usb":
                     dev.Usb(w[1..]);

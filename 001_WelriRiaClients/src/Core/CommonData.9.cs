@@ -613,7 +613,7 @@ namespace WelriRia.Clients.Core
             // The matrix is bound to views, so it is filled on the main thread with sending off.
             Application.Current.Dispatcher.BeginInvokeOnMainThread(() =>
             {
-                if (e.obj is tag_videoXixer videoMixer && DSPParmamCommon.DicDSPParam.ContainsKey(key: e.IP))
+                if (e.obj is tag_videoMixer videoMixer && DSPParmamCommon.DicDSPParam.ContainsKey(key: e.IP))
                 {
                     var dsParam = DSPParmamCommon.DicDSPParam[key: e.IP];
                     lock (dsParam)
