@@ -622,16 +622,16 @@ namespace WelriRia.Clients.Core
                         ComboboxItem myitem = new ComboboxItem();
                         myitem.Id = i;
                         myitem.Name = "Preset " + (myitem.Id + 1).ToString();
-                        if (DSPParmamCommon.DicDSPParam.ContainsKey(ipAddress))
+                        if (DSPParamCommon.DicDSPParam.ContainsKey(ipAddress))
                         {
-                            DSPPamram mydspPamram = DSPParmamCommon.DicDSPParam[ipAddress];
+                            DSPParam dspParam = DSPParamCommon.DicDSPParam[ipAddress];
                             // The device's stored name is used only when the name table has an
                             // entry at this id. The name is decoded as UTF-8 and cut at the first
                             // NUL, because the buffer is fixed-size and zero-padded. If the
                             // trimmed name is empty, the default "Preset N" label stays.
-                            if (mydspPamram.InfoStatus.sName != null && mydspPamram.InfoStatus.sName.Length > myitem.Id)
+                            if (dspParam.InfoStatus.sName != null && dspParam.InfoStatus.sName.Length > myitem.Id)
                             {
-                                string presetNameStr = System.Text.Encoding.UTF8.GetString(mydspPamram.InfoStatus.sName[myitem.Id].name);
+                                string presetNameStr = System.Text.Encoding.UTF8.GetString(dspParam.InfoStatus.sName[myitem.Id].name);
                                 int nullCharIndex = presetNameStr.IndexOf('\0');
                                 if (nullCharIndex >= 0)
                                 {
@@ -644,7 +644,7 @@ namespace WelriRia.Clients.Core
                                 // Only a preset whose id matches the device's current scene sets
                                 // the shown selection. If no listed id matches, currentPresetItem
                                 // keeps its default values.
-                                if (myitem.Id == mydspPamram.InfoStatus.current_scene)
+                                if (myitem.Id == dspParam.InfoStatus.current_scene)
                                 {
                                     currentPresetItem.Index = myitem.Id;
                                     currentPresetItem.CurrentPresetText = myitem.Name;
@@ -658,14 +658,14 @@ namespace WelriRia.Clients.Core
                 // The preset list and the current item are attached to the device only if it
                 // already has a DicDSPParam entry. The BindingContext is likewise set only then,
                 // so an unknown address leaves the box unbound.
-                if (DSPParmamCommon.DicDSPParam.ContainsKey(ipAddress))
+                if (DSPParamCommon.DicDSPParam.ContainsKey(ipAddress))
                 {
-                    DSPParmamCommon.DicDSPParam[ipAddress].PresetDatas.Add(myUCombobox);
+                    DSPParamCommon.DicDSPParam[ipAddress].PresetDatas.Add(myUCombobox);
                 }
-                if (DSPParmamCommon.DicDSPParam.ContainsKey(ipAddress))
+                if (DSPParamCommon.DicDSPParam.ContainsKey(ipAddress))
                 {
                     uComboBox.BindingContext = currentPresetItem;
-                    DSPParmamCommon.DicDSPParam[ipAddress].CurrentPresets.Add(currentPresetItem);
+                    DSPParamCommon.DicDSPParam[ipAddress].CurrentPresets.Add(currentPresetItem);
                 }
                 uComboBox._uCombobox = myUCombobox;
                 uComboBox.bindData();

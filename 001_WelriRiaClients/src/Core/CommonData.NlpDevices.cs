@@ -99,12 +99,12 @@ namespace WelriRia.Clients.Core
             if ((ip == null || ip.Equals(IPAddress.Parse("127.0.0.1"))) || ip.Equals(IPAddress.None)) {
                 return null;
             }
-            // One DSPPamram is created per address on first use and shared by all controls that
+            // One DSPParam is created per address on first use and shared by all controls that
             // address that device.
-            if (!DSPParmamCommon.DicDSPParam.ContainsKey(ip)) {
-                DSPParmamCommon.DicDSPParam.Add(ip, new DSPPamram(ip));
+            if (!DSPParamCommon.DicDSPParam.ContainsKey(ip)) {
+                DSPParamCommon.DicDSPParam.Add(ip, new DSPParam(ip));
             }
-            DSPPamram param = DSPParmamCommon.DicDSPParam[ip];
+            DSPParam param = DSPParamCommon.DicDSPParam[ip];
             switch (elType) {
                 case Enum_ControlType.UserPresetButton:
                     return null;
@@ -276,7 +276,7 @@ namespace WelriRia.Clients.Core
                 // Reports change properties bound to the UI, so they are applied on the main
                 // thread. The try surrounds only the scheduling; the body runs later.
                 Application.Current.Dispatcher.BeginInvokeOnMainThread(() => {
-                    if (DSPParmamCommon.DicDSPParam.ContainsKey(e.IP)) {//找到对应ip设备数据信息
+                    if (DSPParamCommon.DicDSPParam.ContainsKey(e.IP)) {//找到对应ip设备数据信息
                         byte[] data = (byte[])e.obj;
                         // Every report has a 4-byte header: a 2-byte block index, then a 2-byte
                         // function number. Anything shorter is ignored.
@@ -288,55 +288,55 @@ namespace WelriRia.Clients.Core
                             string tindex = index.ToString() + (funcser < 10 ? "0" + funcser.ToString() : funcser.ToString());
                             // Channel reports need 8 bytes: the header, a 2-byte channel index at
                             // offset 4 and a 16-bit value at offset 6.
-                            if (index == DSPParmamCommon.DSPIndex_Input && data.Length >= 8) {
+                            if (index == DSPParamCommon.DSPIndex_Input && data.Length >= 8) {
                                 int iIndex = DataConvert.BytesToInt(data, 4, 2);
                                 // Numeric values arrive in hundredths. For example, sv = -1250
                                 // gives -12.5.
                                 short sv = BitConverter.ToInt16(data, 6);
-                                if (DSPParmamCommon.DicDSPParam[e.IP].DicInput.ContainsKey(iIndex)) {//设备中有该输入通道数据信息
+                                if (DSPParamCommon.DicDSPParam[e.IP].DicInput.ContainsKey(iIndex)) {//设备中有该输入通道数据信息
                                     switch (funcser) {
                                         case 1:
                                             // CanSendToDevice stays false while a device value is
                                             // applied, so the property change is not sent back to
                                             // the device. It is set true again before the lock is
                                             // released.
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 // The gain handler is detached around the assignment
                                                 // and reattached afterwards, so it does not run for
                                                 // a change that came from the device.
-                                                DSPParmamCommon.DicDSPParam[e.IP].DicInput[iIndex].TValueChanged -= DSPParmamCommon.DicDSPParam[e.IP].Input_TValueChanged;//注销主体更新
-                                                DSPParmamCommon.DicDSPParam[e.IP].DicInput[iIndex].Gain = sv / 100f;
-                                                DSPParmamCommon.DicDSPParam[e.IP].DicInput[iIndex].TValueChanged += DSPParmamCommon.DicDSPParam[e.IP].Input_TValueChanged;//重注册主体更新
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                                DSPParamCommon.DicDSPParam[e.IP].DicInput[iIndex].TValueChanged -= DSPParamCommon.DicDSPParam[e.IP].Input_TValueChanged;//注销主体更新
+                                                DSPParamCommon.DicDSPParam[e.IP].DicInput[iIndex].Gain = sv / 100f;
+                                                DSPParamCommon.DicDSPParam[e.IP].DicInput[iIndex].TValueChanged += DSPParamCommon.DicDSPParam[e.IP].Input_TValueChanged;//重注册主体更新
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 2:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 // Flags are true only when the value is exactly 1.
                                                 // Any other value clears them.
-                                                DSPParmamCommon.DicDSPParam[e.IP].DicInput[iIndex].Mute = sv == 1;
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                                DSPParamCommon.DicDSPParam[e.IP].DicInput[iIndex].Mute = sv == 1;
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 4:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
-                                                DSPParmamCommon.DicDSPParam[e.IP].DicInput[iIndex].Phant = sv == 1;
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                                DSPParamCommon.DicDSPParam[e.IP].DicInput[iIndex].Phant = sv == 1;
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 9:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
-                                                DSPParmamCommon.DicDSPParam[e.IP].DicInput[iIndex].Phase = sv == 1;
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                                DSPParamCommon.DicDSPParam[e.IP].DicInput[iIndex].Phase = sv == 1;
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 8:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 // The name fills the rest of the packet from offset
                                                 // 6 as UTF-8 and is cut at the first NUL. For
                                                 // example, "Mic1\0\0" becomes "Mic1".
@@ -346,29 +346,29 @@ namespace WelriRia.Clients.Core
                                                 if (idx >= 0) {
                                                     str = str.Remove(idx);
                                                 }
-                                                DSPParmamCommon.DicDSPParam[e.IP].DicInput[iIndex].Name = str;
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                                DSPParamCommon.DicDSPParam[e.IP].DicInput[iIndex].Name = str;
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 10:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 // Link handlers are detached during the step, so the
                                                 // change is not passed on to a linked partner as
                                                 // well.
-                                                DSPParmamCommon.DicDSPParam[e.IP].UnregistPropertyChanged(iIndex, 0);//注销连接更新方法
+                                                DSPParamCommon.DicDSPParam[e.IP].UnregistPropertyChanged(iIndex, 0);//注销连接更新方法
                                                 // This is a relative step, not an absolute value.
                                                 // For example, gain -6 with sv = 150 gives -4.5.
-                                                DSPParmamCommon.DicDSPParam[e.IP].DicInput[iIndex].Gain += sv / 100f;
-                                                DSPParmamCommon.DicDSPParam[e.IP].RegistPropertyChanged(iIndex, 0);//注册连接更新方法
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                                DSPParamCommon.DicDSPParam[e.IP].DicInput[iIndex].Gain += sv / 100f;
+                                                DSPParamCommon.DicDSPParam[e.IP].RegistPropertyChanged(iIndex, 0);//注册连接更新方法
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 11:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
-                                                DSPParmamCommon.DicDSPParam[e.IP].UnregistPropertyChanged(iIndex, 0);//注销连接更新方法
-                                                DSPParmamCommon.DicDSPParam[e.IP].DicInput[iIndex].IsLink = sv == 1;
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                                DSPParamCommon.DicDSPParam[e.IP].UnregistPropertyChanged(iIndex, 0);//注销连接更新方法
+                                                DSPParamCommon.DicDSPParam[e.IP].DicInput[iIndex].IsLink = sv == 1;
                                                 int liIndex = 0;
                                                 // Channels link in even/odd pairs: 4 with 5, 7 with
                                                 // 6. The partner is updated only if it is
@@ -378,92 +378,92 @@ namespace WelriRia.Clients.Core
                                                 } else {
                                                     liIndex = iIndex - 1;
                                                 }
-                                                if (DSPParmamCommon.DicDSPParam[e.IP].DicInput.ContainsKey(liIndex)) {
-                                                    DSPParmamCommon.DicDSPParam[e.IP].DicInput[liIndex].IsLink = sv == 1;
+                                                if (DSPParamCommon.DicDSPParam[e.IP].DicInput.ContainsKey(liIndex)) {
+                                                    DSPParamCommon.DicDSPParam[e.IP].DicInput[liIndex].IsLink = sv == 1;
                                                 }
                                                 // Handlers are reattached only after both partners
                                                 // carry the new link state.
-                                                DSPParmamCommon.DicDSPParam[e.IP].RegistPropertyChanged(iIndex, 0);//注册连接更新方法
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                                DSPParamCommon.DicDSPParam[e.IP].RegistPropertyChanged(iIndex, 0);//注册连接更新方法
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         default:
                                             break;
                                     }
                                 }
-                            } else if (index == DSPParmamCommon.DSPIndex_Output && data.Length >= 8) {
+                            } else if (index == DSPParamCommon.DSPIndex_Output && data.Length >= 8) {
                                 int oIndex = DataConvert.BytesToInt(data, 4, 2);
                                 short sv = BitConverter.ToInt16(data, 6);
-                                if (DSPParmamCommon.DicDSPParam[e.IP].DicOutput.ContainsKey(oIndex)) {//设备中有该输出通道数据信息
+                                if (DSPParamCommon.DicDSPParam[e.IP].DicOutput.ContainsKey(oIndex)) {//设备中有该输出通道数据信息
                                     // Output function numbers differ from input ones: 3 is the
                                     // name, 6 a relative gain step, 7 the link state.
                                     switch (funcser) {
                                         case 1:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
-                                                DSPParmamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Gain = sv / 100f;
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                                DSPParamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Gain = sv / 100f;
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 2:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
-                                                DSPParmamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Mute = sv == 1;
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                                DSPParamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Mute = sv == 1;
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 4:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
-                                                DSPParmamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Phase = sv == 1;
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                                DSPParamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Phase = sv == 1;
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 3:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 string str = Encoding.UTF8.GetString(data, 6, data.Length - 6);
                                                 //删掉后面的\0
                                                 int idx = str.IndexOf('\0');
                                                 if (idx >= 0) {
                                                     str = str.Remove(idx);
                                                 }
-                                                DSPParmamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Name = str;
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                                DSPParamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Name = str;
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 6:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
-                                                DSPParmamCommon.DicDSPParam[e.IP].UnregistPropertyChanged(oIndex, 1);//注销连接更新方法
-                                                DSPParmamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Gain += sv / 100f;
-                                                DSPParmamCommon.DicDSPParam[e.IP].RegistPropertyChanged(oIndex, 1);//注册连接更新方法
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                                DSPParamCommon.DicDSPParam[e.IP].UnregistPropertyChanged(oIndex, 1);//注销连接更新方法
+                                                DSPParamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Gain += sv / 100f;
+                                                DSPParamCommon.DicDSPParam[e.IP].RegistPropertyChanged(oIndex, 1);//注册连接更新方法
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 7:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
-                                                DSPParmamCommon.DicDSPParam[e.IP].UnregistPropertyChanged(oIndex, 1);//注销连接更新方法
-                                                DSPParmamCommon.DicDSPParam[e.IP].DicOutput[oIndex].IsLink = sv == 1;
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                                DSPParamCommon.DicDSPParam[e.IP].UnregistPropertyChanged(oIndex, 1);//注销连接更新方法
+                                                DSPParamCommon.DicDSPParam[e.IP].DicOutput[oIndex].IsLink = sv == 1;
                                                 int liIndex = 0;
                                                 if (oIndex % 2 == 0) {
                                                     liIndex = oIndex + 1;
                                                 } else {
                                                     liIndex = oIndex - 1;
                                                 }
-                                                if (DSPParmamCommon.DicDSPParam[e.IP].DicOutput.ContainsKey(liIndex)) {
-                                                    DSPParmamCommon.DicDSPParam[e.IP].DicOutput[liIndex].IsLink = sv == 1;
+                                                if (DSPParamCommon.DicDSPParam[e.IP].DicOutput.ContainsKey(liIndex)) {
+                                                    DSPParamCommon.DicDSPParam[e.IP].DicOutput[liIndex].IsLink = sv == 1;
                                                 }
-                                                DSPParmamCommon.DicDSPParam[e.IP].RegistPropertyChanged(oIndex, 1);//注册连接更新方法
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                                DSPParamCommon.DicDSPParam[e.IP].RegistPropertyChanged(oIndex, 1);//注册连接更新方法
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         default:
                                             break;
                                     }
                                 }
-                            } else if (index == DSPParmamCommon.DSPIndex_Matrix && data.Length >= 8) {
+                            } else if (index == DSPParamCommon.DSPIndex_Matrix && data.Length >= 8) {
                                 // Matrix reports carry one-byte output and input indices at
                                 // offsets 4 and 5 instead of a single 2-byte channel, as
                                 // MixerData sends them.
@@ -473,85 +473,85 @@ namespace WelriRia.Clients.Core
                                 // Cells are addressed [out, in], and both indices are checked
                                 // against the matrix dimensions, so out-of-range reports are
                                 // dropped.
-                                if (DSPParmamCommon.DicDSPParam[e.IP].MainMixerData != null
-                                    && DSPParmamCommon.DicDSPParam[e.IP].MainMixerData.MixMatrix != null
-                                    && outIndex >= 0 && outIndex < DSPParmamCommon.DicDSPParam[e.IP].MainMixerData.MixMatrix.GetLength(0)
-                                    && inIndex >= 0 && inIndex < DSPParmamCommon.DicDSPParam[e.IP].MainMixerData.MixMatrix.GetLength(1)) {
+                                if (DSPParamCommon.DicDSPParam[e.IP].MainMixerData != null
+                                    && DSPParamCommon.DicDSPParam[e.IP].MainMixerData.MixMatrix != null
+                                    && outIndex >= 0 && outIndex < DSPParamCommon.DicDSPParam[e.IP].MainMixerData.MixMatrix.GetLength(0)
+                                    && inIndex >= 0 && inIndex < DSPParamCommon.DicDSPParam[e.IP].MainMixerData.MixMatrix.GetLength(1)) {
                                     switch (funcser) {
                                         case 1:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
-                                                DSPParmamCommon.DicDSPParam[e.IP].MainMixerData.MixMatrix[outIndex, inIndex].IsOn = sv == 1;
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                                DSPParamCommon.DicDSPParam[e.IP].MainMixerData.MixMatrix[outIndex, inIndex].IsOn = sv == 1;
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 2:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
-                                                DSPParmamCommon.DicDSPParam[e.IP].MainMixerData.MixMatrix[outIndex, inIndex].Gain = sv / 100f;
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                                DSPParamCommon.DicDSPParam[e.IP].MainMixerData.MixMatrix[outIndex, inIndex].Gain = sv / 100f;
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 4:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 // Function 4 adds to the cell gain in hundredths.
                                                 // For example, 0 with sv = -300 gives -3.
-                                                DSPParmamCommon.DicDSPParam[e.IP].MainMixerData.MixMatrix[outIndex, inIndex].Gain += sv / 100f;
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                                DSPParamCommon.DicDSPParam[e.IP].MainMixerData.MixMatrix[outIndex, inIndex].Gain += sv / 100f;
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         default:
                                             break;
                                     }
                                 }
-                            } else if (index == DSPParmamCommon.DSPIndex_VideoMatrix && data.Length >= 8) {
+                            } else if (index == DSPParamCommon.DSPIndex_VideoMatrix && data.Length >= 8) {
                                 // Video matrix reports use the same layout and bounds rules as the
                                 // audio matrix.
                                 int outIndex = DataConvert.BytesToInt(data, 4, 1);
                                 int inIndex = DataConvert.BytesToInt(data, 5, 1);
                                 short sv = BitConverter.ToInt16(data, 6);
-                                if (DSPParmamCommon.DicDSPParam[e.IP].VideoMixerData != null
-                                    && DSPParmamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix != null
-                                    && outIndex >= 0 && outIndex < DSPParmamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix.GetLength(0)
-                                    && inIndex >= 0 && inIndex < DSPParmamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix.GetLength(1)) {
+                                if (DSPParamCommon.DicDSPParam[e.IP].VideoMixerData != null
+                                    && DSPParamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix != null
+                                    && outIndex >= 0 && outIndex < DSPParamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix.GetLength(0)
+                                    && inIndex >= 0 && inIndex < DSPParamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix.GetLength(1)) {
                                     switch (funcser) {
                                         case 1:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
-                                                DSPParmamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix[outIndex, inIndex].IsOn = sv == 1;
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                                DSPParamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix[outIndex, inIndex].IsOn = sv == 1;
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 2:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
-                                                DSPParmamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix[outIndex, inIndex].Gain = sv / 100f;
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                                DSPParamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix[outIndex, inIndex].Gain = sv / 100f;
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         case 4:
-                                            lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
-                                                DSPParmamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix[outIndex, inIndex].Gain += sv / 100f;
-                                                DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                            lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                                DSPParamCommon.DicDSPParam[e.IP].VideoMixerData.MixMatrix[outIndex, inIndex].Gain += sv / 100f;
+                                                DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
                                         default:
                                             break;
                                     }
                                 }
-                            } else if (index == DSPParmamCommon.DSPIndex_System && data.Length >= 6) {
+                            } else if (index == DSPParamCommon.DSPIndex_System && data.Length >= 6) {
                                 // System reports need only 6 bytes: the 16-bit value sits at
                                 // offset 4, with no channel index.
                                 int iIndex = BitConverter.ToInt16(data, 4);
                                 switch (funcser) {
                                     case 2:
-                                        lock (DSPParmamCommon.DicDSPParam[e.IP]) {//加锁同步操作
-                                            DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
+                                        lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
+                                            DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                             // Device-wide mute is on only when the value is 1.
-                                            DSPParmamCommon.DicDSPParam[e.IP].SystemSettingData.Mute = iIndex == 1;
-                                            DSPParmamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
+                                            DSPParamCommon.DicDSPParam[e.IP].SystemSettingData.Mute = iIndex == 1;
+                                            DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                         }
                                         break;
                                     default:

@@ -60,7 +60,7 @@ namespace WelriRia.Clients.Core
         private static void setMeters(byte[] levelData, IPAddress devIp, int inputNum, int outputNum)
         {
             //处理各通道表头
-            if (DSPParmamCommon.DicDSPParam.ContainsKey(key: devIp))
+            if (DSPParamCommon.DicDSPParam.ContainsKey(key: devIp))
             {
                 for (int i = 0; i < inputNum; i++)
                 {
@@ -68,9 +68,9 @@ namespace WelriRia.Clients.Core
                     // -12.00 after the division by 100.
                     float level = (Int16)(DataConvert.BytesToInt(levelData, i * 2, 2));
                     //设定某通道表头
-                    if (DSPParmamCommon.DicDSPParam[key: devIp].DicInput.ContainsKey(key: i))
+                    if (DSPParamCommon.DicDSPParam[key: devIp].DicInput.ContainsKey(key: i))
                     {
-                        DSPParmamCommon.DicDSPParam[key: devIp].DicInput[key: i].Level = level / 100f;
+                        DSPParamCommon.DicDSPParam[key: devIp].DicInput[key: i].Level = level / 100f;
                     }
                 }
 
@@ -82,9 +82,9 @@ namespace WelriRia.Clients.Core
                 {
                     float level = (Int16)(DataConvert.BytesToInt(levelData, offset + i * 2, 2));
                     //设定某通道表头
-                    if (DSPParmamCommon.DicDSPParam[key: devIp].DicOutput.ContainsKey(key: i))
+                    if (DSPParamCommon.DicDSPParam[key: devIp].DicOutput.ContainsKey(key: i))
                     {
-                        DSPParmamCommon.DicDSPParam[key: devIp].DicOutput[key: i].Level = level / 100f;
+                        DSPParamCommon.DicDSPParam[key: devIp].DicOutput[key: i].Level = level / 100f;
                     }
                 }
             }
@@ -98,17 +98,17 @@ namespace WelriRia.Clients.Core
                 // try/catch.
                 var presetIndex = int.Parse(e.obj.ToString());
 
-                if (DSPParmamCommon.DicDSPParam.ContainsKey(key: e.IP))
+                if (DSPParamCommon.DicDSPParam.ContainsKey(key: e.IP))
                 {
                     //根据返回情景Index找到含有该情景的情景枚举项
-                    if (DSPParmamCommon.DicDSPParam[key: e.IP].PresetDatas != null)
+                    if (DSPParamCommon.DicDSPParam[key: e.IP].PresetDatas != null)
                     {
-                        foreach (var presetData in DSPParmamCommon.DicDSPParam[key: e.IP].PresetDatas)
+                        foreach (var presetData in DSPParamCommon.DicDSPParam[key: e.IP].PresetDatas)
                         {
 
                             // Only preset combos that have a matching CurrentPresets entry (by
                             // Guid) are updated; the others are skipped.
-                            var curData = DSPParmamCommon.DicDSPParam[key: e.IP].CurrentPresets.FirstOrDefault(a => a.Guid.Equals(presetData.Guid));
+                            var curData = DSPParamCommon.DicDSPParam[key: e.IP].CurrentPresets.FirstOrDefault(a => a.Guid.Equals(presetData.Guid));
 
                             if (curData == null) continue;
 
@@ -139,12 +139,12 @@ namespace WelriRia.Clients.Core
 
         private static void MsgManager_GroupSetRes(object sender, NetEventArgs e)
         {
-            if (!DSPParmamCommon.DicDSPParam.ContainsKey(key: e.IP))
+            if (!DSPParamCommon.DicDSPParam.ContainsKey(key: e.IP))
             {
                 return;
             }
 
-            switch (DSPParmamCommon.DicDSPParam[key: e.IP].DeviceType)
+            switch (DSPParamCommon.DicDSPParam[key: e.IP].DeviceType)
             {
                 case EnumDeviceType.TYPE_NORMAL:
                 case EnumDeviceType.TYPE_32D:
@@ -183,9 +183,9 @@ namespace WelriRia.Clients.Core
                     break;
             }
             //设备参数设定完毕，开始通知所有界面刷新数据
-            DSPParmamCommon.DicDSPParam[key: e.IP].CanSendToDevice = false;
+            DSPParamCommon.DicDSPParam[key: e.IP].CanSendToDevice = false;
             HelperCollection.DicMsgManager[key: e.IP].NotfyGroupDataSetted();
-            DSPParmamCommon.DicDSPParam[key: e.IP].CanSendToDevice = true;
+            DSPParamCommon.DicDSPParam[key: e.IP].CanSendToDevice = true;
         }
 
 
@@ -194,7 +194,7 @@ namespace WelriRia.Clients.Core
             try
             {
                 //设定通道分组信息
-                var dspparam = DSPParmamCommon.DicDSPParam[key: ip];
+                var dspparam = DSPParamCommon.DicDSPParam[key: ip];
                 // The loop runs up to DicInput.Count and is also used for outputs, so outputs with
                 // keys at or beyond the input count keep their old GroupIndex.
                 for (int i = 0; i < dspparam.DicInput.Count; i++)
@@ -368,11 +368,11 @@ namespace WelriRia.Clients.Core
             if (ParamManagerCollection.DicParamManager.ContainsKey(key: e.IP))
             {
                 var paramManager = ParamManagerCollection.DicParamManager[key: e.IP];
-                if (DSPParmamCommon.DicDSPParam.ContainsKey(key: e.IP))
+                if (DSPParamCommon.DicDSPParam.ContainsKey(key: e.IP))
                 {
-                    var dsParam = DSPParmamCommon.DicDSPParam[key: e.IP];
+                    var dsParam = DSPParamCommon.DicDSPParam[key: e.IP];
                     // CanSendToDevice is reassigned inside the lock, so the lock is on the
-                    // DSPPamram that holds it, as every sender's is.
+                    // DSPParam that holds it, as every sender's is.
                     lock (dsParam)
                     {
                         // Sending stays off while the model is filled from the report, so property
@@ -497,9 +497,9 @@ namespace WelriRia.Clients.Core
             if (ParamManagerCollection.DicParamManager.ContainsKey(key: e.IP))
             {
                 var paramManager = ParamManagerCollection.DicParamManager[key: e.IP];
-                if (DSPParmamCommon.DicDSPParam.ContainsKey(key: e.IP))
+                if (DSPParamCommon.DicDSPParam.ContainsKey(key: e.IP))
                 {
-                    var dsParam = DSPParmamCommon.DicDSPParam[key: e.IP];
+                    var dsParam = DSPParamCommon.DicDSPParam[key: e.IP];
                     lock (dsParam)
                     {
                         dsParam.CanSendToDevice = false;
@@ -583,7 +583,7 @@ namespace WelriRia.Clients.Core
             }
         }
 
-        private static void analysisTop(ref DSPPamram dspparam, IPAddress ip, mixer_intput_mask[] inputmask, uint[] inGroup = null,
+        private static void analysisTop(ref DSPParam dspparam, IPAddress ip, mixer_intput_mask[] inputmask, uint[] inGroup = null,
                         uint[] outGroup = null)
         {
             analysisMixMatrix(dspparam: ref dspparam, inputmask: inputmask);
@@ -595,7 +595,7 @@ namespace WelriRia.Clients.Core
         /// The mask is 64x64. Each output row holds its inputs as 16-bit words, so input j is bit
         /// j%16 of word j/16. For example input 37 is bit 5 of word 2.
         /// </summary>
-        private static void analysisMixMatrix(ref DSPPamram dspparam, mixer_intput_mask[] inputmask)
+        private static void analysisMixMatrix(ref DSPParam dspparam, mixer_intput_mask[] inputmask)
         {
             for (int i = 0; i < 64; i++)
             {
@@ -613,9 +613,9 @@ namespace WelriRia.Clients.Core
             // The matrix is bound to views, so it is filled on the main thread with sending off.
             Application.Current.Dispatcher.BeginInvokeOnMainThread(() =>
             {
-                if (e.obj is tag_videoMixer videoMixer && DSPParmamCommon.DicDSPParam.ContainsKey(key: e.IP))
+                if (e.obj is tag_videoMixer videoMixer && DSPParamCommon.DicDSPParam.ContainsKey(key: e.IP))
                 {
-                    var dsParam = DSPParmamCommon.DicDSPParam[key: e.IP];
+                    var dsParam = DSPParamCommon.DicDSPParam[key: e.IP];
                     lock (dsParam)
                     {
                         dsParam.CanSendToDevice = false;
@@ -626,7 +626,7 @@ namespace WelriRia.Clients.Core
             });
         }
 
-        private static void analysisVideoMixMatrix(ref DSPPamram dspparam, mixer_intput_mask[] inputmask)
+        private static void analysisVideoMixMatrix(ref DSPParam dspparam, mixer_intput_mask[] inputmask)
         {
             for (int i = 0; i < 64; i++)
             {
@@ -643,7 +643,7 @@ namespace WelriRia.Clients.Core
         /// bit. When several groups have a bit set, the last group wins. DicInput and DicOutput
         /// need keys 0 to 63.
         /// </summary>
-        private static void analysisGroup(ref DSPPamram dspparam, uint[] inGroup, uint[] outGroup)
+        private static void analysisGroup(ref DSPParam dspparam, uint[] inGroup, uint[] outGroup)
         {
             if (inGroup == null || outGroup == null) return;
             for (int i = 0; i < inGroup.Length; i++)

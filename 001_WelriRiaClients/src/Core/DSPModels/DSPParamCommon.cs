@@ -12,14 +12,14 @@ using Xamarin.Forms;
 namespace WelriRia.Clients.Core.DSPModels
 {
     /// <summary>
-    /// 使用说明：通过IP地址取出设备的参数模型Models.DSPParmam,然后即可读取输入输出参数和设置参数
+    /// 使用说明：通过IP地址取出设备的参数模型Models.DSPParam,然后即可读取输入输出参数和设置参数
     /// </summary>
-    public class DSPParmamCommon
+    public class DSPParamCommon
     {
         /// <summary>
         /// string:dsp设备IP地址
         /// </summary>
-        public static Dictionary<IPAddress, DSPPamram> DicDSPParam = new Dictionary<IPAddress, DSPPamram>();
+        public static Dictionary<IPAddress, DSPParam> DicDSPParam = new Dictionary<IPAddress, DSPParam>();
         /// <summary>
         /// Module numbers placed first in each cmd_data so the device knows which block a parameter
         /// belongs to.
@@ -33,10 +33,10 @@ namespace WelriRia.Clients.Core.DSPModels
     /// <summary>
     /// 一台DSP的全部DSP，包括各种模块，如输入输出矩阵等
     /// </summary>
-    public class DSPPamram : BindableObject
+    public class DSPParam : BindableObject
     {
         /// <param name="ipaddr">dsp设备IP地址</param>
-        public DSPPamram(IPAddress ipaddr)
+        public DSPParam(IPAddress ipaddr)
         {
             this._ipaddr = ipaddr;
             this.MainMixerData = new MainMixer(ipaddr);
@@ -84,7 +84,7 @@ namespace WelriRia.Clients.Core.DSPModels
 
         /// <summary>
         /// The send flag, a boxed bool that each sender casts. Every change boxes a new object, so
-        /// the senders and setters lock the DSPPamram that holds it, never the flag itself.
+        /// the senders and setters lock the DSPParam that holds it, never the flag itself.
         /// </summary>
         public object CanSendToDevice = false;//是否可以发指令至设备
 

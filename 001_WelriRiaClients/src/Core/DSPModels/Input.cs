@@ -248,13 +248,13 @@ namespace WelriRia.Clients.Core.DSPModels
         /// <param name="para"></param>
         private void sendCmd(InputPara para)
         {
-            // Nothing is sent until this address has a DSPPamram registered and its
+            // Nothing is sent until this address has a DSPParam registered and its
             // CanSendToDevice is true.
-            if (DSPParmamCommon.DicDSPParam.ContainsKey(this.IPAddr))
+            if (DSPParamCommon.DicDSPParam.ContainsKey(this.IPAddr))
             {
-                lock (DSPParmamCommon.DicDSPParam[this.IPAddr])
+                lock (DSPParamCommon.DicDSPParam[this.IPAddr])
                 {
-                    if ((bool)DSPParmamCommon.DicDSPParam[this.IPAddr].CanSendToDevice)
+                    if ((bool)DSPParamCommon.DicDSPParam[this.IPAddr].CanSendToDevice)
                     {
                         int[] datas = new int[2];
                         datas[0] = this.index;
@@ -278,7 +278,7 @@ namespace WelriRia.Clients.Core.DSPModels
                                 // Sensitivity is sent with 0 as its value.
                                 break;
                         }
-                        var msg = new cmd_data(DSPParmamCommon.DSPIndex_Input, (int)para, -1, datas);
+                        var msg = new cmd_data(DSPParamCommon.DSPIndex_Input, (int)para, -1, datas);
                         CmdManager.SetDspParam(this.IPAddr, msg.ToBytes());
                     }
                 }

@@ -96,11 +96,11 @@ namespace WelriRia.Clients.Core.DSPModels
 
         private void sendCmd(MixerPara para)
         {
-            if (DSPParmamCommon.DicDSPParam.ContainsKey(this.IPAddr))
+            if (DSPParamCommon.DicDSPParam.ContainsKey(this.IPAddr))
             {
-                lock (DSPParmamCommon.DicDSPParam[this.IPAddr])
+                lock (DSPParamCommon.DicDSPParam[this.IPAddr])
                 {
-                    if ((bool)DSPParmamCommon.DicDSPParam[this.IPAddr].CanSendToDevice)
+                    if ((bool)DSPParamCommon.DicDSPParam[this.IPAddr].CanSendToDevice)
                     {
                         switch (para)
                         {
@@ -109,12 +109,12 @@ namespace WelriRia.Clients.Core.DSPModels
                                 // Input 2 to output 5 gives 5 | 512 = 517. Indexes must stay below
                                 // 256.
                                 int[] datas = new int[] { (this.OutIndex | (this.InIndex << 8)), (this.IsOn ? 1 : 0) };
-                                var msg = new cmd_data(DSPParmamCommon.DSPIndex_Matrix, (int)para, -1, datas);
+                                var msg = new cmd_data(DSPParamCommon.DSPIndex_Matrix, (int)para, -1, datas);
                                 CmdManager.SetDspParam(this.IPAddr, msg.ToBytes());
                                 break;
                             case MixerPara.Gain:
                                 int[] datas2 = new int[] { (this.OutIndex | (this.InIndex << 8)), (int)Math.Round(this.Gain * 100) };
-                                var msg2 = new cmd_data(DSPParmamCommon.DSPIndex_Matrix, (int)para, -1, datas2);
+                                var msg2 = new cmd_data(DSPParamCommon.DSPIndex_Matrix, (int)para, -1, datas2);
                                 CmdManager.SetDspParam(this.IPAddr, msg2.ToBytes());
                                 break;
                         }

@@ -237,9 +237,9 @@ namespace WelriRia.Clients.Core.DSPModels
         {
             // If the device is not registered or cannot receive, the command is dropped but the
             // local value stays changed.
-            if (DSPParmamCommon.DicDSPParam.ContainsKey(IPAddr))
+            if (DSPParamCommon.DicDSPParam.ContainsKey(IPAddr))
             {
-                if ((bool)DSPParmamCommon.DicDSPParam[IPAddr].CanSendToDevice)
+                if ((bool)DSPParamCommon.DicDSPParam[IPAddr].CanSendToDevice)
                 {
                     int[] vals = new int[2];
 
@@ -262,7 +262,7 @@ namespace WelriRia.Clients.Core.DSPModels
                     }
 
 
-                    cmd_data cd = new cmd_data(DSPParmamCommon.DSPIndex_Output, (int)para, -1, vals);
+                    cmd_data cd = new cmd_data(DSPParamCommon.DSPIndex_Output, (int)para, -1, vals);
                     CmdManager.SetDspParam(IPAddr, cd.ToBytes());
                 }
 

@@ -34,9 +34,9 @@ namespace WelriRia.Clients.Core.DSPModels
         }
         private void sendCmd(SystemSettingPara para)
         {
-            if (DSPParmamCommon.DicDSPParam.ContainsKey(IPAddr))
+            if (DSPParamCommon.DicDSPParam.ContainsKey(IPAddr))
             {
-                if ((bool)DSPParmamCommon.DicDSPParam[IPAddr].CanSendToDevice)
+                if ((bool)DSPParamCommon.DicDSPParam[IPAddr].CanSendToDevice)
                 {
                     // This holds one value only. For the Gain parameter it stays 0.
                     int[] vals = new int[1];
@@ -50,7 +50,7 @@ namespace WelriRia.Clients.Core.DSPModels
                             break;
                     }
 
-                    cmd_data cd = new cmd_data(DSPParmamCommon.DSPIndex_System, (int)para, -1, vals);
+                    cmd_data cd = new cmd_data(DSPParamCommon.DSPIndex_System, (int)para, -1, vals);
                     CmdManager.SetDspParam(IPAddr, cd.ToBytes());
                 }
             }

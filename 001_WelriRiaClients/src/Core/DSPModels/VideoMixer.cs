@@ -88,11 +88,11 @@ namespace WelriRia.Clients.Core.DSPModels
 
         private void sendCmd(MixerPara para)
         {
-            if (DSPParmamCommon.DicDSPParam.ContainsKey(this.IPAddr))
+            if (DSPParamCommon.DicDSPParam.ContainsKey(this.IPAddr))
             {
-                lock (DSPParmamCommon.DicDSPParam[this.IPAddr])
+                lock (DSPParamCommon.DicDSPParam[this.IPAddr])
                 {
-                    if ((bool)DSPParmamCommon.DicDSPParam[this.IPAddr].CanSendToDevice)
+                    if ((bool)DSPParamCommon.DicDSPParam[this.IPAddr].CanSendToDevice)
                     {
                         switch (para)
                         {
@@ -100,12 +100,12 @@ namespace WelriRia.Clients.Core.DSPModels
                                 // Same packing as the mixing grid: output in the low 8 bits, input
                                 // shifted up by 8.
                                 int[] datas = new int[] { (this.OutIndex | (this.InIndex << 8)), (this.IsOn ? 1 : 0) };
-                                var msg = new cmd_data(DSPParmamCommon.DSPIndex_VideoMatrix, (int)para, -1, datas);
+                                var msg = new cmd_data(DSPParamCommon.DSPIndex_VideoMatrix, (int)para, -1, datas);
                                 CmdManager.SetDspParam(this.IPAddr, msg.ToBytes());
                                 break;
                             case MixerPara.Gain:
                                 int[] datas2 = new int[] { (this.OutIndex | (this.InIndex << 8)), (int)(this.Gain * 100) };
-                                var msg2 = new cmd_data(DSPParmamCommon.DSPIndex_VideoMatrix, (int)para, -1, datas2);
+                                var msg2 = new cmd_data(DSPParamCommon.DSPIndex_VideoMatrix, (int)para, -1, datas2);
                                 CmdManager.SetDspParam(this.IPAddr, msg2.ToBytes());
                                 break;
                         }

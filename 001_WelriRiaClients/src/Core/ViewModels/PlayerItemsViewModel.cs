@@ -104,9 +104,9 @@ namespace WelriRia.Clients.Core.ViewModels
         /// </summary>
         public ICommand VolumeCommand => new Command(async () =>
         {
-            if (_playtime != null && DSPParmamCommon.DicDSPParam.ContainsKey(_ipaddr))
+            if (_playtime != null && DSPParamCommon.DicDSPParam.ContainsKey(_ipaddr))
             {
-                DSPParmamCommon.DicDSPParam[_ipaddr].PlayerGain = _playtime.Value.volume;
+                DSPParamCommon.DicDSPParam[_ipaddr].PlayerGain = _playtime.Value.volume;
             }
             await PopupNavigation.Instance.PushAsync(new SetSound(_ipaddr));
         });

@@ -16,11 +16,11 @@ namespace WelriRia.Clients.Core.Views
         }
 
         void bindData(IPAddress ip) {
-            if (DSPParmamCommon.DicDSPParam.ContainsKey(ip))
+            if (DSPParamCommon.DicDSPParam.ContainsKey(ip))
             {
                 // Only a device already present in the shared parameter map gets bound; an unknown
                 // address leaves the slider with no binding context.
-                DSPPamram playerInfo = DSPParmamCommon.DicDSPParam[ip];
+                DSPParam playerInfo = DSPParamCommon.DicDSPParam[ip];
                 // Only the slider is bound, so the page's own binding context stays untouched.
                 slider_gain.BindingContext = playerInfo;
             }

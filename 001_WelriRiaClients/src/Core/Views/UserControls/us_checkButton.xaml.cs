@@ -373,7 +373,7 @@ propertyChanged: OnFontAttrChanged);
 
         /// <summary>
         /// Binds only system-command buttons whose device is already in
-        /// DSPParmamCommon.DicDSPParam; otherwise the state comes only from taps and replies. The
+        /// DSPParamCommon.DicDSPParam; otherwise the state comes only from taps and replies. The
         /// path is set before BindingContext, so the value arrives when the context is assigned. An
         /// unknown input or output channel leaves the button unbound. A CMDType other than mute,
         /// phantom or phase sets the context without a binding.
@@ -384,9 +384,9 @@ propertyChanged: OnFontAttrChanged);
             {
                 if (_userCheckedButton.IsSystemCmd)
                 {
-                    if (_devIPAddr != null && DSPParmamCommon.DicDSPParam.ContainsKey(_devIPAddr))
+                    if (_devIPAddr != null && DSPParamCommon.DicDSPParam.ContainsKey(_devIPAddr))
                     {
-                        DSPPamram dspDevData = DSPParmamCommon.DicDSPParam[_devIPAddr];
+                        DSPParam dspDevData = DSPParamCommon.DicDSPParam[_devIPAddr];
                         switch (_userCheckedButton.SystemCmd.InputType)
                         {
                             case EnumSystemCmdype.MATRIX:

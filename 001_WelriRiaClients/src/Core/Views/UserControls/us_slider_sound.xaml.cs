@@ -146,7 +146,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
         private void Us_slider_sound_BindingContextChanged(object sender, EventArgs e)
         {
 
-            if (this.BindingContext is DSPPamram _dsp)
+            if (this.BindingContext is DSPParam _dsp)
             {
                 _ipaddr = _dsp._ipaddr;
             }
@@ -168,7 +168,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 // bottom (MinValue). With the defaults 12 and -72, 0.3 gives 12 - 25.2 = -13.2,
                 // which the int cast truncates toward zero to -13.
                 this.Value = (int)(MaxValue - v * (MaxValue - MinValue));
-                // _ipaddr stays None until a DSPPamram becomes the binding context, and until then
+                // _ipaddr stays None until a DSPParam becomes the binding context, and until then
                 // nothing is sent.
                 if (!_ipaddr.Equals(IPAddress.None))
                 {
