@@ -70,14 +70,14 @@ namespace WelriRia.Clients
             var baseLabelStyle = new Style(typeof(Label));
             resources.Add("BaseLabelStyle", baseLabelStyle);
             resources.Add(new Style(typeof(Label)) { BasedOn = baseLabelStyle });
-            resources.Add("PoppinsBoldLabelStyle", CreateFontLabelStyle(baseLabelStyle, (string)poppinsBold));
-            resources.Add("PoppinsLightLabelStyle", CreateFontLabelStyle(baseLabelStyle, (string)poppinsLight));
-            resources.Add("PoppinsMediumLabelStyle", CreateFontLabelStyle(baseLabelStyle, (string)poppinsMedium));
-            resources.Add("PoppinsRegularLabelStyle", CreateFontLabelStyle(baseLabelStyle, (string)poppinsRegular));
-            resources.Add("PoppinsSemiBoldLabelStyle", CreateFontLabelStyle(baseLabelStyle, (string)poppinsSemiBold));
-            resources.Add("FiraSansBoldLabelStyle", CreateFontLabelStyle(baseLabelStyle, (string)firaSansBold));
-            resources.Add("FiraSansSemiBoldLabelStyle", CreateFontLabelStyle(baseLabelStyle, (string)firaSansSemiBold));
-            resources.Add("FiraSansRegularLabelStyle", CreateFontLabelStyle(baseLabelStyle, (string)firaSansRegular));
+            resources.Add("PoppinsBoldLabelStyle", CreateFontLabelStyle(baseLabelStyle, poppinsBold));
+            resources.Add("PoppinsLightLabelStyle", CreateFontLabelStyle(baseLabelStyle, poppinsLight));
+            resources.Add("PoppinsMediumLabelStyle", CreateFontLabelStyle(baseLabelStyle, poppinsMedium));
+            resources.Add("PoppinsRegularLabelStyle", CreateFontLabelStyle(baseLabelStyle, poppinsRegular));
+            resources.Add("PoppinsSemiBoldLabelStyle", CreateFontLabelStyle(baseLabelStyle, poppinsSemiBold));
+            resources.Add("FiraSansBoldLabelStyle", CreateFontLabelStyle(baseLabelStyle, firaSansBold));
+            resources.Add("FiraSansSemiBoldLabelStyle", CreateFontLabelStyle(baseLabelStyle, firaSansSemiBold));
+            resources.Add("FiraSansRegularLabelStyle", CreateFontLabelStyle(baseLabelStyle, firaSansRegular));
 
             var focusedTrigger = new Trigger(typeof(Entry)) { Property = VisualElement.IsFocusedProperty, Value = true };
             focusedTrigger.Setters.Add(new Setter { Property = VisualElement.OpacityProperty, Value = 1d });

@@ -259,18 +259,18 @@ namespace WelriRia.Clients
                 if (e.tag2 != null && e.tag != null && e.obj != null)
                 {
                     byte[] buff = (byte[])e.obj;
-                    int judge = Int32.Parse(e.tag.ToString());
+                    int totalPacks = Int32.Parse(e.tag.ToString());
                     int seq = Int32.Parse(e.tag2.ToString());
-                    if (judge > 0 && seq >= 0 && seq < judge)
+                    if (totalPacks > 0 && seq >= 0 && seq < totalPacks)
                     {
-                        int bodyLen = checked((judge - 1) * perPackLen);
-                        if (seq < judge - 1 && buff.Length > perPackLen)
+                        int bodyLen = checked((totalPacks - 1) * perPackLen);
+                        if (seq < totalPacks - 1 && buff.Length > perPackLen)
                         {
                             return;
                         }
                         if (seq == 0)
                         {
-                            if (judge == 1)
+                            if (totalPacks == 1)
                             {
                                 recDataList = new byte[0];
                             }
@@ -285,17 +285,17 @@ namespace WelriRia.Clients
                         {
                             return;
                         }
-                        if (seq < judge - 1)
+                        if (seq < totalPacks - 1)
                         {
                             Array.ConstrainedCopy(buff, 0, recDataList, seq * perPackLen, buff.Length);
                         }
-                        else if (seq == judge - 1)
+                        else if (seq == totalPacks - 1)
                         {
                             recDataList = recDataList.Take(bodyLen).Concat(buff).ToArray();
                         }
 
-                        syncProgress = (int)Math.Floor(((seq + 1) * 1f / judge * 100));
-                        ServerCmdManager.ResponseConfigDataUpload(e.IP, judge, seq, e.port);
+                        syncProgress = (int)Math.Floor(((seq + 1) * 1f / totalPacks * 100));
+                        ServerCmdManager.ResponseConfigDataUpload(e.IP, totalPacks, seq, e.port);
                     }
                 }
             }

@@ -17,11 +17,11 @@ namespace WelriRia.Clients.Core
         {
             if (!string.IsNullOrEmpty(controlbase.ModuelID))
             {
-                var s = controlbase.IPAddr + '_' + controlbase.ModuelID;
-                if (!DicDSPModuleParam.ContainsKey(s))
+                var key = controlbase.IPAddr + '_' + controlbase.ModuelID;
+                if (!DicDSPModuleParam.ContainsKey(key))
                 {
-                    DSPModuleParam pfmd = new DSPModuleParam();
-                    pfmd.DevIP = IPAddress.Parse(controlbase.IPAddr);
+                    DSPModuleParam moduleParam = new DSPModuleParam();
+                    moduleParam.DevIP = IPAddress.Parse(controlbase.IPAddr);
                     BaseParam baseParamModel;
                     switch (controlbase.DSPModuleType)
                     {
@@ -29,7 +29,7 @@ namespace WelriRia.Clients.Core
                         case Enum_DSPModuleType.Router:
                             // Mixer and Router modules get the two-part "128|128" argument. Every
                             // other type gets "128".
-                            baseParamModel = pfmd.InitParam(controlbase.DSPModuleType, controlbase.ModuelID, 0, "128|128");
+                            baseParamModel = moduleParam.InitParam(controlbase.DSPModuleType, controlbase.ModuelID, 0, "128|128");
                             break;
                         case Enum_DSPModuleType.AnaInput:
                         case Enum_DSPModuleType.DanteInput:
@@ -40,26 +40,26 @@ namespace WelriRia.Clients.Core
                         case Enum_DSPModuleType.USBOutput:
                         case Enum_DSPModuleType.AECOutput:
                         case Enum_DSPModuleType.AEC:
-                            baseParamModel = pfmd.InitParam(controlbase.DSPModuleType, controlbase.ModuelID, 0, "128");
+                            baseParamModel = moduleParam.InitParam(controlbase.DSPModuleType, controlbase.ModuelID, 0, "128");
                             break;
                         default:
-                            baseParamModel = pfmd.InitParam(controlbase.DSPModuleType, controlbase.ModuelID, 0, "128");
+                            baseParamModel = moduleParam.InitParam(controlbase.DSPModuleType, controlbase.ModuelID, 0, "128");
                             break;
                     }
                     // The module is cached only when InitParam returned a model. A null result
                     // leaves no entry, so the next bind tries again.
                     if (baseParamModel != null)
                     {
-                        pfmd.InitNotifyValue();
+                        moduleParam.InitNotifyValue();
                         controlbase.BindData(baseParamModel);
-                        DicDSPModuleParam.Add(s, pfmd);
+                        DicDSPModuleParam.Add(key, moduleParam);
                     }
                 }
                 else
                 {
                     // The cached set must contain this ModuelID. If it does not, the indexer
                     // throws KeyNotFoundException.
-                    controlbase.BindData(DicDSPModuleParam[s].DicDSPParams[controlbase.ModuelID]);
+                    controlbase.BindData(DicDSPModuleParam[key].DicDSPParams[controlbase.ModuelID]);
                 }
             }
         }
@@ -188,8 +188,8 @@ namespace WelriRia.Clients.Core
             {
                 if (model is IMeterReciver && model is IBindingProperty)
                 {
-                    var pfmdModel = model as IBindingProperty;
-                    var key = pfmdModel.IPAddr + '|' + pfmdModel.ModuelID;
+                    var bindingControl = model as IBindingProperty;
+                    var key = bindingControl.IPAddr + '|' + bindingControl.ModuelID;
                     if (!mListMeterControl.ContainsKey(key))
                     {
                         mListMeterControl.Add(key, model as IMeterReciver);
@@ -466,12 +466,12 @@ namespace WelriRia.Clients.Core
                             for (int i = minRange; i <= maxRange; i++)
                             {
                                 //匹配出输出源列的按钮
-                                var rowDic = matchBtns.Where(c => c.OutIndex == i).ToList().OrderBy(c => c.InIndex).ToList();
-                                int OuputIndex_i = 0;
-                                foreach (var column in rowDic)
+                                var columnBtns = matchBtns.Where(c => c.OutIndex == i).ToList().OrderBy(c => c.InIndex).ToList();
+                                int offset = 0;
+                                foreach (var column in columnBtns)
                                 {
                                     //超出范围的输出
-                                    if (OuputIndex_i > routeBtn.EndIndex - routeBtn.StartIndex)
+                                    if (offset > routeBtn.EndIndex - routeBtn.StartIndex)
                                     {
                                         column.IsVisible = false;
                                     }
@@ -480,28 +480,28 @@ namespace WelriRia.Clients.Core
                                         //绑定数据
                                         Binding isToggleBinding = new Binding()
                                         {
-                                            Source = mainMixer.MixMatrix[OuputIndex_i + routeBtn.StartIndex, column.OutIndex],
+                                            Source = mainMixer.MixMatrix[offset + routeBtn.StartIndex, column.OutIndex],
                                             Path = "Value",
                                             Mode = BindingMode.TwoWay
                                         };
                                         column.SetBinding(us_checkButton.IsToggledProperty, isToggleBinding);
                                         //自定义参数
-                                        Binding custBingding = new Binding()
+                                        Binding gainBinding = new Binding()
                                         {
-                                            Source = mainMixer.InputGain[OuputIndex_i + routeBtn.StartIndex, column.OutIndex],
+                                            Source = mainMixer.InputGain[offset + routeBtn.StartIndex, column.OutIndex],
                                             Path = "Value",
                                             Mode = BindingMode.TwoWay
                                         };
-                                        column.SetBinding(us_checkButton.TextProperty, custBingding);
+                                        column.SetBinding(us_checkButton.TextProperty, gainBinding);
                                         // In this direction the button's BindingContext is also
                                         // set to its gain cell.
-                                        column.BindingContext = mainMixer.InputGain[OuputIndex_i + routeBtn.StartIndex, column.OutIndex];
+                                        column.BindingContext = mainMixer.InputGain[offset + routeBtn.StartIndex, column.OutIndex];
                                         column.IsVisible = true;
                                     }
                                     // InIndex is rewritten even for hidden buttons. Later sorting
                                     // and range calculations therefore see the reassigned indices.
-                                    column.InIndex = OuputIndex_i + routeBtn.StartIndex;
-                                    OuputIndex_i++;
+                                    column.InIndex = offset + routeBtn.StartIndex;
+                                    offset++;
                                 }
                             }
                         }
@@ -519,12 +519,12 @@ namespace WelriRia.Clients.Core
                             for (int i = minRange; i <= maxRange; i++)
                             {
                                 //匹配出输入源行的按钮
-                                var rowDic = matchBtns.Where(c => c.InIndex == i).ToList().OrderBy(c => c.OutIndex).ToList();
-                                int OuputIndex_i = 0;
-                                foreach (var column in rowDic)
+                                var rowBtns = matchBtns.Where(c => c.InIndex == i).ToList().OrderBy(c => c.OutIndex).ToList();
+                                int offset = 0;
+                                foreach (var column in rowBtns)
                                 {
                                     //超出范围的输出
-                                    if (OuputIndex_i > routeBtn.EndIndex - routeBtn.StartIndex)
+                                    if (offset > routeBtn.EndIndex - routeBtn.StartIndex)
                                     {
                                         column.IsVisible = false;
                                     }
@@ -533,26 +533,26 @@ namespace WelriRia.Clients.Core
                                         //绑定数据
                                         Binding isToggleBinding = new Binding()
                                         {
-                                            Source = mainMixer.MixMatrix[column.InIndex, OuputIndex_i + routeBtn.StartIndex],
+                                            Source = mainMixer.MixMatrix[column.InIndex, offset + routeBtn.StartIndex],
                                             Path = "Value",
                                             Mode = BindingMode.TwoWay
                                         };
                                         column.SetBinding(us_checkButton.IsToggledProperty, isToggleBinding);
                                         //自定义参数
-                                        Binding custBindigng = new Binding()
+                                        Binding gainBinding = new Binding()
                                         {
-                                            Source = mainMixer.InputGain[column.InIndex, routeBtn.StartIndex + OuputIndex_i],
+                                            Source = mainMixer.InputGain[column.InIndex, routeBtn.StartIndex + offset],
                                             Path = "Value",
                                             Mode = BindingMode.TwoWay
                                         };
-                                        column.SetBinding(us_checkButton.TextProperty, custBindigng);
+                                        column.SetBinding(us_checkButton.TextProperty, gainBinding);
 
                                         column.IsVisible = true;
                                     }
                                     // OutIndex is reassigned, hidden buttons included, which
                                     // mirrors the InIndex rewrite in the INPUT branch.
-                                    column.OutIndex = OuputIndex_i + routeBtn.StartIndex;
-                                    OuputIndex_i++;
+                                    column.OutIndex = offset + routeBtn.StartIndex;
+                                    offset++;
                                 }
                             }
                         }

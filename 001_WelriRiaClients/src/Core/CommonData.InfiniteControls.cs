@@ -22,53 +22,53 @@ namespace WelriRia.Clients.Core
         {
             // Deserializing the JSON "null" gives null, so the null check below skips such an
             // element.
-            DSPInfiniteModels.IFMeter skTool = JsonConvert.DeserializeObject<DSPInfiniteModels.IFMeter>(jtokenElements[j].ToString());
+            DSPInfiniteModels.IFMeter ifMeter = JsonConvert.DeserializeObject<DSPInfiniteModels.IFMeter>(jtokenElements[j].ToString());
 
-            AddToIpList(skTool);
-            if (skTool != null)
+            AddToIpList(ifMeter);
+            if (ifMeter != null)
             {
-                if (skTool.Direction == InfiniteModels.Enum_Direction.Vertical)
+                if (ifMeter.Direction == InfiniteModels.Enum_Direction.Vertical)
                 {
                     us_level_vertical us_level = new us_level_vertical() { RelateBtnType = RelateBtnType.Meter, MarkAlign = Enum_MarkAlign.None };
-                    us_level.SetData(skTool);
-                    us_level.BindingProperties = skTool.BindingProperties;
+                    us_level.SetData(ifMeter);
+                    us_level.BindingProperties = ifMeter.BindingProperties;
                     controlList.Add(us_level);
 
                     us_level.MBackground = Color.Transparent;
                     // Starts the meter at -60 so it shows empty until the first reading arrives.
                     us_level.Value = -60;
 
-                    us_level.WidthRequest = skTool.MWidth;
-                    us_level.HeightRequest = skTool.MHeight;
-                    us_level.Corner = skTool.Corner;
-                    us_level.BorderSize = skTool.MBorderSize;
+                    us_level.WidthRequest = ifMeter.MWidth;
+                    us_level.HeightRequest = ifMeter.MHeight;
+                    us_level.Corner = ifMeter.Corner;
+                    us_level.BorderSize = ifMeter.MBorderSize;
                 }
                 else
                 {
                     us_level_vertical us_level = new us_level_vertical() { RelateBtnType = RelateBtnType.Meter, MarkAlign = Enum_MarkAlign.None };
-                    us_level.SetData(skTool);
-                    us_level.BindingProperties = skTool.BindingProperties;
+                    us_level.SetData(ifMeter);
+                    us_level.BindingProperties = ifMeter.BindingProperties;
                     controlList.Add(us_level);
 
                     us_level.MBackground = Color.Transparent;
                     us_level.Value = -60;
-                    us_level.Corner = skTool.Corner;
-                    us_level.BorderSize = skTool.MBorderSize;
+                    us_level.Corner = ifMeter.Corner;
+                    us_level.BorderSize = ifMeter.MBorderSize;
 
                     // RotateTo turns the control about its centre (the default anchor). It
                     // animates, so the turn is finished only after a short delay.
                     us_level.RotateTo(90);
                     // The size is requested with width and height swapped, because the control is
                     // laid out upright and then turned on its side.
-                    us_level.WidthRequest = skTool.MHeight;
-                    us_level.HeightRequest = skTool.MWidth;
+                    us_level.WidthRequest = ifMeter.MHeight;
+                    us_level.HeightRequest = ifMeter.MWidth;
                     // Shifts the upright box so that its centre matches the centre of the saved
                     // horizontal box. For example, with MWidth 200 and MHeight 40, t is 80. The
                     // upright 40x200 box is placed at X+80, Y-80, and after turning it covers the
                     // saved 200x40 box at X, Y.
-                    var t = (skTool.MWidth - skTool.MHeight) / 2;
-                    us_level.Pt_X = (float)(skTool.Pt_X + t);
-                    us_level.Pt_Y = (float)(skTool.Pt_Y - t);
+                    var t = (ifMeter.MWidth - ifMeter.MHeight) / 2;
+                    us_level.Pt_X = (float)(ifMeter.Pt_X + t);
+                    us_level.Pt_Y = (float)(ifMeter.Pt_Y - t);
                 }
             }
         }
@@ -79,47 +79,47 @@ namespace WelriRia.Clients.Core
         /// </summary>
         static void GenerateSliderExt(JToken jtokenElements, int j)
         {
-            var skTool = JsonConvert.DeserializeObject<DSPInfiniteModels.IFSliderExt>(jtokenElements[j].ToString());
+            var ifSlider = JsonConvert.DeserializeObject<DSPInfiniteModels.IFSliderExt>(jtokenElements[j].ToString());
 
-            AddToIpList(skTool);
-            if (skTool != null)
+            AddToIpList(ifSlider);
+            if (ifSlider != null)
             {
-                if (skTool.Direction == InfiniteModels.Enum_Direction.Vertical)
+                if (ifSlider.Direction == InfiniteModels.Enum_Direction.Vertical)
                 {
                     us_sliderWithMark us_slider = new us_sliderWithMark() { RelateBtnType = RelateBtnType.SliderExt };
-                    us_slider.SetData(skTool);
-                    us_slider.BindingProperties = skTool.BindingProperties;
+                    us_slider.SetData(ifSlider);
+                    us_slider.BindingProperties = ifSlider.BindingProperties;
                     controlList.Add(us_slider);
                     us_slider.IsShowMask = false;
                     us_slider.MBackground = Color.Transparent;
                     us_slider.Value = 0;
 
-                    us_slider.WidthRequest = skTool.MWidth;
-                    us_slider.HeightRequest = skTool.MHeight;
+                    us_slider.WidthRequest = ifSlider.MWidth;
+                    us_slider.HeightRequest = ifSlider.MHeight;
                     // The last argument tells the slider whether it is turned, so the thumb is
                     // sized for the upright layout.
-                    us_slider.SetThumbSize(skTool.ThumbBackGroudWidth, skTool.ThumbBackGroudHeight, false);
+                    us_slider.SetThumbSize(ifSlider.ThumbBackGroudWidth, ifSlider.ThumbBackGroudHeight, false);
                 }
                 else
                 {
                     us_sliderWithMark us_slider = new us_sliderWithMark() { RelateBtnType = RelateBtnType.SliderExt };
-                    us_slider.SetData(skTool);
-                    us_slider.BindingProperties = skTool.BindingProperties;
+                    us_slider.SetData(ifSlider);
+                    us_slider.BindingProperties = ifSlider.BindingProperties;
                     controlList.Add(us_slider);
                     us_slider.IsShowMask = false;
                     us_slider.MBackground = Color.Transparent;
                     us_slider.Value = 0;
                     us_slider.RotateTo(90);
 
-                    us_slider.WidthRequest = skTool.MHeight;
-                    us_slider.HeightRequest = skTool.MWidth;
+                    us_slider.WidthRequest = ifSlider.MHeight;
+                    us_slider.HeightRequest = ifSlider.MWidth;
                     // Passes true because this slider is turned, unlike the vertical branch above.
-                    us_slider.SetThumbSize(skTool.ThumbBackGroudWidth, skTool.ThumbBackGroudHeight, true);
+                    us_slider.SetThumbSize(ifSlider.ThumbBackGroudWidth, ifSlider.ThumbBackGroudHeight, true);
                     // Same centre offset as the horizontal meter. For example, MWidth 150 and
                     // MHeight 30 give t = 60.
-                    var t = (skTool.MWidth - skTool.MHeight) / 2;
-                    us_slider.Pt_X = (float)(skTool.Pt_X + t);
-                    us_slider.Pt_Y = (float)(skTool.Pt_Y - t);
+                    var t = (ifSlider.MWidth - ifSlider.MHeight) / 2;
+                    us_slider.Pt_X = (float)(ifSlider.Pt_X + t);
+                    us_slider.Pt_Y = (float)(ifSlider.Pt_Y - t);
                 }
 
             }
@@ -129,39 +129,39 @@ namespace WelriRia.Clients.Core
         /// </summary>
         static void GenerateStepButton(JToken jtokenElements, int j)
         {
-            var skTool = JsonConvert.DeserializeObject<DSPInfiniteModels.IFStepButton>(jtokenElements[j].ToString());
+            var ifButton = JsonConvert.DeserializeObject<DSPInfiniteModels.IFStepButton>(jtokenElements[j].ToString());
 
-            AddToIpList(skTool);
-            if (skTool != null)
+            AddToIpList(ifButton);
+            if (ifButton != null)
             {
-                us_button us_button = new us_button() { RelateBtnType = RelateBtnType.StepButton, Step = skTool.Step };
+                us_button us_button = new us_button() { RelateBtnType = RelateBtnType.StepButton, Step = ifButton.Step };
             
-                us_button.SetData(skTool);
-                us_button.BindingProperties = skTool.BindingProperties;
+                us_button.SetData(ifButton);
+                us_button.BindingProperties = ifButton.BindingProperties;
 
                 controlList.Add(us_button);
 
-                var st = new UButton();
-                st.UTitle = skTool.Text;
+                var userData = new UButton();
+                userData.UTitle = ifButton.Text;
                 // Colours are parsed only when given, so an empty value leaves the UButton
                 // default.
-                if (!string.IsNullOrEmpty(skTool.FgGround))
+                if (!string.IsNullOrEmpty(ifButton.FgGround))
                 {
-                    st.UTextColor = Color.FromHex(skTool.FgGround);
+                    userData.UTextColor = Color.FromHex(ifButton.FgGround);
                 }
-                if (!string.IsNullOrEmpty(skTool.BgGround))
+                if (!string.IsNullOrEmpty(ifButton.BgGround))
                 {
-                    st.UBackground = Color.FromHex(skTool.BgGround);
+                    userData.UBackground = Color.FromHex(ifButton.BgGround);
                 }
-                st.UCornerRadius = 5;
-                st.UFontSize = skTool.MFontSize;
-                st.UBorderThickness = 1;
-                st.MWidth = skTool.MWidth;
-                st.MHeight = skTool.MHeight;
+                userData.UCornerRadius = 5;
+                userData.UFontSize = ifButton.MFontSize;
+                userData.UBorderThickness = 1;
+                userData.MWidth = ifButton.MWidth;
+                userData.MHeight = ifButton.MHeight;
 
-                us_button.BindingContext = st;
-                us_button.WidthRequest = skTool.MWidth;
-                us_button.HeightRequest = skTool.MHeight;
+                us_button.BindingContext = userData;
+                us_button.WidthRequest = ifButton.MWidth;
+                us_button.HeightRequest = ifButton.MHeight;
 
             }
         }
@@ -171,20 +171,20 @@ namespace WelriRia.Clients.Core
         /// </summary>
         static void GenerateValueLED(JToken jtokenElements, int j)
         {
-            var skTool = JsonConvert.DeserializeObject<DSPInfiniteModels.IFValueLED>(jtokenElements[j].ToString());
+            var ifLed = JsonConvert.DeserializeObject<DSPInfiniteModels.IFValueLED>(jtokenElements[j].ToString());
 
-            AddToIpList(skTool);
-            if (skTool != null)
+            AddToIpList(ifLed);
+            if (ifLed != null)
             {
                 us_led us_led = new us_led() { RelateBtnType = RelateBtnType.ValueLED };
-                us_led.SetData(skTool);
-                us_led.BindingProperties = skTool.BindingProperties;
+                us_led.SetData(ifLed);
+                us_led.BindingProperties = ifLed.BindingProperties;
                 controlList.Add(us_led);
 
-                us_led.WidthRequest = skTool.MWidth;
-                us_led.HeightRequest = skTool.MWidth;
+                us_led.WidthRequest = ifLed.MWidth;
+                us_led.HeightRequest = ifLed.MWidth;
 
-                us_led.SetLEDSize(skTool);
+                us_led.SetLEDSize(ifLed);
             }
         }
 
@@ -228,69 +228,65 @@ namespace WelriRia.Clients.Core
                 // backup, never under the mirror.
                 if (us_button.IsRedundant)
                 {
-                    IPAddress var = IPAddress.Parse("127.0.0.1");
-
                     // An empty backup address or the loopback address adds no second entry.
                     if (!(string.IsNullOrEmpty(us_button.BackupIPAddr) || us_button.BackupIPAddr == "127.0.0.1"))
                     {
                         // A backup address that does not parse is silently skipped. The button
                         // stays filed only under its primary address.
-                        if (IPAddress.TryParse(us_button.BackupIPAddr, out var))
+                        if (IPAddress.TryParse(us_button.BackupIPAddr, out IPAddress backupAddr))
                         {
 
 
                             // The key is the parsed address turned back to text. Lookups must
                             // therefore use that same textual form.
-                            if (!mPresetList.ContainsKey(var.ToString()))
+                            if (!mPresetList.ContainsKey(backupAddr.ToString()))
                             {
-                                mPresetList.Add(var.ToString(), new List<us_button>() { us_button });
+                                mPresetList.Add(backupAddr.ToString(), new List<us_button>() { us_button });
                             }
                             else
                             {
-                                mPresetList[var.ToString()].Add(us_button);
+                                mPresetList[backupAddr.ToString()].Add(us_button);
                             }
                         }
                     }
                 }
                 else if(us_button.IsMirrorImage)
                 {
-                    IPAddress var = IPAddress.Parse("127.0.0.1");
-
                     if (!(string.IsNullOrEmpty(us_button.MirrorImageIPAddr) || us_button.MirrorImageIPAddr == "127.0.0.1"))
                     {
-                        if (IPAddress.TryParse(us_button.MirrorImageIPAddr, out var))
+                        if (IPAddress.TryParse(us_button.MirrorImageIPAddr, out IPAddress mirrorAddr))
                         {
-                            if (!mPresetList.ContainsKey(var.ToString()))
+                            if (!mPresetList.ContainsKey(mirrorAddr.ToString()))
                             {
-                                mPresetList.Add(var.ToString(), new List<us_button>() { us_button });
+                                mPresetList.Add(mirrorAddr.ToString(), new List<us_button>() { us_button });
                             }
                             else
                             {
-                                mPresetList[var.ToString()].Add(us_button);
+                                mPresetList[mirrorAddr.ToString()].Add(us_button);
                             }
                         }
                     }
                 }
 
-                var st = new UButton();
-                st.UTitle = tempModel.Text;
+                var userData = new UButton();
+                userData.UTitle = tempModel.Text;
                 if (!string.IsNullOrEmpty(tempModel.FgGround))
                 {
-                    st.UTextColor = Color.FromHex(tempModel.FgGround);
+                    userData.UTextColor = Color.FromHex(tempModel.FgGround);
                 }
                 if (!string.IsNullOrEmpty(tempModel.BgGround))
                 {
-                    st.UBackground = Color.FromHex(tempModel.BgGround);
+                    userData.UBackground = Color.FromHex(tempModel.BgGround);
                 }
                 // Unlike the other buttons, corner radius and border width come from the layout
                 // rather than fixed values.
-                st.UCornerRadius = tempModel.Corner;
-                st.UFontSize = tempModel.MFontSize;
-                st.UBorderThickness = tempModel.MBorderSize;
-                st.MWidth = tempModel.MWidth;
-                st.MHeight = tempModel.MHeight;
+                userData.UCornerRadius = tempModel.Corner;
+                userData.UFontSize = tempModel.MFontSize;
+                userData.UBorderThickness = tempModel.MBorderSize;
+                userData.MWidth = tempModel.MWidth;
+                userData.MHeight = tempModel.MHeight;
 
-                us_button.BindingContext = st;
+                us_button.BindingContext = userData;
                 us_button.WidthRequest = tempModel.MWidth;
                 us_button.HeightRequest = tempModel.MHeight;
             }
@@ -305,36 +301,36 @@ namespace WelriRia.Clients.Core
         /// </summary>
         static void GenerateUserButton(JToken jtokenElements, int j)
         {
-            var skTool = JsonConvert.DeserializeObject<DSPInfiniteModels.IFUserButton>(jtokenElements[j].ToString());
+            var ifButton = JsonConvert.DeserializeObject<DSPInfiniteModels.IFUserButton>(jtokenElements[j].ToString());
 
-            if (skTool != null)
+            if (ifButton != null)
             {
                 us_button us_button = new us_button();
 
-                us_button.SetData(skTool);
+                us_button.SetData(ifButton);
 
-                var st = new UButton();
-                st.UTitle = skTool.Title;
-                if (!string.IsNullOrEmpty(skTool.FgColor))
+                var userData = new UButton();
+                userData.UTitle = ifButton.Title;
+                if (!string.IsNullOrEmpty(ifButton.FgColor))
                 {
-                    st.UTextColor = Color.FromHex(skTool.FgColor);
+                    userData.UTextColor = Color.FromHex(ifButton.FgColor);
                 }
-                if (!string.IsNullOrEmpty(skTool.BgColor))
+                if (!string.IsNullOrEmpty(ifButton.BgColor))
                 {
-                    st.UBackground = Color.FromHex(skTool.BgColor);
+                    userData.UBackground = Color.FromHex(ifButton.BgColor);
                 }
-                st.UCornerRadius = 5;
-                st.UFontSize = skTool.FSize;
-                st.UBorderThickness = skTool.MBorderThickness;
-                st.MWidth = skTool.MWidth;
-                st.MHeight = skTool.MHeight;
+                userData.UCornerRadius = 5;
+                userData.UFontSize = ifButton.FSize;
+                userData.UBorderThickness = ifButton.MBorderThickness;
+                userData.MWidth = ifButton.MWidth;
+                userData.MHeight = ifButton.MHeight;
                 // Copies the layout's commands into a new observable collection. Changes to the
                 // collection are then not made to the model's list.
-                st.ListCmd = new System.Collections.ObjectModel.ObservableCollection<CustomCmd>(skTool.ListCmd);
+                userData.ListCmd = new System.Collections.ObjectModel.ObservableCollection<CustomCmd>(ifButton.ListCmd);
 
-                us_button.BindingContext = st;
-                us_button.WidthRequest = skTool.MWidth;
-                us_button.HeightRequest = skTool.MHeight;
+                us_button.BindingContext = userData;
+                us_button.WidthRequest = ifButton.MWidth;
+                us_button.HeightRequest = ifButton.MHeight;
 
                 controlList.Add(us_button);
             }
@@ -358,28 +354,28 @@ namespace WelriRia.Clients.Core
 
 
                 
-                var st = new ULabel();
+                var userData = new ULabel();
                 // A missing text colour makes the text transparent, not black. A label saved
                 // without a colour therefore shows no text.
                 if (string.IsNullOrEmpty(tempModel.FgColor))
                 {
-                    st.UTextColor = Color.Transparent;
+                    userData.UTextColor = Color.Transparent;
                 }
                 else
                 {
-                    st.UTextColor = Color.FromHex(tempModel.FgColor);
+                    userData.UTextColor = Color.FromHex(tempModel.FgColor);
                 }
-                st.UTitle = tempModel.Title;
-                st.UFontSize = tempModel.FSize;
+                userData.UTitle = tempModel.Title;
+                userData.UFontSize = tempModel.FSize;
                 if (!string.IsNullOrEmpty(tempModel.BgColor))
                 {
-                    st.UBackground = Color.FromHex(tempModel.BgColor);
+                    userData.UBackground = Color.FromHex(tempModel.BgColor);
                 }
                 else
                 {
-                    st.UBackground = Color.Transparent;
+                    userData.UBackground = Color.Transparent;
                 }
-                us_label.BindData(st);
+                us_label.BindData(userData);
                 // The label is given two units more width than saved.
                 us_label.WidthRequest = tempModel.MWidth + 2;
                 us_label.HeightRequest = tempModel.MHeight;
@@ -479,55 +475,55 @@ namespace WelriRia.Clients.Core
 
             if (tempModel != null)
             {
-                us_checkButton us_button = new us_checkButton() { RelateBtnType = RelateBtnType.UserMuteButton };
+                us_checkButton checkButton = new us_checkButton() { RelateBtnType = RelateBtnType.UserMuteButton };
 
                 // The control is added to the list before it is configured, so it appears in the
                 // list even if a later colour parse throws.
-                controlList.Add(us_button);
-                var st = new UCheckButton();
+                controlList.Add(checkButton);
+                var userData = new UCheckButton();
                 // InIndex is lowered by one on the deserialized model before SetData reads it. A
                 // saved 1 reaches the control as 0. Moving this after SetData would shift the
                 // channel by one.
                 tempModel.InIndex -= 1;
-                us_button.SetData(tempModel);
-                us_button.BindingProperties = tempModel.BindingProperties;
-                st.UTitle = tempModel.Title;
-                us_button.Text = tempModel.Title;
+                checkButton.SetData(tempModel);
+                checkButton.BindingProperties = tempModel.BindingProperties;
+                userData.UTitle = tempModel.Title;
+                checkButton.Text = tempModel.Title;
                 if (!string.IsNullOrEmpty(tempModel.FgColor))
                 {
-                    st.UTextColor = Color.FromHex(tempModel.FgColor);
-                    us_button.TextColor = st.UTextColor;
+                    userData.UTextColor = Color.FromHex(tempModel.FgColor);
+                    checkButton.TextColor = userData.UTextColor;
                 }
                 if (!string.IsNullOrEmpty(tempModel.CheckedTextColor))
                 {
-                    st.CheckedForeground = Color.FromHex(tempModel.CheckedTextColor);
-                    us_button.CheckedTextColor = st.CheckedForeground;
+                    userData.CheckedForeground = Color.FromHex(tempModel.CheckedTextColor);
+                    checkButton.CheckedTextColor = userData.CheckedForeground;
                 }
                 if (!string.IsNullOrEmpty(tempModel.CheckedBackground))
                 {
-                    st.CheckedBackground = Color.FromHex(tempModel.CheckedBackground);
-                    us_button.CheckedBackground = st.CheckedBackground;
+                    userData.CheckedBackground = Color.FromHex(tempModel.CheckedBackground);
+                    checkButton.CheckedBackground = userData.CheckedBackground;
                 }
                 if (!string.IsNullOrEmpty(tempModel.BgColor))
                 {
-                    st.UBackground = Color.FromHex(tempModel.BgColor);
-                    us_button.MBackground = st.UBackground;
+                    userData.UBackground = Color.FromHex(tempModel.BgColor);
+                    checkButton.MBackground = userData.UBackground;
                 }
                 // The corner radius and the black border are fixed for user toggles; only the
                 // thickness comes from the layout.
-                st.UCornerRadius = 5;
-                us_button.Corner = st.UCornerRadius;
-                st.UBorderColor = Color.Black;
-                us_button.BorderColor = st.UBorderColor;
-                st.UFontSize = tempModel.FSize;
-                us_button.FontSize = st.UFontSize;
-                st.UBorderThickness = new Thickness(tempModel.MBorderThickness);
-                st.MWidth = tempModel.MWidth;
-                st.MHeight = tempModel.MHeight;
-                us_button.WidthRequest = tempModel.MWidth;
-                us_button.HeightRequest = tempModel.MHeight;
+                userData.UCornerRadius = 5;
+                checkButton.Corner = userData.UCornerRadius;
+                userData.UBorderColor = Color.Black;
+                checkButton.BorderColor = userData.UBorderColor;
+                userData.UFontSize = tempModel.FSize;
+                checkButton.FontSize = userData.UFontSize;
+                userData.UBorderThickness = new Thickness(tempModel.MBorderThickness);
+                userData.MWidth = tempModel.MWidth;
+                userData.MHeight = tempModel.MHeight;
+                checkButton.WidthRequest = tempModel.MWidth;
+                checkButton.HeightRequest = tempModel.MHeight;
 
-                us_button.SetUserData(st);
+                checkButton.SetUserData(userData);
             }
         }
         /// <summary>
@@ -541,51 +537,51 @@ namespace WelriRia.Clients.Core
 
             if (tempModel != null)
             {
-                us_checkButton us_button = new us_checkButton() { RelateBtnType = RelateBtnType.UserCheckButton };
-                controlList.Add(us_button);
-                var st = new UCheckButton();
+                us_checkButton checkButton = new us_checkButton() { RelateBtnType = RelateBtnType.UserCheckButton };
+                controlList.Add(checkButton);
+                var userData = new UCheckButton();
 
                 // As for the mute button, InIndex is lowered by one before SetData, so a saved 1
                 // reaches the control as 0.
                 tempModel.InIndex -= 1;
 
-                us_button.SetData(tempModel);
-                us_button.BindingProperties = tempModel.BindingProperties;
-                st.UTitle = tempModel.Title;
-                us_button.Text = tempModel.Title;
+                checkButton.SetData(tempModel);
+                checkButton.BindingProperties = tempModel.BindingProperties;
+                userData.UTitle = tempModel.Title;
+                checkButton.Text = tempModel.Title;
 
                 if (!string.IsNullOrEmpty(tempModel.FgColor))
                 {
-                    st.UTextColor = Color.FromHex(tempModel.FgColor);
-                    us_button.TextColor = st.UTextColor;
+                    userData.UTextColor = Color.FromHex(tempModel.FgColor);
+                    checkButton.TextColor = userData.UTextColor;
                 }
                 if (!string.IsNullOrEmpty(tempModel.CheckedTextColor))
                 {
-                    st.CheckedForeground = Color.FromHex(tempModel.CheckedTextColor);
-                    us_button.CheckedTextColor = st.CheckedForeground;
+                    userData.CheckedForeground = Color.FromHex(tempModel.CheckedTextColor);
+                    checkButton.CheckedTextColor = userData.CheckedForeground;
                 }
                 if (!string.IsNullOrEmpty(tempModel.CheckedBackground))
                 {
-                    st.CheckedBackground = Color.FromHex(tempModel.CheckedBackground);
-                    us_button.CheckedBackground = st.CheckedBackground;
+                    userData.CheckedBackground = Color.FromHex(tempModel.CheckedBackground);
+                    checkButton.CheckedBackground = userData.CheckedBackground;
                 }
                 if (!string.IsNullOrEmpty(tempModel.BgColor))
                 {
-                    st.UBackground = Color.FromHex(tempModel.BgColor);
-                    us_button.MBackground = st.UBackground;
+                    userData.UBackground = Color.FromHex(tempModel.BgColor);
+                    checkButton.MBackground = userData.UBackground;
                 }
-                st.UCornerRadius = 5;
-                us_button.Corner = st.UCornerRadius;
-                st.UBorderColor = Color.Black;
-                us_button.BorderColor = st.UBorderColor;
-                st.UFontSize = tempModel.FSize;
-                us_button.FontSize = st.UFontSize;
-                st.UBorderThickness = new Thickness(tempModel.MBorderThickness);
-                st.MWidth = tempModel.MWidth;
-                st.MHeight = tempModel.MHeight;
+                userData.UCornerRadius = 5;
+                checkButton.Corner = userData.UCornerRadius;
+                userData.UBorderColor = Color.Black;
+                checkButton.BorderColor = userData.UBorderColor;
+                userData.UFontSize = tempModel.FSize;
+                checkButton.FontSize = userData.UFontSize;
+                userData.UBorderThickness = new Thickness(tempModel.MBorderThickness);
+                userData.MWidth = tempModel.MWidth;
+                userData.MHeight = tempModel.MHeight;
 
-                us_button.WidthRequest = tempModel.MWidth;
-                us_button.HeightRequest = tempModel.MHeight;
+                checkButton.WidthRequest = tempModel.MWidth;
+                checkButton.HeightRequest = tempModel.MHeight;
 
                 // Custom commands are split by action type. A command of any other type is dropped
                 // and never runs.
@@ -597,10 +593,10 @@ namespace WelriRia.Clients.Core
                         switch (item.CmdActionType)
                         {
                             case EnumCommandActionType.Checked:
-                                st.ListCmdChecked.Add(item);
+                                userData.ListCmdChecked.Add(item);
                                 break;
                             case EnumCommandActionType.UnChecked:
-                                st.ListCmdUnChecked.Add(item);
+                                userData.ListCmdUnChecked.Add(item);
                                 break;
                             default:
                                 break;
@@ -609,7 +605,7 @@ namespace WelriRia.Clients.Core
                 }
                 // SetUserData runs last, so the command lists are already filled when the control
                 // receives them.
-                us_button.SetUserData(st);
+                checkButton.SetUserData(userData);
             }
         }
 
@@ -618,29 +614,29 @@ namespace WelriRia.Clients.Core
         /// </summary>
         static void GenerateUserLevel(JToken jtokenElements, int j)
         {
-            var skTool = JsonConvert.DeserializeObject<DSPInfiniteModels.IFMeter>(jtokenElements[j].ToString());
+            var ifMeter = JsonConvert.DeserializeObject<DSPInfiniteModels.IFMeter>(jtokenElements[j].ToString());
 
-            AddToIpList(skTool);
-            if (skTool != null)
+            AddToIpList(ifMeter);
+            if (ifMeter != null)
             {
                 us_level_vertical us_level = new us_level_vertical() { RelateBtnType = RelateBtnType.UserLevel, MarkAlign = Enum_MarkAlign.None };
 
                 // InIndex is lowered by one before SetData reads it, so a saved 1 becomes 0.
-                skTool.InIndex -= 1;
+                ifMeter.InIndex -= 1;
                 // These overwrite any range in the layout, so every user meter spans 84 units from
                 // -60 to 24.
-                skTool.MaxValue = 24;
-                skTool.MinValue = -60;
+                ifMeter.MaxValue = 24;
+                ifMeter.MinValue = -60;
 
-                us_level.SetData(skTool);
-                us_level.BindingProperties = skTool.BindingProperties;
+                us_level.SetData(ifMeter);
+                us_level.BindingProperties = ifMeter.BindingProperties;
                 controlList.Add(us_level);
 
                 us_level.MBackground = Color.Transparent;
                 us_level.Value = -60;
 
-                us_level.WidthRequest = skTool.MWidth;
-                us_level.HeightRequest = skTool.MHeight;
+                us_level.WidthRequest = ifMeter.MWidth;
+                us_level.HeightRequest = ifMeter.MHeight;
                 us_level.Corner = 2;
                 us_level.BorderSize = 1;
             }
@@ -652,31 +648,31 @@ namespace WelriRia.Clients.Core
         /// </summary>
         static void GenerateUserGain(JToken jtokenElements, int j)
         {
-            var skTool = JsonConvert.DeserializeObject<DSPInfiniteModels.IFSliderExt>(jtokenElements[j].ToString());
+            var ifSlider = JsonConvert.DeserializeObject<DSPInfiniteModels.IFSliderExt>(jtokenElements[j].ToString());
 
-            AddToIpList(skTool);
-            if (skTool != null)
+            AddToIpList(ifSlider);
+            if (ifSlider != null)
             {
                 us_sliderWithMark us_slider = new us_sliderWithMark();
                 // These overwrite the layout's thumb size; SetThumbSize below uses these values.
-                skTool.ThumbBackGroudWidth = 24;
-                skTool.ThumbBackGroudHeight = 38;
+                ifSlider.ThumbBackGroudWidth = 24;
+                ifSlider.ThumbBackGroudHeight = 38;
                 us_slider.RelateBtnType = RelateBtnType.SliderExt;
                 // InIndex is lowered by one before SetData reads it, so a saved 1 becomes 0.
-                skTool.InIndex -= 1;
-                skTool.MaxValue = 24;
-                skTool.MinValue = -60;
+                ifSlider.InIndex -= 1;
+                ifSlider.MaxValue = 24;
+                ifSlider.MinValue = -60;
 
-                us_slider.SetData(skTool);
-                us_slider.BindingProperties = skTool.BindingProperties;
+                us_slider.SetData(ifSlider);
+                us_slider.BindingProperties = ifSlider.BindingProperties;
                 controlList.Add(us_slider);
 
                 // Dante and USB modules are limited to -60 to 0, so these faders cannot go above 0
                 // even though the scale still reaches 24.
-                if (skTool.DSPModuleType == DSPInfiniteModels.Enum_DSPModuleType.DanteInput
-                   || skTool.DSPModuleType == DSPInfiniteModels.Enum_DSPModuleType.DanteOutput
-                   || skTool.DSPModuleType == DSPInfiniteModels.Enum_DSPModuleType.USBInput
-                   || skTool.DSPModuleType == DSPInfiniteModels.Enum_DSPModuleType.USBOutput)
+                if (ifSlider.DSPModuleType == DSPInfiniteModels.Enum_DSPModuleType.DanteInput
+                   || ifSlider.DSPModuleType == DSPInfiniteModels.Enum_DSPModuleType.DanteOutput
+                   || ifSlider.DSPModuleType == DSPInfiniteModels.Enum_DSPModuleType.USBInput
+                   || ifSlider.DSPModuleType == DSPInfiniteModels.Enum_DSPModuleType.USBOutput)
                 {
                     us_slider.MinValueLimit = -60;
                     us_slider.MaxValueLimit = 0;
@@ -684,13 +680,13 @@ namespace WelriRia.Clients.Core
 
                 us_slider.IsShowMask = true;
                 // BgColor is parsed here without an empty check, unlike the other colours.
-                us_slider.MBackground = Color.FromHex(skTool.BgColor);
+                us_slider.MBackground = Color.FromHex(ifSlider.BgColor);
                 us_slider.Value = 0;
 
-                us_slider.WidthRequest = skTool.MWidth;
-                us_slider.HeightRequest = skTool.MHeight;
+                us_slider.WidthRequest = ifSlider.MWidth;
+                us_slider.HeightRequest = ifSlider.MHeight;
                 us_slider.Corner = 5;
-                us_slider.SetThumbSize(skTool.ThumbBackGroudWidth, skTool.ThumbBackGroudHeight, false);
+                us_slider.SetThumbSize(ifSlider.ThumbBackGroudWidth, ifSlider.ThumbBackGroudHeight, false);
             }
         }
 
@@ -733,23 +729,23 @@ namespace WelriRia.Clients.Core
                     mPresetList[us_button.IPAddr].Add(us_button);
                 }
 
-                var st = new UButton();
-                st.UTitle = tempModel.Title;
+                var userData = new UButton();
+                userData.UTitle = tempModel.Title;
                 if (!string.IsNullOrEmpty(tempModel.FgColor))
                 {
-                    st.UTextColor = Color.FromHex(tempModel.FgColor);
+                    userData.UTextColor = Color.FromHex(tempModel.FgColor);
                 }
                 if (!string.IsNullOrEmpty(tempModel.BgColor))
                 {
-                    st.UBackground = Color.FromHex(tempModel.BgColor);
+                    userData.UBackground = Color.FromHex(tempModel.BgColor);
                 }
-                st.UCornerRadius = 5;
-                st.UFontSize = tempModel.MFontSize;
-                st.UBorderThickness = tempModel.MBorderThickness;
-                st.MWidth = tempModel.MWidth;
-                st.MHeight = tempModel.MHeight;
+                userData.UCornerRadius = 5;
+                userData.UFontSize = tempModel.MFontSize;
+                userData.UBorderThickness = tempModel.MBorderThickness;
+                userData.MWidth = tempModel.MWidth;
+                userData.MHeight = tempModel.MHeight;
 
-                us_button.BindingContext = st;
+                us_button.BindingContext = userData;
                 us_button.WidthRequest = tempModel.MWidth;
                 us_button.HeightRequest = tempModel.MHeight;
             }

@@ -37,7 +37,7 @@ namespace WelriRia.Clients.Core
                 uMixerButton.RelateBtnType = RelateBtnType.UserMixerButton;
                 uMixerButton.RelateIFControl = userMixerContent;
                 controlList.Add(uMixerButton);
-                UCheckButton buttonMode = new UCheckButton();
+                UCheckButton userData = new UCheckButton();
                 // Layout indexes are 1-based and the control uses 0-based ones, so input 1 becomes
                 // 0. The decrement happens before SetData so that the control sees the adjusted
                 // value.
@@ -45,46 +45,46 @@ namespace WelriRia.Clients.Core
                 userMixerContent.OutIndex--;
                 uMixerButton.SetData(userMixerContent);
                 uMixerButton.BindingProperties = userMixerContent.BindingProperties;
-                buttonMode.UTitle = userMixerContent.Title;
+                userData.UTitle = userMixerContent.Title;
                 uMixerButton.Text = userMixerContent.Title;
                 if (!string.IsNullOrEmpty(userMixerContent.FgColor))
                 {
-                    buttonMode.UTextColor = Color.FromHex(userMixerContent.FgColor);
-                    uMixerButton.TextColor = buttonMode.UTextColor;
+                    userData.UTextColor = Color.FromHex(userMixerContent.FgColor);
+                    uMixerButton.TextColor = userData.UTextColor;
                 }
 
                 if (!string.IsNullOrEmpty(userMixerContent.CheckedTextColor))
                 {
-                    buttonMode.CheckedForeground = Color.FromHex(userMixerContent.CheckedTextColor);
-                    uMixerButton.CheckedTextColor = buttonMode.CheckedForeground;
+                    userData.CheckedForeground = Color.FromHex(userMixerContent.CheckedTextColor);
+                    uMixerButton.CheckedTextColor = userData.CheckedForeground;
                 }
 
                 if (!string.IsNullOrEmpty(userMixerContent.CheckedBackground))
                 {
-                    buttonMode.CheckedBackground = Color.FromHex(userMixerContent.CheckedBackground);
-                    uMixerButton.CheckedBackground = buttonMode.CheckedBackground;
+                    userData.CheckedBackground = Color.FromHex(userMixerContent.CheckedBackground);
+                    uMixerButton.CheckedBackground = userData.CheckedBackground;
                 }
 
                 if (!string.IsNullOrEmpty(userMixerContent.BgColor))
                 {
-                    buttonMode.UBackground = Color.FromHex(userMixerContent.BgColor);
-                    uMixerButton.MBackground = buttonMode.UBackground;
+                    userData.UBackground = Color.FromHex(userMixerContent.BgColor);
+                    uMixerButton.MBackground = userData.UBackground;
                 }
 
-                buttonMode.UCornerRadius = 5;
-                uMixerButton.Corner = buttonMode.UCornerRadius;
-                buttonMode.UBorderColor = Color.Black;
-                uMixerButton.BorderColor = buttonMode.UBorderColor;
-                buttonMode.UFontSize = userMixerContent.FSize;
-                uMixerButton.FontSize = buttonMode.UFontSize;
+                userData.UCornerRadius = 5;
+                uMixerButton.Corner = userData.UCornerRadius;
+                userData.UBorderColor = Color.Black;
+                uMixerButton.BorderColor = userData.UBorderColor;
+                userData.UFontSize = userMixerContent.FSize;
+                uMixerButton.FontSize = userData.UFontSize;
                 // A border thickness of 0 in the layout means the default of 1. A thickness of 0
                 // can never be produced from the layout.
-                buttonMode.UBorderThickness = new Thickness(userMixerContent.MBorderThickness == 0 ? 1 : userMixerContent.MBorderThickness);
-                buttonMode.MWidth = userMixerContent.MWidth;
-                buttonMode.MHeight = userMixerContent.MHeight;
+                userData.UBorderThickness = new Thickness(userMixerContent.MBorderThickness == 0 ? 1 : userMixerContent.MBorderThickness);
+                userData.MWidth = userMixerContent.MWidth;
+                userData.MHeight = userMixerContent.MHeight;
 
-                (uMixerButton as View).WidthRequest = userMixerContent.MWidth;
-                (uMixerButton as View).HeightRequest = userMixerContent.MHeight;
+                uMixerButton.WidthRequest = userMixerContent.MWidth;
+                uMixerButton.HeightRequest = userMixerContent.MHeight;
 
                 // Buttons that share a GroupId are registered together as mutually exclusive.
                 if (!string.IsNullOrEmpty(userMixerContent.GroupId))
@@ -93,7 +93,7 @@ namespace WelriRia.Clients.Core
                     mInfiniteMutexCheckBtns.Add(uMixerButton);
                 }
 
-                uMixerButton.SetUserData(buttonMode);
+                uMixerButton.SetUserData(userData);
             }
         }
 
@@ -103,21 +103,21 @@ namespace WelriRia.Clients.Core
             AddToIpList(userChanContent);
             if (userChanContent != null)
             {
-                us_cOpenChan uCpenChan = new us_cOpenChan(new ChanInput());
-                uCpenChan.RelateBtnType = RelateBtnType.SliderExt;
+                us_cOpenChan openChan = new us_cOpenChan(new ChanInput());
+                openChan.RelateBtnType = RelateBtnType.SliderExt;
                 userChanContent.InIndex--;
                 // The slider range is fixed at -60 to +24 dB, whatever the layout says.
                 userChanContent.MaxValue = 24f;
                 userChanContent.MinValue = -60f;
-                uCpenChan.SetData(userChanContent);
-                controlList.Add(uCpenChan);
+                openChan.SetData(userChanContent);
+                controlList.Add(openChan);
                 // Unlike the other builders, the colours here are not checked for empty, so the
                 // layout must supply both BgColor and FgColor.
-                uCpenChan.MBackground = Color.FromHex(userChanContent.BgColor);
-                uCpenChan.TextColor = Color.FromHex(userChanContent.FgColor);
-                (uCpenChan as View).WidthRequest = userChanContent.MWidth;
-                (uCpenChan as View).HeightRequest = userChanContent.MHeight;
-                uCpenChan.SetThumbSize(24, 38);
+                openChan.MBackground = Color.FromHex(userChanContent.BgColor);
+                openChan.TextColor = Color.FromHex(userChanContent.FgColor);
+                openChan.WidthRequest = userChanContent.MWidth;
+                openChan.HeightRequest = userChanContent.MHeight;
+                openChan.SetThumbSize(24, 38);
             }
         }
 
@@ -152,42 +152,42 @@ namespace WelriRia.Clients.Core
                 gainTextbox.BorderWidth = 1;
                 gainTextbox.BorderColor = Color.Black;
 
-                (gainTextbox as View).WidthRequest = userBase.MWidth;
-                (gainTextbox as View).HeightRequest = userBase.MHeight;
+                gainTextbox.WidthRequest = userBase.MWidth;
+                gainTextbox.HeightRequest = userBase.MHeight;
             }
         }
 
         private static void GenerateUserMixerGain(JToken jtokenElements, int j)
         {
-            IFMixerGain userGainKb = JsonConvert.DeserializeObject<IFMixerGain>(jtokenElements[j].ToString());
-            AddToIpList(userGainKb);
-            if (userGainKb != null)
+            IFMixerGain ifMixerGain = JsonConvert.DeserializeObject<IFMixerGain>(jtokenElements[j].ToString());
+            AddToIpList(ifMixerGain);
+            if (ifMixerGain != null)
             {
-                us_mixerGain uSliderGain = new us_mixerGain();
-                userGainKb.InIndex--;
-                userGainKb.OutIndex--;
-                userGainKb.MaxValue = 24f;
-                userGainKb.MinValue = -60f;
+                us_mixerGain mixerGain = new us_mixerGain();
+                ifMixerGain.InIndex--;
+                ifMixerGain.OutIndex--;
+                ifMixerGain.MaxValue = 24f;
+                ifMixerGain.MinValue = -60f;
                 // The module type is forced to Mixer so that the gain addresses the mixer
                 // crosspoint given by In/OutIndex, both of which are converted to 0-based.
-                userGainKb.DSPModuleType = WelriRia.Clients.InfiniteModels.Enum_DSPModuleType.Mixer;
-                uSliderGain.SetData(userGainKb);
-                controlList.Add(uSliderGain);
-                if (!string.IsNullOrEmpty(userGainKb.BgColor))
+                ifMixerGain.DSPModuleType = WelriRia.Clients.InfiniteModels.Enum_DSPModuleType.Mixer;
+                mixerGain.SetData(ifMixerGain);
+                controlList.Add(mixerGain);
+                if (!string.IsNullOrEmpty(ifMixerGain.BgColor))
                 {
-                    uSliderGain.MBackground = Color.FromHex(userGainKb.BgColor);
+                    mixerGain.MBackground = Color.FromHex(ifMixerGain.BgColor);
                 }
                 else
                 {
-                    uSliderGain.MBackground = Color.Transparent;
+                    mixerGain.MBackground = Color.Transparent;
                 }
 
-                uSliderGain.Corner = 5;
+                mixerGain.Corner = 5;
 
-                (uSliderGain as View).WidthRequest = userGainKb.MWidth;
-                (uSliderGain as View).HeightRequest = userGainKb.MHeight;
-                uSliderGain.BindingContext = new NotifyValue<float>(0f);
-                uSliderGain.SliderGain.SetThumbSize(24, 38, false);
+                mixerGain.WidthRequest = ifMixerGain.MWidth;
+                mixerGain.HeightRequest = ifMixerGain.MHeight;
+                mixerGain.BindingContext = new NotifyValue<float>(0f);
+                mixerGain.SliderGain.SetThumbSize(24, 38, false);
             }
         }
 
@@ -408,10 +408,10 @@ namespace WelriRia.Clients.Core
         }
 
         /// <summary>
-        /// The handler list must stay identical to UnRegisteInfiteEvent. Any handler added here and
+        /// The handler list must stay identical to UnRegisteInfiniteEvent. Any handler added here and
         /// not removed there stays attached and fires twice after a re-register.
         /// </summary>
-        private static void RegisteInfiteEvent()
+        private static void RegisteInfiniteEvent()
         {
             WebSocketHelper.WebSocketOpened += WebSocketHelper_WebSocketOpened;
             WebSocketHelper.WebSocketClosed += WebSocketHelper_WebSocketClosed;
@@ -424,7 +424,7 @@ namespace WelriRia.Clients.Core
             CommonMsgManager.RedundantSwitched += CommonMsgManager_RedundantSwitched;
         }
 
-        private static void UnRegisteInfiteEvent()
+        private static void UnRegisteInfiniteEvent()
         {
             WebSocketHelper.WebSocketOpened -= WebSocketHelper_WebSocketOpened;
             WebSocketHelper.WebSocketClosed -= WebSocketHelper_WebSocketClosed;
@@ -446,8 +446,7 @@ namespace WelriRia.Clients.Core
                 return;
             }
             var devModule = model as IDSPUserBase;
-            var masterAddr = IPAddress.Parse("127.0.0.1");
-            if (devModule.IPAddr != "127.0.0.1" && IPAddress.TryParse(devModule.IPAddr, out masterAddr))
+            if (devModule.IPAddr != "127.0.0.1" && IPAddress.TryParse(devModule.IPAddr, out IPAddress masterAddr))
             {
                 // mListIPAddrs is also read from the send paths, so all additions are made under
                 // its lock. New entries start as false.
@@ -460,12 +459,11 @@ namespace WelriRia.Clients.Core
 
                     if (devModule.IsRedundant)
                     {
-                        var othermasterAddr = IPAddress.None;
-                        if (IPAddress.TryParse(devModule.BackupIPAddr, out othermasterAddr))
+                        if (IPAddress.TryParse(devModule.BackupIPAddr, out IPAddress backupAddr))
                         {
-                            if (!mListIPAddrs.ContainsKey(othermasterAddr))
+                            if (!mListIPAddrs.ContainsKey(backupAddr))
                             {
-                                mListIPAddrs.Add(othermasterAddr, false);
+                                mListIPAddrs.Add(backupAddr, false);
                             }
                         }
 
@@ -489,8 +487,7 @@ namespace WelriRia.Clients.Core
 
                     if (devModule.IsMirrorImage)
                     {
-                        var mirrorimageAddr = IPAddress.None;
-                        if (IPAddress.TryParse(devModule.MirrorImageIPAddr, out mirrorimageAddr))
+                        if (IPAddress.TryParse(devModule.MirrorImageIPAddr, out IPAddress mirrorimageAddr))
                         {
                             if (!mListIPAddrs.ContainsKey(mirrorimageAddr))
                             {

@@ -51,9 +51,9 @@ namespace WelriRia.Clients.Core
             {
                 case Enum_RoutePageInputType.INPUT:
                     //根据bigmix中对应输入编号来绑定控件
-                    List<us_checkButton> listMixerCnBtn = listAllMixerCnBtn.Where(c => c.InIndex >= 0).ToList().ToList().OrderBy(c => c.InIndex).ToList();
+                    List<us_checkButton> inputMuteBtns = listAllMixerCnBtn.Where(c => c.InIndex >= 0).ToList().OrderBy(c => c.InIndex).ToList();
                     int i = 0;
-                    foreach (us_checkButton listMixerCnBtnLeft in listMixerCnBtn)
+                    foreach (us_checkButton muteBtn in inputMuteBtns)
                     {
                         // The range is inclusive, so EndIndex - StartIndex + 1 buttons stay
                         // visible.
@@ -64,23 +64,23 @@ namespace WelriRia.Clients.Core
                             b.Source = mainMixer.InputMute[i + routeBtn.StartIndex];
                             b.Mode = BindingMode.TwoWay;
                             b.Path = "Value";
-                            listMixerCnBtnLeft.SetBinding(us_checkButton.IsToggledProperty, b);
-                            listMixerCnBtnLeft.IsVisible = true;
+                            muteBtn.SetBinding(us_checkButton.IsToggledProperty, b);
+                            muteBtn.IsVisible = true;
                         }
                         else
                         {
-                            listMixerCnBtnLeft.IsVisible = false;
+                            muteBtn.IsVisible = false;
                         }
                         // InIndex is overwritten with the absolute channel, so later sorting and
                         // binding see the page's current range.
-                        listMixerCnBtnLeft.InIndex = i + routeBtn.StartIndex;
+                        muteBtn.InIndex = i + routeBtn.StartIndex;
                         i++;
                     }
                     break;
                 case Enum_RoutePageInputType.OUTPUT:
-                    List<us_checkButton> listMixerCnBtn1 = listAllMixerCnBtn.Where(c => c.OutIndex >= 0).ToList().ToList().OrderBy(c => c.OutIndex).ToList();
+                    List<us_checkButton> outputMuteBtns = listAllMixerCnBtn.Where(c => c.OutIndex >= 0).ToList().OrderBy(c => c.OutIndex).ToList();
                     int j = 0;
-                    foreach (us_checkButton listMixerCnBtnLeft in listMixerCnBtn1)
+                    foreach (us_checkButton muteBtn in outputMuteBtns)
                     {
                         if (j <= routeBtn.EndIndex - routeBtn.StartIndex)
                         {
@@ -89,16 +89,16 @@ namespace WelriRia.Clients.Core
                             b.Source = mainMixer.OutputMute[j + routeBtn.StartIndex];
                             b.Mode = BindingMode.TwoWay;
                             b.Path = "Value";
-                            listMixerCnBtnLeft.SetBinding(us_checkButton.IsToggledProperty, b);
-                            listMixerCnBtnLeft.IsVisible = true;
+                            muteBtn.SetBinding(us_checkButton.IsToggledProperty, b);
+                            muteBtn.IsVisible = true;
                         }
                         else
                         {
-                            listMixerCnBtnLeft.IsVisible = false;
+                            muteBtn.IsVisible = false;
                         }
                         // As on the input side, OutIndex becomes the absolute output channel,
                         // hidden buttons included.
-                        listMixerCnBtnLeft.OutIndex = (j + routeBtn.StartIndex);
+                        muteBtn.OutIndex = (j + routeBtn.StartIndex);
                         j++;
                     }
                     break;
@@ -130,41 +130,41 @@ namespace WelriRia.Clients.Core
             {
                 case Enum_RoutePageInputType.INPUT:
                     //根据bigmix中对应输入编号来绑定控件
-                    List<us_label> listMixerLabel = listAllMixerLabel.Where(c => c.InIndex >= 0).ToList().OrderBy(c => c.InIndex).ToList();
+                    List<us_label> inputLabels = listAllMixerLabel.Where(c => c.InIndex >= 0).ToList().OrderBy(c => c.InIndex).ToList();
                     int i = 0;
-                    foreach (us_label listMixerLabelLeft in listMixerLabel)
+                    foreach (us_label label in inputLabels)
                     {
                         // The index is set before the text, because the label text shows it
                         // 1-based. For example, index 8 shows "In9".
-                        listMixerLabelLeft.InIndex = i + routeBtn.StartIndex;
+                        label.InIndex = i + routeBtn.StartIndex;
                         if (i <= routeBtn.EndIndex - routeBtn.StartIndex)
                         {
-                            listMixerLabelLeft.Text = "In" + (listMixerLabelLeft.InIndex + 1).ToString();
-                            listMixerLabelLeft.IsVisible = true;
+                            label.Text = "In" + (label.InIndex + 1).ToString();
+                            label.IsVisible = true;
                         }
                         else
                         {
-                            listMixerLabelLeft.IsVisible = false;
+                            label.IsVisible = false;
                         }
                         i++;
                     }
                     break;
                 case Enum_RoutePageInputType.OUTPUT:
-                    List<us_label> listMixerLabel1 = listAllMixerLabel.Where(c => c.OutIndex >= 0).ToList().OrderBy(c => c.OutIndex).ToList();
+                    List<us_label> outputLabels = listAllMixerLabel.Where(c => c.OutIndex >= 0).ToList().OrderBy(c => c.OutIndex).ToList();
                     int j = 0;
-                    foreach (us_label listMixerLabelLeft in listMixerLabel1)
+                    foreach (us_label label in outputLabels)
                     {
-                        listMixerLabelLeft.OutIndex = (j + routeBtn.StartIndex);
+                        label.OutIndex = (j + routeBtn.StartIndex);
                         if (j <= routeBtn.EndIndex - routeBtn.StartIndex)
                         {
                             // Output labels follow the same 1-based naming, for example "Out1" for
                             // index 0.
-                            listMixerLabelLeft.Text = "Out" + (listMixerLabelLeft.OutIndex + 1).ToString();
-                            listMixerLabelLeft.IsVisible = true;
+                            label.Text = "Out" + (label.OutIndex + 1).ToString();
+                            label.IsVisible = true;
                         }
                         else
                         {
-                            listMixerLabelLeft.IsVisible = false;
+                            label.IsVisible = false;
                         }
                         j++;
                     }
@@ -176,7 +176,7 @@ namespace WelriRia.Clients.Core
         /// <summary>
         /// Router 绑定数据
         /// </summary>
-        private static void BindRouterButtonData(IFRoutePageButton routeBtn, Router mainMixer)
+        private static void BindRouterButtonData(IFRoutePageButton routeBtn, Router router)
         {
             //读取当前Mixer所有按钮
             List<us_checkButton> listAllRouterCnBtn = new List<us_checkButton>();
@@ -217,7 +217,7 @@ namespace WelriRia.Clients.Core
                             if (j <= routeBtn.EndIndex - routeBtn.StartIndex)
                             {
                                 Binding binding = new Binding();
-                                binding.Source = mainMixer.MixMatrix[j + routeBtn.StartIndex, path.OutIndex];
+                                binding.Source = router.MixMatrix[j + routeBtn.StartIndex, path.OutIndex];
                                 binding.Mode = BindingMode.TwoWay;
                                 binding.Path = "Value";
                                 path.SetBinding(us_checkButton.IsToggledProperty, binding);
@@ -250,7 +250,7 @@ namespace WelriRia.Clients.Core
                             if (j <= routeBtn.EndIndex - routeBtn.StartIndex)
                             {
                                 Binding binding = new Binding();
-                                binding.Source = mainMixer.MixMatrix[path.InIndex, j + routeBtn.StartIndex];
+                                binding.Source = router.MixMatrix[path.InIndex, j + routeBtn.StartIndex];
                                 binding.Mode = BindingMode.TwoWay;
                                 binding.Path = "Value";
                                 path.SetBinding(us_checkButton.IsToggledProperty, binding);

@@ -279,8 +279,8 @@ namespace WelriRia.Clients.Core
             InitParam();
             // Handlers are removed before they are added, so loading a project again does not
             // leave them attached twice.
-            UnRegisteInfiteEvent();
-            RegisteInfiteEvent();
+            UnRegisteInfiniteEvent();
+            RegisteInfiniteEvent();
             ConnectAllDevice();
             // mInfiniteMutexCheckBtns is filled while pages are built, so this loop must run after
             // all pages exist.
@@ -393,7 +393,7 @@ namespace WelriRia.Clients.Core
             foreach (ContentView view in controlList.OrderBy(a => (a as ILocation).ZIndex))
             {
                 ILocation location = view as ILocation;
-                detailPageView.SLayoutMain.Children.Add(view, new Point((double)location.Pt_X, (double)location.Pt_Y));
+                detailPageView.SLayoutMain.Children.Add(view, new Point(location.Pt_X, location.Pt_Y));
             }
 
             // controlList holds only this page's controls and is cleared at the start of each
