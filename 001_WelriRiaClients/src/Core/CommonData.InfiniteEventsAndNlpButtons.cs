@@ -126,11 +126,11 @@ namespace WelriRia.Clients.Core
                             // readings.
                             var paramValue = JsonConvert.DeserializeObject<float[]>(pstr);
                             if (paramValue == null || paramValue.Length <= 0) { continue; }
-                            var md = e.IP.ToString() + "|" + item.m_id;
-                            if (mListMeterControl.ContainsKey(md))
+                            var meterKey = e.IP.ToString() + "|" + item.m_id;
+                            if (mListMeterControl.ContainsKey(meterKey))
                             {
 
-                                mListMeterControl[md].ReceiveMeter(paramValue);
+                                mListMeterControl[meterKey].ReceiveMeter(paramValue);
                             }
                         }
                     }
@@ -222,7 +222,7 @@ namespace WelriRia.Clients.Core
             mListIPAddrs = mListIPAddrs.ToDictionary(c => c.Key.Equals(standbyIp) && !mListIPAddrs.ContainsKey(activedIp) ? activedIp : c.Key, c => c.Value);
             // The connect result is not checked; meter subscription is sent to the active device
             // whether or not the connection succeeded.
-            var result = await WebSocketHelper.Connect(activedIp, 8000);
+            await WebSocketHelper.Connect(activedIp, 8000);
             subMeter(activedIp);
         }
 
@@ -239,15 +239,15 @@ namespace WelriRia.Clients.Core
             {
                 if (HelperCollection.DicMsgManager.ContainsKey(item))
                 {
-                    var mpg = HelperCollection.DicMsgManager[item];
-                    mpg.DevLoginRes -= MsgManager_DevLoginRes;
-                    mpg.AllInfoGetted -= MsgManager_AllInfoGetted;
-                    mpg.GroupSetRes -= MsgManager_GroupSetRes;
-                    mpg.NotifyGetSence -= MsgManager_NotifyGetSence;
-                    mpg.LevelReported -= MsgManager_LevelReported;
-                    mpg.ProcParamSetted -= MsgManager_ProcParamSetted;
-                    mpg.VideoMixerGetted -= MsgManager_VideoMixerGetted;
-                    mpg.HostMicInfoGetted -= MsgManager_HostMicInfoGetted;
+                    var msgManager = HelperCollection.DicMsgManager[item];
+                    msgManager.DevLoginRes -= MsgManager_DevLoginRes;
+                    msgManager.AllInfoGetted -= MsgManager_AllInfoGetted;
+                    msgManager.GroupSetRes -= MsgManager_GroupSetRes;
+                    msgManager.NotifyGetSence -= MsgManager_NotifyGetSence;
+                    msgManager.LevelReported -= MsgManager_LevelReported;
+                    msgManager.ProcParamSetted -= MsgManager_ProcParamSetted;
+                    msgManager.VideoMixerGetted -= MsgManager_VideoMixerGetted;
+                    msgManager.HostMicInfoGetted -= MsgManager_HostMicInfoGetted;
                 }
             }
             mListIp.Clear();

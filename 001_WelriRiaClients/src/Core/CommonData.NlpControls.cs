@@ -32,8 +32,8 @@ namespace WelriRia.Clients.Core
             {
                 us_border userBorder = new us_border();
                 userBorder.SetData(borderInfo); // 5n 从nlp到基础的image
-                userBorder.WidthRequest = (double)borderInfo.MWidth; // 5n 设置宽高以及BorderWidth和BorderColor
-                userBorder.HeightRequest = (double)borderInfo.MHeight;
+                userBorder.WidthRequest = borderInfo.MWidth; // 5n 设置宽高以及BorderWidth和BorderColor
+                userBorder.HeightRequest = borderInfo.MHeight;
                 userBorder.BorderWidth = borderInfo.MBorderThickness;
 
                 // An empty colour becomes Transparent, so a frame with no colour in the layout
@@ -76,44 +76,44 @@ namespace WelriRia.Clients.Core
 
         private static void CreateUserSkipPage(JToken jtokenElements, int j)
         {
-            NUserSkipPage userSkipPage = JsonConvert.DeserializeObject<NUserSkipPage>(jtokenElements[j].ToString());
-            if (userSkipPage != null)
+            NUserSkipPage nUserSkipPage = JsonConvert.DeserializeObject<NUserSkipPage>(jtokenElements[j].ToString());
+            if (nUserSkipPage != null)
             {
-                us_skipPage userSkipPageList = new us_skipPage();
-                userSkipPageList.SetData(userSkipPage);
+                us_skipPage userSkipPage = new us_skipPage();
+                userSkipPage.SetData(nUserSkipPage);
                 // A page control is added to mAllSerialControls only when SetData gave it a page
                 // id. Controls without an id are still shown.
-                if (!string.IsNullOrEmpty(userSkipPageList.SkipPageID))
+                if (!string.IsNullOrEmpty(userSkipPage.SkipPageID))
                 {
-                    mAllSerialControls.Add(userSkipPageList);
+                    mAllSerialControls.Add(userSkipPage);
                 }
-                (userSkipPageList as ISerialInfo).SetSerialData(userSkipPage);
-                userSkipPageList.WidthRequest = (double)userSkipPage.MWidth;
-                userSkipPageList.HeightRequest = (double)userSkipPage.MHeight;
+                (userSkipPage as ISerialInfo).SetSerialData(nUserSkipPage);
+                userSkipPage.WidthRequest = nUserSkipPage.MWidth;
+                userSkipPage.HeightRequest = nUserSkipPage.MHeight;
                 // A thickness of 0 in the layout is drawn as 1, so a page frame always has a
                 // visible border.
-                userSkipPageList.BorderWidth = userSkipPage.MBorderThickness == 0 ? 1 : userSkipPage.MBorderThickness;
+                userSkipPage.BorderWidth = nUserSkipPage.MBorderThickness == 0 ? 1 : nUserSkipPage.MBorderThickness;
 
-                if (userSkipPage.BgColor.Contains("ImageBrush"))
+                if (nUserSkipPage.BgColor.Contains("ImageBrush"))
                 {
-                    if (!string.IsNullOrEmpty(userSkipPage.BgImage.ImageDataStr))
+                    if (!string.IsNullOrEmpty(nUserSkipPage.BgImage.ImageDataStr))
                     {
-                        userSkipPageList.BgImageStr = userSkipPage.BgImage.ImageDataStr;
+                        userSkipPage.BgImageStr = nUserSkipPage.BgImage.ImageDataStr;
                     }
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(userSkipPage.BgColor))
+                    if (!string.IsNullOrEmpty(nUserSkipPage.BgColor))
                     {
-                        userSkipPageList.MBackgroundColor = Color.FromHex(userSkipPage.BgColor);
+                        userSkipPage.MBackgroundColor = Color.FromHex(nUserSkipPage.BgColor);
                     }
                     else
                     {
-                        userSkipPageList.MBackgroundColor = Color.Transparent;
+                        userSkipPage.MBackgroundColor = Color.Transparent;
                     }
                 }
 
-                mNlpControlList.Add(userSkipPageList);
+                mNlpControlList.Add(userSkipPage);
             }
         }
 
@@ -182,8 +182,8 @@ namespace WelriRia.Clients.Core
                     userChkBtnGrid.CheckedBackground = userCheckBtn.CheckedBackground;
                 }
 
-                userChkBtnGrid.WidthRequest = (double)nUserCheckBtn.MWidth;
-                userChkBtnGrid.HeightRequest = (double)nUserCheckBtn.MHeight;
+                userChkBtnGrid.WidthRequest = nUserCheckBtn.MWidth;
+                userChkBtnGrid.HeightRequest = nUserCheckBtn.MHeight;
                 userChkBtnGrid.SkipPageID = nUserCheckBtn.SkipPageID;
 
                 mNlpControlList.Add(userChkBtnGrid);
@@ -207,11 +207,11 @@ namespace WelriRia.Clients.Core
 
         private static void CreateUserChan(JToken jtokenElements, int j)
         {
-            NUserChan NUserChanl = JsonConvert.DeserializeObject<NUserChan>(jtokenElements[j].ToString());
-            if (NUserChanl != null)
+            NUserChan nUserChan = JsonConvert.DeserializeObject<NUserChan>(jtokenElements[j].ToString());
+            if (nUserChan != null)
             {  
                 us_cOpenChan userChan;
-                if (IPAddress.TryParse(NUserChanl.IPAddr, out IPAddress ipAddress))
+                if (IPAddress.TryParse(nUserChan.IPAddr, out IPAddress ipAddress))
                 {
                     initParams(ipAddress);
                     userChan = new us_cOpenChan(ipAddress, null!);
@@ -220,22 +220,22 @@ namespace WelriRia.Clients.Core
                 {
                     userChan = new us_cOpenChan(null!);
                 }
-                userChan.SetData(NUserChanl);
+                userChan.SetData(nUserChan);
 
                 mNlpControlList.Add(userChan);
 
-                if (NUserChanl.BgColor.Contains("ImageBrush"))
+                if (nUserChan.BgColor.Contains("ImageBrush"))
                 {
-                    if (!string.IsNullOrEmpty(NUserChanl.BgImage.ImageDataStr))
+                    if (!string.IsNullOrEmpty(nUserChan.BgImage.ImageDataStr))
                     {
-                        userChan.BgImageStr = NUserChanl.BgImage.ImageDataStr;
+                        userChan.BgImageStr = nUserChan.BgImage.ImageDataStr;
                     }
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(NUserChanl.BgColor))
+                    if (!string.IsNullOrEmpty(nUserChan.BgColor))
                     {
-                        userChan.MBackground = Color.FromHex(NUserChanl.BgColor);
+                        userChan.MBackground = Color.FromHex(nUserChan.BgColor);
                     }
                     else
                     {
@@ -248,19 +248,19 @@ namespace WelriRia.Clients.Core
                 userChan.MarkValues = "12,6,3,0,-3,-6,-12,-24,-36,-48,-60,-72";
                 // FgColor is passed to FromHex without an empty check, unlike the background
                 // colour.
-                userChan.TextColor = Color.FromHex(NUserChanl.FgColor);
+                userChan.TextColor = Color.FromHex(nUserChan.FgColor);
 
-                userChan.ChanType = NUserChanl.ChanType;
-                userChan.WidthRequest = (double)NUserChanl.MWidth;
-                userChan.HeightRequest = (double)NUserChanl.MHeight;
+                userChan.ChanType = nUserChan.ChanType;
+                userChan.WidthRequest = nUserChan.MWidth;
+                userChan.HeightRequest = nUserChan.MHeight;
 
-                userChan.SetThumbSizeOfNlp(NUserChanl.ThumbBackGroudWidth, NUserChanl.ThumbBackGroudHeight);
+                userChan.SetThumbSizeOfNlp(nUserChan.ThumbBackGroudWidth, nUserChan.ThumbBackGroudHeight);
 
                 // A thumb image is used only when one is supplied. FirstThumbImgStr keeps a copy
                 // so the starting image can be restored later.
-                if (NUserChanl.ThumbBackGroudImage != null && !string.IsNullOrEmpty(NUserChanl.ThumbBackGroudImage.ImageDataStr))
+                if (nUserChan.ThumbBackGroudImage != null && !string.IsNullOrEmpty(nUserChan.ThumbBackGroudImage.ImageDataStr))
                 {
-                    userChan.ThumbImgStr = NUserChanl.ThumbBackGroudImage.ImageDataStr;
+                    userChan.ThumbImgStr = nUserChan.ThumbBackGroudImage.ImageDataStr;
                     userChan.FirstThumbImgStr = userChan.ThumbImgStr;
                 }
 
@@ -272,14 +272,14 @@ namespace WelriRia.Clients.Core
                 // The address is read back from the control, which means from what SetData stored,
                 // not from the layout field parsed above. Each address is added to mListIp at most
                 // once.
-                if (IPAddress.TryParse(userChan.IPAddr, out IPAddress ipAddress3))
+                if (IPAddress.TryParse(userChan.IPAddr, out IPAddress controlIp))
                 {
-                    if (!mListIp.Contains(ipAddress3))
+                    if (!mListIp.Contains(controlIp))
                     {
-                        mListIp.Add(ipAddress3);
+                        mListIp.Add(controlIp);
                     }
                     // 注册DSP参数信息
-                    var input = registParam(NUserChanl.ControlType, NUserChanl.ChanType, ipAddress3, NUserChanl.InIndex - 1, 0);
+                    var input = registParam(nUserChan.ControlType, nUserChan.ChanType, controlIp, nUserChan.InIndex - 1, 0);
                     if (input != null)
                     {
                         userChan.BindingContext = input;
@@ -290,87 +290,87 @@ namespace WelriRia.Clients.Core
 
         private static void CreateUserGain(JToken jtokenElements, int j)
         {
-            NUserChan nUserChanl = JsonConvert.DeserializeObject<NUserChan>(jtokenElements[j].ToString());
-            if (nUserChanl != null)
+            NUserChan nUserChan = JsonConvert.DeserializeObject<NUserChan>(jtokenElements[j].ToString());
+            if (nUserChan != null)
             {
-                us_sliderWithMark userChan;
-                if (IPAddress.TryParse(nUserChanl.IPAddr, out IPAddress ipAddress))
+                us_sliderWithMark userGain;
+                if (IPAddress.TryParse(nUserChan.IPAddr, out IPAddress ipAddress))
                 {
                     initParams(ipAddress);
-                    userChan = new us_sliderWithMark(ipAddress);
+                    userGain = new us_sliderWithMark(ipAddress);
                 }
                 else
                 {
-                    userChan = new us_sliderWithMark();
+                    userGain = new us_sliderWithMark();
                 }
-                if (nUserChanl.InIndex != null)
+                if (nUserChan.InIndex != null)
                 {
                     // InIndex is decremented in place on the deserialized model, so every later
                     // use in this method, including registParam, gets the zero-based value. A null
                     // InIndex is left as it is.
-                    nUserChanl.InIndex -= 1; // 索引由0开始 5n
+                    nUserChan.InIndex -= 1; // 索引由0开始 5n
                 }
 
-                userChan.SetData(nUserChanl);
+                userGain.SetData(nUserChan);
 
-                mNlpControlList.Add(userChan);
+                mNlpControlList.Add(userGain);
 
-                if (nUserChanl.BgColor.Contains("ImageBrush"))
+                if (nUserChan.BgColor.Contains("ImageBrush"))
                 {
-                    if (!string.IsNullOrEmpty(nUserChanl.BgImage.ImageDataStr))
+                    if (!string.IsNullOrEmpty(nUserChan.BgImage.ImageDataStr))
                     {
-                        userChan.BgImageStr = nUserChanl.BgImage.ImageDataStr;
+                        userGain.BgImageStr = nUserChan.BgImage.ImageDataStr;
                     }
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(nUserChanl.BgColor))
+                    if (!string.IsNullOrEmpty(nUserChan.BgColor))
                     {
-                        userChan.MBackground = Color.FromHex(nUserChanl.BgColor);
+                        userGain.MBackground = Color.FromHex(nUserChan.BgColor);
                     }
                     else
                     {
-                        userChan.MBackground = Color.Transparent;
+                        userGain.MBackground = Color.Transparent;
                     }
                 }
 
                 // These are fixed defaults from +12 down to -72, with the listed marks. Once a
                 // context is present, the limit bindings below may narrow the usable range.
-                userChan.MaxValue = 12;
-                userChan.MinValue = -72;
-                userChan.MarkValues = "12,6,3,0,-3,-6,-12,-24,-36,-48,-60,-72";
-                userChan.IsShowMask = true;
-                userChan.TextColor = Color.FromHex(nUserChanl.FgColor);
-                userChan.Value = 0;
-                userChan.Corner = 5;
-                userChan.ChanType = nUserChanl.ChanType;
-                userChan.WidthRequest = (double)nUserChanl.MWidth;
-                userChan.HeightRequest = (double)nUserChanl.MHeight;
+                userGain.MaxValue = 12;
+                userGain.MinValue = -72;
+                userGain.MarkValues = "12,6,3,0,-3,-6,-12,-24,-36,-48,-60,-72";
+                userGain.IsShowMask = true;
+                userGain.TextColor = Color.FromHex(nUserChan.FgColor);
+                userGain.Value = 0;
+                userGain.Corner = 5;
+                userGain.ChanType = nUserChan.ChanType;
+                userGain.WidthRequest = nUserChan.MWidth;
+                userGain.HeightRequest = nUserChan.MHeight;
 
-                userChan.SetThumbSizeOfNlp(nUserChanl.ThumbBackGroudWidth, nUserChanl.ThumbBackGroudHeight);
+                userGain.SetThumbSizeOfNlp(nUserChan.ThumbBackGroudWidth, nUserChan.ThumbBackGroudHeight);
 
-                if (nUserChanl.ThumbBackGroudImage != null && !string.IsNullOrEmpty(nUserChanl.ThumbBackGroudImage.ImageDataStr))
+                if (nUserChan.ThumbBackGroudImage != null && !string.IsNullOrEmpty(nUserChan.ThumbBackGroudImage.ImageDataStr))
                 {
-                    userChan.ThumbImgStr = nUserChanl.ThumbBackGroudImage.ImageDataStr;
-                    userChan.FirstThumbImgStr = userChan.ThumbImgStr;
+                    userGain.ThumbImgStr = nUserChan.ThumbBackGroudImage.ImageDataStr;
+                    userGain.FirstThumbImgStr = userGain.ThumbImgStr;
                 }
 
                 // This blank Input is the fallback context. Without it the two-way bindings set
                 // below would have no source when the address is invalid or registParam returns
                 // null.
-                userChan.BindingContext = new Input();
+                userGain.BindingContext = new Input();
 
-                if (IPAddress.TryParse(userChan.IPAddr, out IPAddress ipAddress3))
+                if (IPAddress.TryParse(userGain.IPAddr, out IPAddress controlIp))
                 {
-                    if (!mListIp.Contains(ipAddress3))
+                    if (!mListIp.Contains(controlIp))
                     {
-                        mListIp.Add(ipAddress3);
+                        mListIp.Add(controlIp);
                     }
                     // 注册DSP参数信息
-                    var input = registParam(nUserChanl.ControlType, nUserChanl.ChanType, ipAddress3, nUserChanl.InIndex, 0);
+                    var input = registParam(nUserChan.ControlType, nUserChan.ChanType, controlIp, nUserChan.InIndex, 0);
                     if (input != null)
                     {
-                        userChan.BindingContext = input;
+                        userGain.BindingContext = input;
                     }
                 }
 
@@ -392,9 +392,9 @@ namespace WelriRia.Clients.Core
                     Path = "Gain",
                     Mode = BindingMode.TwoWay
                 };
-                userChan.SetBinding(us_sliderWithMark.MaxValueLimitProperty, maxBinding);
-                userChan.SetBinding(us_sliderWithMark.MinValueLimitProperty, minBinding);
-                userChan.SetBinding(us_sliderWithMark.ValueProperty, valueBinding);
+                userGain.SetBinding(us_sliderWithMark.MaxValueLimitProperty, maxBinding);
+                userGain.SetBinding(us_sliderWithMark.MinValueLimitProperty, minBinding);
+                userGain.SetBinding(us_sliderWithMark.ValueProperty, valueBinding);
             }
 
         }
@@ -440,8 +440,8 @@ namespace WelriRia.Clients.Core
                 userlevel.MinValue = -72;
                 userlevel.Corner = 5;
 
-                userlevel.WidthRequest = (double)nUserLevel.MWidth;
-                userlevel.HeightRequest = (double)nUserLevel.MHeight;
+                userlevel.WidthRequest = nUserLevel.MWidth;
+                userlevel.HeightRequest = nUserLevel.MHeight;
                 userlevel.MarkAlign = nUserLevel.MarkAlign;
 
                 userlevel.BindingContext = new Input();
@@ -476,65 +476,65 @@ namespace WelriRia.Clients.Core
 
         private static void CreateUserTextBox(JToken jtokenElements, int j)
         {
-            NUserChan nUserChanl = JsonConvert.DeserializeObject<NUserChan>(jtokenElements[j].ToString());
-            if (nUserChanl != null)
+            NUserChan nUserChan = JsonConvert.DeserializeObject<NUserChan>(jtokenElements[j].ToString());
+            if (nUserChan != null)
             {
-                us_gainTextbox userChan = new us_gainTextbox();
+                us_gainTextbox userTextBox = new us_gainTextbox();
 
-                if (nUserChanl.InIndex != null)
+                if (nUserChan.InIndex != null)
                 {
-                    nUserChanl.InIndex -= 1;
+                    nUserChan.InIndex -= 1;
                 }
-                userChan.SetData(nUserChanl);
+                userTextBox.SetData(nUserChan);
 
-                mNlpControlList.Add(userChan);
+                mNlpControlList.Add(userTextBox);
 
-                if (nUserChanl.BgColor.Contains("ImageBrush"))
+                if (nUserChan.BgColor.Contains("ImageBrush"))
                 {
-                    if (!string.IsNullOrEmpty(nUserChanl.BgImage.ImageDataStr))
+                    if (!string.IsNullOrEmpty(nUserChan.BgImage.ImageDataStr))
                     {
-                        userChan.BgImageStr = nUserChanl.BgImage.ImageDataStr;
+                        userTextBox.BgImageStr = nUserChan.BgImage.ImageDataStr;
                     }
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(nUserChanl.BgColor))
+                    if (!string.IsNullOrEmpty(nUserChan.BgColor))
                     {
-                        userChan.MBackground = Color.FromHex(nUserChanl.BgColor);
+                        userTextBox.MBackground = Color.FromHex(nUserChan.BgColor);
                     }
                     else
                     {
-                        userChan.MBackground = Color.Transparent;
+                        userTextBox.MBackground = Color.Transparent;
                     }
                 }
 
-                userChan.MaxValue = 12;
-                userChan.MinValue = -72;
-                userChan.TextColor = Color.FromHex(nUserChanl.FgColor);
-                userChan.Value = 0;
-                userChan.Corner = 5;
+                userTextBox.MaxValue = 12;
+                userTextBox.MinValue = -72;
+                userTextBox.TextColor = Color.FromHex(nUserChan.FgColor);
+                userTextBox.Value = 0;
+                userTextBox.Corner = 5;
                 // The border defaults to 1 pixel in black. The other controls in this file take
                 // their border from the layout or leave it unset.
-                userChan.BorderWidth = 1; // 只有该控件默认设置了1，其他控件默认设置为0
-                userChan.BorderColor = Color.Black;
-                userChan.ChanType = nUserChanl.ChanType;
+                userTextBox.BorderWidth = 1; // 只有该控件默认设置了1，其他控件默认设置为0
+                userTextBox.BorderColor = Color.Black;
+                userTextBox.ChanType = nUserChan.ChanType;
 
-                userChan.WidthRequest = (double)nUserChanl.MWidth;
-                userChan.HeightRequest = (double)nUserChanl.MHeight;
+                userTextBox.WidthRequest = nUserChan.MWidth;
+                userTextBox.HeightRequest = nUserChan.MHeight;
 
-                userChan.BindingContext = new Input();
+                userTextBox.BindingContext = new Input();
 
-                if (IPAddress.TryParse(userChan.IPAddr, out IPAddress ipAddress))
+                if (IPAddress.TryParse(userTextBox.IPAddr, out IPAddress ipAddress))
                 {
                     if (!mListIp.Contains(ipAddress))
                     {
                         mListIp.Add(ipAddress);
                     }
                     // 注册DSP参数信息
-                    var input = registParam(nUserChanl.ControlType, nUserChanl.ChanType, ipAddress, nUserChanl.InIndex, 0);
+                    var input = registParam(nUserChan.ControlType, nUserChan.ChanType, ipAddress, nUserChan.InIndex, 0);
                     if (input != null)
                     {
-                        userChan.BindingContext = input;
+                        userTextBox.BindingContext = input;
                     }
                     initParams(ipAddress);
                 }
@@ -557,9 +557,9 @@ namespace WelriRia.Clients.Core
                 };
                 // Value is bound before the limits here, while the slider binds the limits first.
                 // When values change, a limit applied after Value may clamp it differently.
-                userChan.SetBinding(us_gainTextbox.ValueProperty, valueBinding);
-                userChan.SetBinding(us_gainTextbox.MaxValueProperty, maxBinding);
-                userChan.SetBinding(us_gainTextbox.MinValueProperty, minBinding);
+                userTextBox.SetBinding(us_gainTextbox.ValueProperty, valueBinding);
+                userTextBox.SetBinding(us_gainTextbox.MaxValueProperty, maxBinding);
+                userTextBox.SetBinding(us_gainTextbox.MinValueProperty, minBinding);
             }
         }
 
@@ -571,14 +571,13 @@ namespace WelriRia.Clients.Core
         /// <param name="j">jtokenElements的第i个</param>
         private static void CreateUserComboBox(JToken jtokenElements, int j)
         {
-            NUserPreset userComboBoxList = JsonConvert.DeserializeObject<NUserPreset>(jtokenElements[j].ToString());
-            if (userComboBoxList != null)
+            NUserPreset nUserPreset = JsonConvert.DeserializeObject<NUserPreset>(jtokenElements[j].ToString());
+            if (nUserPreset != null)
             {
                 // If parsing fails, TryParse overwrites ipAddress with null, so it is set back to
                 // IPAddress.None, which the combo box, initParams and registParam take for "no
                 // device".
-                IPAddress ipAddress = IPAddress.None;
-                if (IPAddress.TryParse(userComboBoxList.IPAddr, out ipAddress))
+                if (IPAddress.TryParse(nUserPreset.IPAddr, out IPAddress ipAddress))
                 {
                     if (!mListIp.Contains(ipAddress))
                     {
@@ -591,15 +590,15 @@ namespace WelriRia.Clients.Core
                 }
                 us_combobox uComboBox = new us_combobox(ipAddress);
 
-                uComboBox.SetData(userComboBoxList);
+                uComboBox.SetData(nUserPreset);
                 mNlpControlList.Add(uComboBox);
-                uComboBox.WidthRequest = (double)userComboBoxList.MWidth;
-                uComboBox.HeightRequest = (double)userComboBoxList.MHeight;
+                uComboBox.WidthRequest = nUserPreset.MWidth;
+                uComboBox.HeightRequest = nUserPreset.MHeight;
                 initParams(ipAddress);
 
                 // The preset picker always registers at index 0 under the SYSTEM command type,
                 // whatever its layout data says.
-                var input = registParam(Enum_ControlType.UserPresetButton, EnumSystemCmdype.SYSTEM, ipAddress, 0, 0);
+                registParam(Enum_ControlType.UserPresetButton, EnumSystemCmdype.SYSTEM, ipAddress, 0, 0);
                 // The same Guid is given to the list and to the current-item record. The two are
                 // stored in separate device collections, and the Guid lets them be matched up
                 // later.
@@ -611,12 +610,12 @@ namespace WelriRia.Clients.Core
                 myUCombobox.MyList.Clear();
 
 
-                if (userComboBoxList.Preset != null && userComboBoxList.Preset.Presets != null)
+                if (nUserPreset.Preset != null && nUserPreset.Preset.Presets != null)
                 {
                     // Presets are listed in ascending id order, whatever order the layout stored
                     // them in. Each item's default label is one-based, so id 0 shows as "Preset
                     // 1".
-                    var sortById = from t in userComboBoxList.Preset.Presets orderby t ascending select t;
+                    var sortById = from t in nUserPreset.Preset.Presets orderby t ascending select t;
                     foreach (var i in sortById)
                     {
                         ComboboxItem myitem = new ComboboxItem();
@@ -675,50 +674,50 @@ namespace WelriRia.Clients.Core
 
         private static void CreateUserDeviceStatus(JToken jtokenElements, int j)
         {
-            NUserDeviceStatus userDeviceStatus = JsonConvert.DeserializeObject<NUserDeviceStatus>(jtokenElements[j].ToString());
-            if (userDeviceStatus != null)
+            NUserDeviceStatus nUserDeviceStatus = JsonConvert.DeserializeObject<NUserDeviceStatus>(jtokenElements[j].ToString());
+            if (nUserDeviceStatus != null)
             {
-                us_userDeviceStatus userDeviceList = new us_userDeviceStatus();
-                userDeviceList.SetData(userDeviceStatus);
+                us_userDeviceStatus userDeviceStatus = new us_userDeviceStatus();
+                userDeviceStatus.SetData(nUserDeviceStatus);
 
-                mNlpControlList.Add(userDeviceList);
-                mUserDeviceStatusList.Add(userDeviceList);
+                mNlpControlList.Add(userDeviceStatus);
+                mUserDeviceStatusList.Add(userDeviceStatus);
 
-                if (userDeviceStatus.BgColor.Contains("ImageBrush"))
+                if (nUserDeviceStatus.BgColor.Contains("ImageBrush"))
                 {
-                    if (!string.IsNullOrEmpty(userDeviceStatus.BgImage.ImageDataStr))
+                    if (!string.IsNullOrEmpty(nUserDeviceStatus.BgImage.ImageDataStr))
                     {
-                        userDeviceList.BgImageStr = userDeviceStatus.BgImage.ImageDataStr;
+                        userDeviceStatus.BgImageStr = nUserDeviceStatus.BgImage.ImageDataStr;
                     }
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(userDeviceStatus.BgColor))
+                    if (!string.IsNullOrEmpty(nUserDeviceStatus.BgColor))
                     {
-                        userDeviceList.MBackground = Color.FromHex(userDeviceStatus.BgColor);
+                        userDeviceStatus.MBackground = Color.FromHex(nUserDeviceStatus.BgColor);
                     }
                     else
                     {
-                        userDeviceList.MBackground = Color.Transparent;
+                        userDeviceStatus.MBackground = Color.Transparent;
                     }
                 }
 
-                userDeviceList.WidthRequest = (double)userDeviceStatus.MWidth;
-                userDeviceList.HeightRequest = (double)userDeviceStatus.MHeight;
-                userDeviceList.StatusWidth = (float)userDeviceStatus.StatusWidth;
-                userDeviceList.TempDeviceName = userDeviceStatus.DeviceName;
-                userDeviceList.UserDeviceHB = userDeviceStatus.UserDeviceHB;
-                userDeviceList.DeviceType = userDeviceStatus.UserDeviceType;
+                userDeviceStatus.WidthRequest = nUserDeviceStatus.MWidth;
+                userDeviceStatus.HeightRequest = nUserDeviceStatus.MHeight;
+                userDeviceStatus.StatusWidth = (float)nUserDeviceStatus.StatusWidth;
+                userDeviceStatus.TempDeviceName = nUserDeviceStatus.DeviceName;
+                userDeviceStatus.UserDeviceHB = nUserDeviceStatus.UserDeviceHB;
+                userDeviceStatus.DeviceType = nUserDeviceStatus.UserDeviceType;
                 // Every status control starts as disconnected, whatever the layout says. Later
                 // code is expected to update it.
-                userDeviceList.DeviceStatus = Enum_UserDeviceStatus.DisConnect;
-                userDeviceList.StatusCorner = new CornerRadius(userDeviceStatus.StatusCornerRadiusAdapt); // 布局的新属性 状态栏圆角
-                userDeviceList.FontSize = userDeviceStatus.FSize;
-                userDeviceList.Foreground = Color.FromHex(userDeviceStatus.FgColor);
+                userDeviceStatus.DeviceStatus = Enum_UserDeviceStatus.DisConnect;
+                userDeviceStatus.StatusCorner = new CornerRadius(nUserDeviceStatus.StatusCornerRadiusAdapt); // 布局的新属性 状态栏圆角
+                userDeviceStatus.FontSize = nUserDeviceStatus.FSize;
+                userDeviceStatus.Foreground = Color.FromHex(nUserDeviceStatus.FgColor);
 
                 // Here registParam is called even when the address did not parse, with ipAddress
                 // null. A binding for Mute is made only when it returns an input.
-                if (IPAddress.TryParse(userDeviceList.IPAddr, out IPAddress ipAddress))
+                if (IPAddress.TryParse(userDeviceStatus.IPAddr, out IPAddress ipAddress))
                 {
                     if (!mListIp.Contains(ipAddress))
                     {
@@ -726,16 +725,16 @@ namespace WelriRia.Clients.Core
                     }
                     initParams(ipAddress);
                 }
-                var input = registParam(userDeviceList.ControlType, EnumSystemCmdype.SYSTEM, ipAddress, 0, 0);
+                var input = registParam(userDeviceStatus.ControlType, EnumSystemCmdype.SYSTEM, ipAddress, 0, 0);
                 if (input != null)
                 {
-                    userDeviceList.BindingContext = input;
+                    userDeviceStatus.BindingContext = input;
                     Binding valueBinding = new Binding()
                     {
                         Path = "Mute",
                         Mode = BindingMode.TwoWay
                     };
-                    userDeviceList.SetBinding(us_userDeviceStatus.IsMuteOnProperty, valueBinding);
+                    userDeviceStatus.SetBinding(us_userDeviceStatus.IsMuteOnProperty, valueBinding);
                 }
             }
 
@@ -744,27 +743,27 @@ namespace WelriRia.Clients.Core
 
         private static void CreateUserMicrophone(JToken jtokenElements, int j)
         {
-            NUserMicPhone NUserMicrophone = JsonConvert.DeserializeObject<NUserMicPhone>(jtokenElements[j].ToString());
-            if (NUserMicrophone != null)
+            NUserMicPhone nUserMicrophone = JsonConvert.DeserializeObject<NUserMicPhone>(jtokenElements[j].ToString());
+            if (nUserMicrophone != null)
             {
                 us_userMicPhone userMicrophone = new us_userMicPhone();
-                userMicrophone.SetData(NUserMicrophone);
+                userMicrophone.SetData(nUserMicrophone);
 
                 mNlpControlList.Add(userMicrophone);
                 mMicrophoneList.Add(userMicrophone);
 
-                if (NUserMicrophone.BgColor.Contains("ImageBrush"))
+                if (nUserMicrophone.BgColor.Contains("ImageBrush"))
                 {
-                    if (!string.IsNullOrEmpty(NUserMicrophone.BgImage.ImageDataStr))
+                    if (!string.IsNullOrEmpty(nUserMicrophone.BgImage.ImageDataStr))
                     {
-                        userMicrophone.MicImageStr = NUserMicrophone.BgImage.ImageDataStr;
+                        userMicrophone.MicImageStr = nUserMicrophone.BgImage.ImageDataStr;
                     }
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(NUserMicrophone.BgColor))
+                    if (!string.IsNullOrEmpty(nUserMicrophone.BgColor))
                     {
-                        userMicrophone.MBackground = Color.FromHex(NUserMicrophone.BgColor);
+                        userMicrophone.MBackground = Color.FromHex(nUserMicrophone.BgColor);
                     }
                     else
                     {
@@ -772,14 +771,14 @@ namespace WelriRia.Clients.Core
                     }
                 }
 
-                userMicrophone.WidthRequest = (double)NUserMicrophone.MWidth;
-                userMicrophone.HeightRequest = (double)NUserMicrophone.MHeight;
-                userMicrophone.MicWidth = (float)NUserMicrophone.MicWidth;
-                userMicrophone.MicHeight = (float)NUserMicrophone.MicHeight;
-                userMicrophone.MicNo = NUserMicrophone.MicNo;
-                userMicrophone.MicCorner = new CornerRadius(NUserMicrophone.MicCornerRadiusAdapt); // 布局设计器更新麦克风状态图标角圆属性调整为单个控件可独立设置
-                userMicrophone.FontSize = NUserMicrophone.FSize;
-                userMicrophone.Foreground = Color.FromHex(NUserMicrophone.FgColor);
+                userMicrophone.WidthRequest = nUserMicrophone.MWidth;
+                userMicrophone.HeightRequest = nUserMicrophone.MHeight;
+                userMicrophone.MicWidth = (float)nUserMicrophone.MicWidth;
+                userMicrophone.MicHeight = (float)nUserMicrophone.MicHeight;
+                userMicrophone.MicNo = nUserMicrophone.MicNo;
+                userMicrophone.MicCorner = new CornerRadius(nUserMicrophone.MicCornerRadiusAdapt); // 布局设计器更新麦克风状态图标角圆属性调整为单个控件可独立设置
+                userMicrophone.FontSize = nUserMicrophone.FSize;
+                userMicrophone.Foreground = Color.FromHex(nUserMicrophone.FgColor);
 
                 if (IPAddress.TryParse(userMicrophone.IPAddr, out IPAddress ipAddress))
                 {
@@ -791,7 +790,7 @@ namespace WelriRia.Clients.Core
                 }
 
                 // 麦克风状态图标窗口适配麦克风状态图标方向
-                switch (NUserMicrophone.UserMicBtnDirection)
+                switch (nUserMicrophone.UserMicBtnDirection)
                 {
                     case Enum_UserMicBtnDirection.TOP:
                         // Every direction but LEFT and RIGHT keeps the stored width and height.
@@ -805,25 +804,25 @@ namespace WelriRia.Clients.Core
                         // stays centred where the layout put it. For example, 100 wide by 40 high
                         // gives a shift of 30, which moves X 30 to the right and Y 30 up.
                         userMicrophone.RotateTo(90, 250);
-                        userMicrophone.WidthRequest = (double)NUserMicrophone.MHeight;
-                        userMicrophone.HeightRequest = (double)NUserMicrophone.MWidth;
+                        userMicrophone.WidthRequest = nUserMicrophone.MHeight;
+                        userMicrophone.HeightRequest = nUserMicrophone.MWidth;
                         // The division uses 2d so the result is a double. This keeps the
                         // half-pixel in odd differences, for example (41 - 40) / 2d = 0.5 rather
                         // than 0.
-                        double previewWidthDifference = (NUserMicrophone.MWidth - NUserMicrophone.MHeight) / 2d;
-                        userMicrophone.Pt_X = (float)(NUserMicrophone.Pt_X + previewWidthDifference);
-                        userMicrophone.Pt_Y = (float)(NUserMicrophone.Pt_Y - previewWidthDifference);
+                        double previewWidthDifference = (nUserMicrophone.MWidth - nUserMicrophone.MHeight) / 2d;
+                        userMicrophone.Pt_X = (float)(nUserMicrophone.Pt_X + previewWidthDifference);
+                        userMicrophone.Pt_Y = (float)(nUserMicrophone.Pt_Y - previewWidthDifference);
                         break;
                     case Enum_UserMicBtnDirection.RIGHT:
                         // This mirrors LEFT with the opposite angle. The size swap and the
                         // centring offset are the same, because the footprint is the same after
                         // either quarter turn.
                         userMicrophone.RotateTo(-90, 250);
-                        userMicrophone.WidthRequest = (double)NUserMicrophone.MHeight;
-                        userMicrophone.HeightRequest = (double)NUserMicrophone.MWidth;
-                        double previewWidthDifference2 = (NUserMicrophone.MWidth - NUserMicrophone.MHeight) / 2d;
-                        userMicrophone.Pt_X = (float)(NUserMicrophone.Pt_X + previewWidthDifference2);
-                        userMicrophone.Pt_Y = (float)(NUserMicrophone.Pt_Y - previewWidthDifference2);
+                        userMicrophone.WidthRequest = nUserMicrophone.MHeight;
+                        userMicrophone.HeightRequest = nUserMicrophone.MWidth;
+                        double previewWidthDifference2 = (nUserMicrophone.MWidth - nUserMicrophone.MHeight) / 2d;
+                        userMicrophone.Pt_X = (float)(nUserMicrophone.Pt_X + previewWidthDifference2);
+                        userMicrophone.Pt_Y = (float)(nUserMicrophone.Pt_Y - previewWidthDifference2);
                         break;
                 }
             }
@@ -840,8 +839,8 @@ namespace WelriRia.Clients.Core
             NControlBase playerInfo = JsonConvert.DeserializeObject<NControlBase>(jtokenElements[j].ToString());
             if (playerInfo != null)
             {
-                ContentView tile = isRecorder ? (ContentView)new us_recorder() : new us_player();
-                UBorder tileData = isRecorder ? (UBorder)new URecorder { Title = playerInfo.Title } : new UPlayer { Title = playerInfo.Title };
+                ContentView tile = isRecorder ? new us_recorder() : new us_player();
+                UBorder tileData = isRecorder ? new URecorder { Title = playerInfo.Title } : new UPlayer { Title = playerInfo.Title };
                 tileData.MWidth = playerInfo.MWidth;
                 tileData.MHeight = playerInfo.MHeight;
                 tileData.UCornerRadius = playerInfo.Corner;

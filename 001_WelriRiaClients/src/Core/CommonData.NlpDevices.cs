@@ -22,65 +22,65 @@ namespace WelriRia.Clients.Core
         /// <param name="jtokenElements"></param>
         /// <param name="j"></param>
         private static void CreateUserMixerGain(JToken jtokenElements, int j) {
-            NUserMixerGain nog = JsonConvert.DeserializeObject<NUserMixerGain>(jtokenElements[j].ToString());
-            if (nog != null) {
-                us_mixerGain lbl = new us_mixerGain();
+            NUserMixerGain nUserMixerGain = JsonConvert.DeserializeObject<NUserMixerGain>(jtokenElements[j].ToString());
+            if (nUserMixerGain != null) {
+                us_mixerGain userMixerGain = new us_mixerGain();
                 //同步blockly程序
-                nog.InIndex -= 1;
-                nog.OutIndex -= 1;
+                nUserMixerGain.InIndex -= 1;
+                nUserMixerGain.OutIndex -= 1;
                 // SetData receives indices already shifted down by one, so the control's InIndex
                 // and OutIndex are zero-based. For example, layout input 1 and output 3 become
                 // input 0, output 2: matrix cell [2, 0], since the matrix is indexed [output, input].
-                lbl.SetData(nog);
-                mNlpControlList.Add(lbl);
+                userMixerGain.SetData(nUserMixerGain);
+                mNlpControlList.Add(userMixerGain);
                 // A BgColor containing "ImageBrush" marks an image background. If the image data
                 // is empty, no background is set at all, not even Transparent.
-                if (nog.BgColor.Contains("ImageBrush")) {
-                    if (!String.IsNullOrEmpty(nog.BgImage.ImageDataStr)) {
-                        lbl.BgImageStr = nog.BgImage.ImageDataStr;
+                if (nUserMixerGain.BgColor.Contains("ImageBrush")) {
+                    if (!String.IsNullOrEmpty(nUserMixerGain.BgImage.ImageDataStr)) {
+                        userMixerGain.BgImageStr = nUserMixerGain.BgImage.ImageDataStr;
                     }
                 } else {
-                    if (!String.IsNullOrEmpty(nog.BgColor)) {
-                        lbl.MBackground = Color.FromHex(nog.BgColor);
+                    if (!String.IsNullOrEmpty(nUserMixerGain.BgColor)) {
+                        userMixerGain.MBackground = Color.FromHex(nUserMixerGain.BgColor);
                     } else {
-                        lbl.MBackground = Color.Transparent;
+                        userMixerGain.MBackground = Color.Transparent;
                     }
                 }
                 // Range and limits are fixed for every user mixer gain control, whatever the
                 // layout says. The mark values run from the top (12) to the bottom (-72) and must
                 // stay inside these bounds.
-                lbl.MaxValue = 12;
-                lbl.MinValue = -72;
-                lbl.MaxValueLimit = 12;
-                lbl.MinValueLimit = -72;
-                lbl.MarkValues = "12,6,3,0,-3,-6,-12,-24,-36,-48,-60,-72";
-                lbl.TextColor = Color.FromHex(nog.FgColor);
-                lbl.WidthRequest = nog.MWidth;
-                lbl.HeightRequest = nog.MHeight;
+                userMixerGain.MaxValue = 12;
+                userMixerGain.MinValue = -72;
+                userMixerGain.MaxValueLimit = 12;
+                userMixerGain.MinValueLimit = -72;
+                userMixerGain.MarkValues = "12,6,3,0,-3,-6,-12,-24,-36,-48,-60,-72";
+                userMixerGain.TextColor = Color.FromHex(nUserMixerGain.FgColor);
+                userMixerGain.WidthRequest = nUserMixerGain.MWidth;
+                userMixerGain.HeightRequest = nUserMixerGain.MHeight;
                 // Thumb size is applied before the optional thumb image, so a control without
                 // image data still gets the layout's thumb dimensions.
-                lbl.SetThumbSizeOfNlp(nog.ThumbBackGroudWidth, nog.ThumbBackGroudHeight);
-                if (nog.ThumbBackGroudImage != null && !String.IsNullOrEmpty(nog.ThumbBackGroudImage.ImageDataStr)) {
-                    lbl.SliderGain.ThumbImgStr = nog.ThumbBackGroudImage.ImageDataStr;
+                userMixerGain.SetThumbSizeOfNlp(nUserMixerGain.ThumbBackGroudWidth, nUserMixerGain.ThumbBackGroudHeight);
+                if (nUserMixerGain.ThumbBackGroudImage != null && !String.IsNullOrEmpty(nUserMixerGain.ThumbBackGroudImage.ImageDataStr)) {
+                    userMixerGain.SliderGain.ThumbImgStr = nUserMixerGain.ThumbBackGroudImage.ImageDataStr;
                 }
                 // A placeholder MixerData is bound first so the control always has a context, even
                 // when the address does not parse or registParam returns null.
                 MixerData defaultData = new MixerData();
-                lbl.BindingContext = defaultData;
-                lbl.BindNlpData(defaultData);
+                userMixerGain.BindingContext = defaultData;
+                userMixerGain.BindNlpData(defaultData);
                 // Only addresses that parse are tracked. mListIp is kept free of duplicates
                 // because loginDevices walks it once per device.
-                if (IPAddress.TryParse(lbl.IPAddr, out IPAddress ip)) {
+                if (IPAddress.TryParse(userMixerGain.IPAddr, out IPAddress ip)) {
                     if (!mListIp.Contains(ip)) {
                         mListIp.Add(ip);
                     }
                     // Passes the zero-based indices, so registParam reads MixMatrix[OutIndex,
                     // InIndex] of the shared device model.
-                    var param = registParam(nog.ControlType, EnumSystemCmdype.MATRIX, ip, lbl.InIndex, lbl.OutIndex);
+                    var param = registParam(nUserMixerGain.ControlType, EnumSystemCmdype.MATRIX, ip, userMixerGain.InIndex, userMixerGain.OutIndex);
                     if (param != null) {
                         // Rebinding to the shared cell makes every control on the same device and
                         // cell show the same object.
-                        lbl.BindNlpData((MixerData)param);
+                        userMixerGain.BindNlpData((MixerData)param);
                     }
                     // Runs after registParam, so the DicDSPParam entry for this address already
                     // exists when messaging and UDP are set up.
@@ -229,7 +229,7 @@ namespace WelriRia.Clients.Core
                         // Local addresses get no manager, no handlers and no login message.
                         continue;
                     }
-                    MsgManager msgManager = new MsgManager();
+                    MsgManager msgManager;
                     if (HelperCollection.DicMsgManager.ContainsKey(ip)) {
                         msgManager = HelperCollection.DicMsgManager[ip];
                     } else {
@@ -283,9 +283,6 @@ namespace WelriRia.Clients.Core
                         if (data != null && data.Length >= 4) {
                             int index = DataConvert.BytesToInt(data, 0, 2);
                             int funcser = DataConvert.BytesToInt(data, 2, 2);
-                            // For example, index 3 with function 5 gives "305", and function 12
-                            // gives "312".
-                            string tindex = index.ToString() + (funcser < 10 ? "0" + funcser.ToString() : funcser.ToString());
                             // Channel reports need 8 bytes: the header, a 2-byte channel index at
                             // offset 4 and a 16-bit value at offset 6.
                             if (index == DSPParamCommon.DSPIndex_Input && data.Length >= 8) {
@@ -295,7 +292,7 @@ namespace WelriRia.Clients.Core
                                 short sv = BitConverter.ToInt16(data, 6);
                                 if (DSPParamCommon.DicDSPParam[e.IP].DicInput.ContainsKey(iIndex)) {//设备中有该输入通道数据信息
                                     switch (funcser) {
-                                        case 1:
+                                        case (int)InputPara.Ch_gain:
                                             // CanSendToDevice stays false while a device value is
                                             // applied, so the property change is not sent back to
                                             // the device. It is set true again before the lock is
@@ -311,7 +308,7 @@ namespace WelriRia.Clients.Core
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
-                                        case 2:
+                                        case (int)InputPara.Ch_mute:
                                             lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 // Flags are true only when the value is exactly 1.
@@ -320,21 +317,21 @@ namespace WelriRia.Clients.Core
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
-                                        case 4:
+                                        case (int)InputPara.Ch_phant:
                                             lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParamCommon.DicDSPParam[e.IP].DicInput[iIndex].Phant = sv == 1;
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
-                                        case 9:
+                                        case (int)InputPara.Ch_POL:
                                             lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParamCommon.DicDSPParam[e.IP].DicInput[iIndex].Phase = sv == 1;
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
-                                        case 8:
+                                        case (int)InputPara.Ch_Name:
                                             lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 // The name fills the rest of the packet from offset
@@ -350,7 +347,7 @@ namespace WelriRia.Clients.Core
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
-                                        case 10:
+                                        case (int)InputPara.Ch_Step:
                                             lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 // Link handlers are detached during the step, so the
@@ -364,7 +361,7 @@ namespace WelriRia.Clients.Core
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
-                                        case 11:
+                                        case (int)InputPara.Ch_Link:
                                             lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParamCommon.DicDSPParam[e.IP].UnregistPropertyChanged(iIndex, 0);//注销连接更新方法
@@ -398,28 +395,28 @@ namespace WelriRia.Clients.Core
                                     // Output function numbers differ from input ones: 3 is the
                                     // name, 6 a relative gain step, 7 the link state.
                                     switch (funcser) {
-                                        case 1:
+                                        case (int)OutputPara.Ch_gain:
                                             lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Gain = sv / 100f;
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
-                                        case 2:
+                                        case (int)OutputPara.Ch_mute:
                                             lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Mute = sv == 1;
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
-                                        case 4:
+                                        case (int)OutputPara.Ch_pol:
                                             lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParamCommon.DicDSPParam[e.IP].DicOutput[oIndex].Phase = sv == 1;
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
-                                        case 3:
+                                        case (int)OutputPara.Ch_name:
                                             lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 string str = Encoding.UTF8.GetString(data, 6, data.Length - 6);
@@ -432,7 +429,7 @@ namespace WelriRia.Clients.Core
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
-                                        case 6:
+                                        case (int)OutputPara.Ch_Step:
                                             lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParamCommon.DicDSPParam[e.IP].UnregistPropertyChanged(oIndex, 1);//注销连接更新方法
@@ -441,7 +438,7 @@ namespace WelriRia.Clients.Core
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                             }
                                             break;
-                                        case 7:
+                                        case (int)OutputPara.Ch_Link:
                                             lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                                 DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                                 DSPParamCommon.DicDSPParam[e.IP].UnregistPropertyChanged(oIndex, 1);//注销连接更新方法
@@ -544,13 +541,13 @@ namespace WelriRia.Clients.Core
                             } else if (index == DSPParamCommon.DSPIndex_System && data.Length >= 6) {
                                 // System reports need only 6 bytes: the 16-bit value sits at
                                 // offset 4, with no channel index.
-                                int iIndex = BitConverter.ToInt16(data, 4);
+                                int sv = BitConverter.ToInt16(data, 4);
                                 switch (funcser) {
-                                    case 2:
+                                    case (int)SystemSettingPara.Mute:
                                         lock (DSPParamCommon.DicDSPParam[e.IP]) {//加锁同步操作
                                             DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = false;//不允许同步信息到设备
                                             // Device-wide mute is on only when the value is 1.
-                                            DSPParamCommon.DicDSPParam[e.IP].SystemSettingData.Mute = iIndex == 1;
+                                            DSPParamCommon.DicDSPParam[e.IP].SystemSettingData.Mute = sv == 1;
                                             DSPParamCommon.DicDSPParam[e.IP].CanSendToDevice = true;
                                         }
                                         break;

@@ -302,10 +302,6 @@ namespace WelriRia.Clients.Core
                     ParamManager paramManager = new ParamManager();
                     ParamManagerCollection.DicParamManager.Add(key: e.IP, value: paramManager);
                 }
-                else
-                {
-                    var theManager = ParamManagerCollection.DicParamManager[key: e.IP];
-                }
 
                 if (isV1)
                 {
@@ -367,7 +363,6 @@ namespace WelriRia.Clients.Core
             //设定DSPParamManager的总数据
             if (ParamManagerCollection.DicParamManager.ContainsKey(key: e.IP))
             {
-                var paramManager = ParamManagerCollection.DicParamManager[key: e.IP];
                 if (DSPParamCommon.DicDSPParam.ContainsKey(key: e.IP))
                 {
                     var dsParam = DSPParamCommon.DicDSPParam[key: e.IP];
@@ -496,7 +491,6 @@ namespace WelriRia.Clients.Core
             //设定DSPParamManager的总数据
             if (ParamManagerCollection.DicParamManager.ContainsKey(key: e.IP))
             {
-                var paramManager = ParamManagerCollection.DicParamManager[key: e.IP];
                 if (DSPParamCommon.DicDSPParam.ContainsKey(key: e.IP))
                 {
                     var dsParam = DSPParamCommon.DicDSPParam[key: e.IP];
@@ -597,13 +591,13 @@ namespace WelriRia.Clients.Core
         /// </summary>
         private static void analysisMixMatrix(ref DSPParam dspparam, mixer_intput_mask[] inputmask)
         {
-            for (int i = 0; i < 64; i++)
+            for (int i = 0; i < MAX_MIXER_OUTPUT; i++)
             {
-                for (int j = 0; j < 64; j++)
+                for (int j = 0; j < MAX_MIXER_INPUT; j++)
                 {
                     dspparam.MainMixerData.MixMatrix[i, j].IsOn = false;
                     dspparam.MainMixerData.MixMatrix[i, j].IsOn = MyConvert.UintGetBitValue(
-                        (uint)inputmask[i].input_mask[(int)(Math.Floor(j / 16F))], j % 16);
+                        inputmask[i].input_mask[(int)(Math.Floor(j / 16F))], j % 16);
                 }
             }
         }
@@ -628,12 +622,12 @@ namespace WelriRia.Clients.Core
 
         private static void analysisVideoMixMatrix(ref DSPParam dspparam, mixer_intput_mask[] inputmask)
         {
-            for (int i = 0; i < 64; i++)
+            for (int i = 0; i < MAX_MIXER_OUTPUT; i++)
             {
-                for (int j = 0; j < 64; j++)
+                for (int j = 0; j < MAX_MIXER_INPUT; j++)
                 {
                     dspparam.VideoMixerData.MixMatrix[i, j].IsOn = false;
-                    dspparam.VideoMixerData.MixMatrix[i, j].IsOn = MyConvert.UintGetBitValue((uint)inputmask[i].input_mask[(int)(Math.Floor(j / 16F))], j % 16);
+                    dspparam.VideoMixerData.MixMatrix[i, j].IsOn = MyConvert.UintGetBitValue(inputmask[i].input_mask[(int)(Math.Floor(j / 16F))], j % 16);
                 }
             }
         }
@@ -735,7 +729,7 @@ namespace WelriRia.Clients.Core
         {
             foreach (var item in mMicrophoneList)
             {
-                if (item.IPAddr != IP.ToString())
+                if (item.IPAddr != IP)
                     continue;
 
                 // IsCanSend is off while IsOn is set from the report, so the change is not sent
@@ -761,7 +755,7 @@ namespace WelriRia.Clients.Core
         {
             foreach (var item in mUserDeviceStatusList)
             {
-                if (item.IPAddr != IP.ToString())
+                if (item.IPAddr != IP)
                     continue;
                 // Audio processor items are always set to running. Mic array items are set to
                 // running only when host_status is 0 and to Error otherwise.

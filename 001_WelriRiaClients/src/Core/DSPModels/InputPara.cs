@@ -20,24 +20,24 @@ namespace WelriRia.Clients.Core.DSPModels
         /// Defaults are boxed as byte to match the declared type; Ch_Step alone defaults to a float
         /// of 1.0.
         /// </summary>
-        [DefaultValue((Object)(byte)0, typeof(byte))]
+        [DefaultValue((byte)0, typeof(byte))]
         [Description("幻象电源")]
         Ch_phant,
-        [DefaultValue((Object)(byte)0, typeof(byte))]
+        [DefaultValue((byte)0, typeof(byte))]
         [Description("输入类型")]
         Ch_InputType, // "input"
-        [DefaultValue((Object)(byte)0, typeof(byte))]
+        [DefaultValue((byte)0, typeof(byte))]
         [Description("滤波器频率")]
         Ch_Freq,//00,22hz,27hz20hz,15hz,18hz,12hz,30cut
-        [DefaultValue((Object)(byte)0, typeof(byte))]
+        [DefaultValue((byte)0, typeof(byte))]
         [Description("输入水平")]
         Ch_Level,//-18,+4
         [Description("通道名称")]
         Ch_Name,
-        [DefaultValue((Object)(byte)0, typeof(byte))]
+        [DefaultValue((byte)0, typeof(byte))]
         [Description("信号极性")]
         Ch_POL, //0,1,2
-        [DefaultValue((Object)(float)1.0f, typeof(float))]
+        [DefaultValue(1.0f, typeof(float))]
         [Description("增益微调")]
         Ch_Step,
         [Description("通道关联")]

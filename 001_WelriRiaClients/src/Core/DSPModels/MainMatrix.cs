@@ -14,10 +14,10 @@ namespace WelriRia.Clients.Core.DSPModels
     {
         public MainMixer(IPAddress ipaddr)
         {
-            this.MixMatrix = new MixerData[64, 64];
-            for (int inindex = 0; inindex < 64; inindex++)
+            this.MixMatrix = new MixerData[DataStructs.MAX_MIXER_OUTPUT, DataStructs.MAX_MIXER_INPUT];
+            for (int inindex = 0; inindex < DataStructs.MAX_MIXER_INPUT; inindex++)
             {
-                for (int outindex = 0; outindex < 64; outindex++)
+                for (int outindex = 0; outindex < DataStructs.MAX_MIXER_OUTPUT; outindex++)
                 {
                     MixerData md = new MixerData();
                     md.InIndex = inindex;

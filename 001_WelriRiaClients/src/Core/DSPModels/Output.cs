@@ -89,10 +89,10 @@ namespace WelriRia.Clients.Core.DSPModels
                 }
                 // Values are compared at two decimals, so a step such as 3.001 to 3.004 is dropped
                 // and is neither stored nor sent.
-                double gain2 = Math.Round(gain, 2);
-                double value2 = Math.Round(value, 2);
+                double roundedGain = Math.Round(gain, 2);
+                double roundedValue = Math.Round(value, 2);
 
-                if (gain2 != value2)
+                if (roundedGain != roundedValue)
                 {
                     gain = value;
                     raiseTValueChanged(OutputPara.Ch_gain);

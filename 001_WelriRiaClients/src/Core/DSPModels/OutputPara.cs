@@ -15,13 +15,13 @@ namespace WelriRia.Clients.Core.DSPModels
         Ch_mute,
         [Description("通道名称")]
         Ch_name,
-        [DefaultValue((Object)(byte)0, typeof(byte))]
+        [DefaultValue((byte)0, typeof(byte))]
         [Description("信号极性")]
         Ch_pol, //0,1,2
-        [DefaultValue((Object)(byte)0, typeof(byte))]
+        [DefaultValue((byte)0, typeof(byte))]
         [Description("输出水平")]
         Ch_Sens,//00,22hz,27hz20hz,15hz,18hz,12hz,30cut
-        [DefaultValue((Object)(float)1.0f, typeof(float))]
+        [DefaultValue(1.0f, typeof(float))]
         [Description("增益微调")]
         Ch_Step,
         [Description("通道关联")]

@@ -19,10 +19,10 @@ namespace WelriRia.Clients.Core.DSPModels
 
         public VideoMixer(IPAddress ipaddr)
         {
-            this.MixMatrix = new VideoMixerData[64, 64];
-            for (int inindex = 0; inindex < 64; inindex++)
+            this.MixMatrix = new VideoMixerData[DataStructs.MAX_MIXER_OUTPUT, DataStructs.MAX_MIXER_INPUT];
+            for (int inindex = 0; inindex < DataStructs.MAX_MIXER_INPUT; inindex++)
             {
-                for (int outindex = 0; outindex < 64; outindex++)
+                for (int outindex = 0; outindex < DataStructs.MAX_MIXER_OUTPUT; outindex++)
                 {
                     VideoMixerData md = new VideoMixerData();
                     md.InIndex = inindex;
