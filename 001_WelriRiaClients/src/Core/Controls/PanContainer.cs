@@ -91,7 +91,7 @@ namespace WelriRia.Clients.Core.Controls
         }
 
         private double[] dividedPoints;
-        private double[] valueDiviedPoints;
+        private double[] valueDividedPoints;
         private double _x;
         private double _y;
         public event EventHandler<NetEventArgs> ContentDraged;
@@ -109,14 +109,14 @@ namespace WelriRia.Clients.Core.Controls
                 if (value != null && value.Length >= 2)
                 {
                     dividedPoints = value;
-                    valueDiviedPoints = new double[value.Length];
+                    valueDividedPoints = new double[value.Length];
                     // With the defaults there are 8 points over 24 - (-60) = 84, so the step is 12
                     // and the linear table equals the dB table. With { -60, -30, 0, 24 } the
                     // linear table would be -60, -32, -4, 24.
                     var delValue = (MaxValue - MinValue) / (value.Length - 1);
                     for (var i = 0; i < value.Length; i++)
                     {
-                        valueDiviedPoints[i] = MinValue + i * delValue;
+                        valueDividedPoints[i] = MinValue + i * delValue;
                     }
                 }
             }
@@ -213,23 +213,23 @@ namespace WelriRia.Clients.Core.Controls
                     // Linear value = MaxValue - pos * (MaxValue - MinValue). With the defaults,
                     // pos 0.25 gives 24 - 21 = 3.
                     pos = Content.TranslationY / contentMaxY;
-                    var minValue = MinValueLimit;
-                    var maxValue = MaxValueLimit;
+                    var minLimit = MinValueLimit;
+                    var maxLimit = MaxValueLimit;
                     //实时计算当前值
-                    var value = cacRealValue(MaxValue - pos * (MaxValue - MinValue));
+                    var value = calcRealValue(MaxValue - pos * (MaxValue - MinValue));
                     //判断最大边界值
-                    if (value > maxValue)
+                    if (value > maxLimit)
                     {
                         // When the mapped value passes a limit, pos is taken back from the limit's
                         // linear value. With the default table, MaxValueLimit 12 gives (12 - 24) /
                         // (-84) ≈ 0.143.
-                        pos = (RealValueToValue(maxValue) - MaxValue) / (MinValue - MaxValue);
+                        pos = (RealValueToValue(maxLimit) - MaxValue) / (MinValue - MaxValue);
                         Content.TranslationY = contentMaxY * pos;
                     }
                     //判断最小边界值
-                    else if (value < minValue)
+                    else if (value < minLimit)
                     {
-                        pos = (RealValueToValue(minValue) - MaxValue) / (MinValue - MaxValue);
+                        pos = (RealValueToValue(minLimit) - MaxValue) / (MinValue - MaxValue);
                         Content.TranslationY = contentMaxY * pos;
                     }
                     var netEventArgs = new NetEventArgs();
@@ -266,19 +266,19 @@ namespace WelriRia.Clients.Core.Controls
         /// </summary>
         /// <param name="valueData"></param>
         /// <returns></returns>
-        private double cacRealValue(double valueData)
+        private double calcRealValue(double valueData)
         {
             // This does piecewise-linear interpolation from the linear scale to dB. With { -60,
             // -30, 0, 24 }, linear -46 falls in the second segment: -30 - 14 * 30 / 28 = -45.
             for (var i = 0; i < DividedPoints.Length; i++)
             {
-                if (valueData == valueDiviedPoints[i])
+                if (valueData == valueDividedPoints[i])
                 {
                     return DividedPoints[i];
                 }
-                else if (valueData < valueDiviedPoints[i] && i > 0)
+                else if (valueData < valueDividedPoints[i] && i > 0)
                 {
-                    return DividedPoints[i] - (valueDiviedPoints[i] - valueData) * (DividedPoints[i] - DividedPoints[i - 1]) / (valueDiviedPoints[i] - valueDiviedPoints[i - 1]);
+                    return DividedPoints[i] - (valueDividedPoints[i] - valueData) * (DividedPoints[i] - DividedPoints[i - 1]) / (valueDividedPoints[i] - valueDividedPoints[i - 1]);
                 }
             }
             return 0;
@@ -292,55 +292,55 @@ namespace WelriRia.Clients.Core.Controls
         private double RealValueToValue(double value)
         {
             double _valuedata=double.MaxValue;
-            // This is the inverse of cacRealValue. double.MaxValue is returned when no segment
+            // This is the inverse of calcRealValue. double.MaxValue is returned when no segment
             // matches.
             for (var i = 0; i < DividedPoints.Length; i++)
             {
                 if (value == DividedPoints[i])
                 {
-                     _valuedata = valueDiviedPoints[i];
+                     _valuedata = valueDividedPoints[i];
                     break;
                 }
                 else if (value < DividedPoints[i] && i > 0)
                 {
-                    _valuedata = valueDiviedPoints[i - 1] + (value - DividedPoints[i - 1]) * (valueDiviedPoints[i]- valueDiviedPoints[i - 1]) / (DividedPoints[i] - DividedPoints[i - 1]);
+                    _valuedata = valueDividedPoints[i - 1] + (value - DividedPoints[i - 1]) * (valueDividedPoints[i]- valueDividedPoints[i - 1]) / (DividedPoints[i] - DividedPoints[i - 1]);
                     break;
                 }
             }
             return _valuedata;
         }
-        private Timer _timerTrt;
+        private Timer _throttleTimer;
         // 节流方式 - 节流的时间
         public void Throttle(int timeMs, ISynchronizeInvoke invoker, Action<NetEventArgs> action,NetEventArgs eventArgs)
         {
-            // The lock guards the check and creation of _timerTrt, so two callers cannot both
+            // The lock guards the check and creation of _throttleTimer, so two callers cannot both
             // start a window.
             Monitor.Enter(this);
-            bool b = true ;
+            bool lockHeld = true ;
             try 
             {
-                if (_timerTrt == null)
+                if (_throttleTimer == null)
                 {
-                    _timerTrt = new Timer(timeMs);
-                    _timerTrt.AutoReset = false;
+                    _throttleTimer = new Timer(timeMs);
+                    _throttleTimer.AutoReset = false;
                     // The one-shot timer clears itself when it fires, which lets the next call
                     // through.
-                    _timerTrt.Elapsed += (o, e) => {
-                        _timerTrt.Stop();
-                        _timerTrt.Close();
-                        _timerTrt = null;
+                    _throttleTimer.Elapsed += (o, e) => {
+                        _throttleTimer.Stop();
+                        _throttleTimer.Close();
+                        _throttleTimer = null;
                     };
-                    _timerTrt.Start();
+                    _throttleTimer.Start();
                     // The lock is released before the action runs, so handlers run outside it.
-                    // Setting b to false stops finally from releasing it a second time.
+                    // Setting lockHeld to false stops finally from releasing it a second time.
                     Monitor.Exit(this);
-                    b = false;
+                    lockHeld = false;
                     InvokeAction(action, invoker, eventArgs); // 马上调用，节约资源
                 }
             }
             finally
             {
-                if (b) Monitor.Exit(this);
+                if (lockHeld) Monitor.Exit(this);
             }
         }
 

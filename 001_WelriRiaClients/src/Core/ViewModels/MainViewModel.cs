@@ -37,9 +37,9 @@ namespace WelriRia.Clients.Core.ViewModels
         private void getDeviceInfo()
         {
             List<string> ipList = new List<string>();
-            foreach (ListDocsItem list in CommonData.ProjectJsonData.ListDocs)
+            foreach (ListDocsItem doc in CommonData.ProjectJsonData.ListDocs)
             {
-                foreach (ControlJson item in list.ListControls)
+                foreach (ControlJson item in doc.ListControls)
                 {
                     // Empty addresses and loopback are skipped, since neither names a remote
                     // device.

@@ -76,10 +76,10 @@ namespace WelriRia.Clients.Core.Views
                 {
                     if (!cbtn.Equals(item))
                     {
-                        if ((item as us_checkButton).IsToggled)
+                        if (item.IsToggled)
                         {
-                            (item as us_checkButton).IsToggled = false;
-                            (item as us_checkButton).setCMD(false);
+                            item.IsToggled = false;
+                            item.setCMD(false);
                         }
                     }
                 }

@@ -129,7 +129,7 @@ namespace WelriRia.Clients.Core.Views
                 int textLength = Encoding.GetEncoding("GB2312").GetBytes(this.entry_fileName.Text.Trim()).Length;
                 // A name of only spaces trims to 0 bytes and is rejected, while an empty entry
                 // skips this check and falls back to the timestamp.
-                if (textLength > 48 || textLength == 0)
+                if (textLength > DataStructs.MAX_SONG_NAME_LENGTH || textLength == 0)
                 {
                     DisplayAlert(AppResources.alert, _fileName_tip, AppResources.ok);
                     ret = false;

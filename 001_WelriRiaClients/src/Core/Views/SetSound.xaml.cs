@@ -20,9 +20,8 @@ namespace WelriRia.Clients.Core.Views
             {
                 // Only a device already present in the shared parameter map gets bound; an unknown
                 // address leaves the slider with no binding context.
-                DSPParam playerInfo = DSPParamCommon.DicDSPParam[ip];
                 // Only the slider is bound, so the page's own binding context stays untouched.
-                slider_gain.BindingContext = playerInfo;
+                slider_gain.BindingContext = DSPParamCommon.DicDSPParam[ip];
             }
         }
     }

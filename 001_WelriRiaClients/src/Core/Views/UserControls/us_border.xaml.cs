@@ -110,7 +110,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 Color = SKColor.Parse(BorderColor.ToHex()),
                 StrokeWidth = _densityBorderWidth,
             };
-            SKPaint roudRectPaint = new SKPaint
+            SKPaint roundRectPaint = new SKPaint
             {
                 Style = SKPaintStyle.Fill,
                 Color = SKColor.Parse(MBackgroundColor.ToHex()),
@@ -155,7 +155,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 }
             }
             // The background is painted inside the ring so it does not cover the border.
-            canvas.DrawRoundRect(SKRect.Create(_densityBorderWidth, _densityBorderWidth, info.Width - 2 * _densityBorderWidth, info.Height - 2 * _densityBorderWidth), _densityCorner, _densityCorner, roudRectPaint);
+            canvas.DrawRoundRect(SKRect.Create(_densityBorderWidth, _densityBorderWidth, info.Width - 2 * _densityBorderWidth, info.Height - 2 * _densityBorderWidth), _densityCorner, _densityCorner, roundRectPaint);
         }
 
     }

@@ -143,7 +143,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
 
         private void bindGradientData()
         {
-            Color[] _gradientColors =
+            Color[] gradientColors =
             {
                 _startColor,
                 Color.Transparent,
@@ -155,7 +155,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 Direction = Enum_GradientDir.TopBottom,
                 StrokeWidth = 0,
                 StrokeColor = Color.Transparent,
-                GradientColors = _gradientColors,
+                GradientColors = gradientColors,
             };
             gradientView_highlight.BindingContext = model;
             // Flipping the flag forces a redraw even when the new model is equal to the old one.
@@ -284,15 +284,15 @@ namespace WelriRia.Clients.Core.Views.UserControls
             if (_queueCmdSend.Count > 0)
             {
                 var item = _queueCmdSend.Peek();
-                System.Timers.Timer _timerSend = new System.Timers.Timer();
+                System.Timers.Timer sendTimer = new System.Timers.Timer();
                 // A DelayTime of zero or less becomes 0.1 ms, which makes the timer fire almost at
                 // once.
-                _timerSend.Interval = item.DelayTime > 0 ? item.DelayTime : 0.1;
-                _timerSend.Elapsed += _timerSend_Elapsed;
+                sendTimer.Interval = item.DelayTime > 0 ? item.DelayTime : 0.1;
+                sendTimer.Elapsed += sendTimer_Elapsed;
                 // One-shot, so each command is sent once; the handler also stops and disposes the
                 // timer that fired.
-                _timerSend.AutoReset = false;
-                _timerSend.Start();
+                sendTimer.AutoReset = false;
+                sendTimer.Start();
             }
             else
             {
@@ -334,7 +334,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
         /// always dequeues the head, so a command that fails to parse or send is dropped and the
         /// chain moves on to the next one.
         /// </summary>
-        private void _timerSend_Elapsed(object sender, ElapsedEventArgs e)
+        private void sendTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             try
             {
@@ -398,8 +398,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                             // bytes. The length is cast to byte, so a payload of 300 bytes is
                             // recorded as 44.
                             byte[] data232 = { (int)EnumProtocolType.RS232, (byte)(cmd.Length), 0, 0 };
-                            var newCmdData232 = data232.Concat(cmd).ToArray();
-                            cmdData.data = newCmdData232;
+                            cmdData.data = data232.Concat(cmd).ToArray();
                             // Custom targets get the full message framing from ToCmdBytes; others
                             // get only the header plus payload.
                             if (item.IsCustom)
@@ -415,8 +414,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                             break;
                         case EnumProtocolType.RS485:
                             byte[] data485 = { (byte)EnumProtocolType.RS485, (byte)(cmd.Length), 0, 0 };
-                            var newCmdData485 = data485.Concat(cmd).ToArray();
-                            cmdData.data = newCmdData485;
+                            cmdData.data = data485.Concat(cmd).ToArray();
                             if (item.IsCustom)
                             {
                                 CmdManager.SendDataToDevice(System.Net.IPAddress.Parse(item.IPAddr), cmdData.ToCmdBytes(),
@@ -468,10 +466,10 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 case InfiniteModels.Enum_DSPModuleType.DanteInput:
                 case InfiniteModels.Enum_DSPModuleType.USBInput:
                 case InfiniteModels.Enum_DSPModuleType.AECInput:
-                    var properties = baseParam as InfiniteModels.DSPModels.InputSource;
-                    if (InIndex >= 0 && properties != null && properties.ChanInputList.Count > InIndex)
+                    var input = baseParam as InfiniteModels.DSPModels.InputSource;
+                    if (InIndex >= 0 && input != null && input.ChanInputList.Count > InIndex)
                     {
-                        bindData = properties.ChanInputList[InIndex];
+                        bindData = input.ChanInputList[InIndex];
                     }
 
 

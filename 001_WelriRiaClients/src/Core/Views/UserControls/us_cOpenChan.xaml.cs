@@ -252,7 +252,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
             var c = (us_cOpenChan)bindable;
             // Only the top and bottom labels follow TextColor. The buttons keep their XAML
             // colours.
-            c.topLable.TextColor = (Color)newValue;
+            c.topLabel.TextColor = (Color)newValue;
             c.bottomLabel.TextColor = (Color)newValue;
         }
 
@@ -299,23 +299,23 @@ namespace WelriRia.Clients.Core.Views.UserControls
             if (HelperCollection.DicMsgManager.ContainsKey(iPAddr))
             {
                 //添加监听
-                HelperCollection.DicMsgManager[iPAddr].GroupDataSetted += Us_chan_GroupDataSetted;
+                HelperCollection.DicMsgManager[iPAddr].GroupDataSetted += Us_cOpenChan_GroupDataSetted;
             }
         }
 
-        private void Us_chan_GroupDataSetted(object sender, NetEventArgs e)
+        private void Us_cOpenChan_GroupDataSetted(object sender, NetEventArgs e)
         {
             // Only INPUT and OUTPUT channels react to group changes. Any other ChanType, or a
             // binding context that is not the matching Input or Output, leaves the thumb
             // unchanged.
             if (ChanType == EnumSystemCmdype.INPUT)
             {
-                var dt = this.BindingContext as Input;
-                if (dt == null)
+                var input = this.BindingContext as Input;
+                if (input == null)
                 {
                     return;
                 }
-                int groupIndex = dt.GroupIndex;
+                int groupIndex = input.GroupIndex;
                 if (groupIndex >= 0)
                 {
                     // Group changes come in on the network event thread, so the thumb change is
@@ -343,9 +343,9 @@ namespace WelriRia.Clients.Core.Views.UserControls
 
             if (ChanType == EnumSystemCmdype.OUTPUT)
             {
-                var dt = this.BindingContext as Output;
-                if (dt == null) return;
-                int groupIndex = dt.GroupIndex;
+                var output = this.BindingContext as Output;
+                if (output == null) return;
+                int groupIndex = output.GroupIndex;
                 if (groupIndex >= 0)
                 {
                     this.Dispatcher.BeginInvokeOnMainThread(() =>
@@ -400,7 +400,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                         context = inSource.ChanInputList[InIndex];
                     }
                     // Labels are 1-based. InIndex 0 shows "1" on top and "IN1" at the bottom.
-                    topLable.Text = (InIndex + 1).ToString();
+                    topLabel.Text = (InIndex + 1).ToString();
                     bottomLabel.Text = "IN" + (InIndex + 1).ToString();
                     break;
                 //输出通道/dante输出/usb输出
@@ -412,7 +412,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                     {
                         context = outSource.ChanOutputList[InIndex];
                     }
-                    topLable.Text = (InIndex + 1).ToString();
+                    topLabel.Text = (InIndex + 1).ToString();
                     bottomLabel.Text = "OUT" + (InIndex + 1).ToString();
                     break;
                 //增益

@@ -67,47 +67,47 @@ namespace WelriRia.Clients.Core.Views.UserControls
 
         private static void OnTextColorChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            us_chan button = (us_chan)bindable;
+            us_chan chan = (us_chan)bindable;
 
             if (newValue != null)
             {
-                button.label_chanIndex.TextColor = (Color)newValue;
-                button.label_chanName.TextColor = (Color)newValue;
-                button.slider_gain.TextColor = (Color)newValue;
+                chan.label_chanIndex.TextColor = (Color)newValue;
+                chan.label_chanName.TextColor = (Color)newValue;
+                chan.slider_gain.TextColor = (Color)newValue;
             }
         }
 
         private static void OnChanIndexChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            us_chan button = (us_chan)bindable;
+            us_chan chan = (us_chan)bindable;
 
             if (newValue != null)
             {
                 // The label shows the index plus one, so index 0 shows "1", which matches the
                 // label's default text.
                 var chanIndex = int.Parse(newValue.ToString());
-                button.label_chanIndex.Text = (chanIndex + 1).ToString();
+                chan.label_chanIndex.Text = (chanIndex + 1).ToString();
             }
         }
 
         private static void OnMBackgroundChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            us_chan button = (us_chan)bindable;
+            us_chan chan = (us_chan)bindable;
 
             if (newValue != null)
             {
-                button.boxview_background.BackgroundColor = (Color)newValue;
+                chan.boxview_background.BackgroundColor = (Color)newValue;
             }
         }
 
         private static void OnCornerValueChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            us_chan button = (us_chan)bindable;
+            us_chan chan = (us_chan)bindable;
 
             if (newValue != null)
             {
                 // The one value is applied to all four corners.
-                button.boxview_background.CornerRadius = new CornerRadius(double.Parse(newValue.ToString()));
+                chan.boxview_background.CornerRadius = new CornerRadius(double.Parse(newValue.ToString()));
             }
         }
 

@@ -234,10 +234,10 @@ propertyChanged: OnFontAttrChanged);
             if (newValue == null)
                 return;
             var view = (us_checkButton)bindable;
-            CornerRadius CR = new CornerRadius((float)newValue);
-            view.btn_main.CornerRadius = (int)(CR.TopLeft + view.BorderWidth);
-            view.Corner = (int)CR.BottomLeft;
-            view.boxview_background.CornerRadius = (int)CR.TopLeft;
+            CornerRadius radius = new CornerRadius((float)newValue);
+            view.btn_main.CornerRadius = (int)(radius.TopLeft + view.BorderWidth);
+            view.Corner = (int)radius.BottomLeft;
+            view.boxview_background.CornerRadius = (int)radius.TopLeft;
         }
 
 
@@ -328,7 +328,7 @@ propertyChanged: OnFontAttrChanged);
         #endregion
         /// <summary>
         /// Order matters. setUI sets the colours that displayBtnStatus reads, then setUserBindData
-        /// may push a bound IsToggled that repaints with them, and genMsgManger subscribes to
+        /// may push a bound IsToggled that repaints with them, and genMsgManager subscribes to
         /// replies last.
         /// </summary>
         public void SetUserData(UCheckButton userData)
@@ -337,7 +337,7 @@ propertyChanged: OnFontAttrChanged);
             _devIPAddr = _userCheckedButton.IPAddr;
             setUI();
             setUserBindData();
-            genMsgManger();
+            genMsgManager();
         }
 
         UCheckButton _userCheckedButton = null;
@@ -473,7 +473,7 @@ propertyChanged: OnFontAttrChanged);
         /// created on first use. Only the IP of the first get command is used. If ListCmdGet is
         /// empty or that IP does not parse, this button never receives replies or login events.
         /// </summary>
-        void genMsgManger()
+        void genMsgManager()
         {
             CustomCmd cmdGet = _userCheckedButton.ListCmdGet.FirstOrDefault();
             if (cmdGet == null)
@@ -486,8 +486,7 @@ propertyChanged: OnFontAttrChanged);
                 {
                     if (!HelperCollection.DicMsgManager.ContainsKey(cmdIPAddress))
                     {
-                        MsgManager msgManager = new MsgManager();
-                        HelperCollection.DicMsgManager.Add(cmdIPAddress, msgManager);
+                        HelperCollection.DicMsgManager.Add(cmdIPAddress, new MsgManager());
                     }
                     registEvent(cmdIPAddress);
                 }
@@ -835,8 +834,7 @@ propertyChanged: OnFontAttrChanged);
                         // length modulo 256. Example: a 5-byte payload gives a 9-byte frame with 5
                         // in byte 1.
                         dataPre[1] = (byte)serialMsg.Length;
-                        var bufferRs232 = dataPre.Concat(serialMsg).ToArray();
-                        msgData.data = bufferRs232;
+                        msgData.data = dataPre.Concat(serialMsg).ToArray();
                         // With IsCustom the frame is wrapped by MsgData.ToCmdBytes as an MT_Void
                         // message; otherwise the bare frame is sent.
                         if (sendCmd.IsCustom)
@@ -851,8 +849,7 @@ propertyChanged: OnFontAttrChanged);
                     case EnumProtocolType.RS485:
                         dataPre[0] = (byte)BoardOptType.Board_485;
                         dataPre[1] = (byte)serialMsg.Length;
-                        var bufferRs485 = dataPre.Concat(serialMsg).ToArray();
-                        msgData.data = bufferRs485;
+                        msgData.data = dataPre.Concat(serialMsg).ToArray();
                         if (sendCmd.IsCustom)
                         {
                             CmdManager.SendDataToDevice(IPAddress.Parse(sendCmd.IPAddr), msgData.ToCmdBytes(), sendCmd.IsCustom, (byte)BoardOptType.Board_485);

@@ -100,7 +100,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
             SKPoint point1 = new SKPoint(0, 0);
             // info.Width / 2 is integer division, so a width of 25 gives 12. Past that point,
             // Clamp fills the rest with _bgColor.
-            SKPoint point2 = new SKPoint((float)(info.Width / 2), 0);
+            SKPoint point2 = new SKPoint(info.Width / 2, 0);
 
             canvas.Clear();
             SKColor[] colors = { _shadowColor, _bgColor };
@@ -117,7 +117,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
             SKSurface surface = args.Surface;
             SKCanvas canvas = surface.Canvas;
             SKPoint point1 = new SKPoint(0, 0);
-            SKPoint point2 = new SKPoint(0, (float)(info.Height / 2));
+            SKPoint point2 = new SKPoint(0, info.Height / 2);
 
             canvas.Clear();
             SKColor[] colors = { _shadowColor, _bgColor };
@@ -134,7 +134,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
             SKSurface surface = args.Surface;
             SKCanvas canvas = surface.Canvas;
             SKPoint point1 = new SKPoint(info.Width , 0);
-            SKPoint point2 = new SKPoint((float)(info.Width / 2), 0);
+            SKPoint point2 = new SKPoint(info.Width / 2, 0);
 
             canvas.Clear();
             SKColor[] colors = { _shadowColor, _bgColor };
@@ -151,7 +151,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
             SKSurface surface = args.Surface;
             SKCanvas canvas = surface.Canvas;
             SKPoint point1 = new SKPoint(0, info.Height);
-            SKPoint point2 = new SKPoint(0, (float)(info.Height / 2));
+            SKPoint point2 = new SKPoint(0, info.Height / 2);
 
             canvas.Clear();
             SKColor[] colors = { _shadowColor, _bgColor };

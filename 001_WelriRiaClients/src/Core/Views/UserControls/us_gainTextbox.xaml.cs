@@ -107,7 +107,6 @@ namespace WelriRia.Clients.Core.Views.UserControls
         {
             if (newValue == null) return;
             us_gainTextbox us = (us_gainTextbox)bindable;
-            CornerRadius cr = new CornerRadius(double.Parse(newValue.ToString()));
             us.frame_border.CornerRadius = float.Parse(newValue.ToString());
         }
 
@@ -152,8 +151,6 @@ namespace WelriRia.Clients.Core.Views.UserControls
         private static void OnBorderWidthValueChanged(BindableObject bindable, object oldValue, object newValue)
         {
             if (newValue == null) return;
-            us_gainTextbox us = (us_gainTextbox)bindable;
-            var bWidth = float.Parse(newValue.ToString());
         }
         private static void OnFontSizeChanged(BindableObject bindable, object oldValue, object newValue)
         {
@@ -201,9 +198,8 @@ namespace WelriRia.Clients.Core.Views.UserControls
         {
             // float.TryParse and the "{0:N1}" format both use the current culture, so the decimal
             // separator shown is the one accepted back.
-            if (float.TryParse(tbox_gain.Text.Trim(), out var res))
+            if (float.TryParse(tbox_gain.Text.Trim(), out var val))
             {
-                var val = res;
                 // With the defaults, typing 30 stores 24 and typing -80 stores -60.
                 if (val > this.MaxValue)
                 {

@@ -134,11 +134,11 @@ namespace WelriRia.Clients.Core.Views.UserControls
         /// Width and height both use MWidth, and a corner radius of half that makes the frame a
         /// circle. For example, MWidth 20 gives radius 10.
         /// </summary>
-        public void SetLEDSize(IFLabel mbutton)
+        public void SetLEDSize(IFLabel ifLabel)
         {
-            this.boxview_background.WidthRequest = mbutton.MWidth;
-            this.boxview_background.HeightRequest = mbutton.MWidth;
-            this.boxview_background.CornerRadius = (float)mbutton.MWidth / 2f;
+            this.boxview_background.WidthRequest = ifLabel.MWidth;
+            this.boxview_background.HeightRequest = ifLabel.MWidth;
+            this.boxview_background.CornerRadius = (float)ifLabel.MWidth / 2f;
 
             if (RelateBtnType == RelateBtnType.StatusLED)
             {
@@ -226,8 +226,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                     Mode = BindingMode.TwoWay,
                     
                 };
-                var mBindingProperty = bdProperty;
-                switch (mBindingProperty)
+                switch (bdProperty)
                 {
                     // Only ValueProperty is bound here. Other keys are skipped.
                     case EnumCtrlProperty.ValueProperty:

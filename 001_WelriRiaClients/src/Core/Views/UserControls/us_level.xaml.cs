@@ -135,15 +135,15 @@ namespace WelriRia.Clients.Core.Views.UserControls
             // The gradient runs from the bottom edge (offset 0) to the top (offset 1) across the
             // whole canvas, not just the drawn rect. Each colour therefore stays at a fixed height
             // and a rising bar reveals more of it.
-            SKPoint topPoint = new SKPoint(0, info.Height);
-            SKPoint bottomPoint = new SKPoint(0, 0);
+            SKPoint start = new SKPoint(0, info.Height);
+            SKPoint end = new SKPoint(0, 0);
             canvas.Clear();
 
             SKColor[] colors = new SKColor[] { SKColors.Green, SKColors.Yellow, SKColors.Red };
 
             // With Clamp, everything below 0.7 is solid green. On the default −72..0 range, yellow
             // is reached at about −7.2 dB (90 %) and red at 0 dB.
-            float[] carMapPos = new float[] { 0.7f, 0.9f, 1.0f };
+            float[] colorPos = new float[] { 0.7f, 0.9f, 1.0f };
             SKShaderTileMode mode = SKShaderTileMode.Clamp;
 
             // Maps Value linearly onto the canvas height, measured up from the bottom. Example:
@@ -154,8 +154,8 @@ namespace WelriRia.Clients.Core.Views.UserControls
             SKRectI rect = new SKRectI(info.Rect.Left, startY, info.Rect.Right, info.Rect.Bottom);
             using (SKPaint p = new SKPaint())
             {
-                p.Shader = SKShader.CreateLinearGradient(topPoint, bottomPoint,
-                colors, carMapPos, mode);
+                p.Shader = SKShader.CreateLinearGradient(start, end,
+                colors, colorPos, mode);
                 canvas.DrawRect(rect, p);
             }
         }

@@ -199,8 +199,8 @@ namespace WelriRia.Clients.Core.Views.UserControls
             SKCanvas canvas = surface.Canvas;
 
 
-            var start = new SKPoint(0, (float)info.Height);
-            var end = new SKPoint(0, (float)0);
+            var start = new SKPoint(0, info.Height);
+            var end = new SKPoint(0, 0);
 
             canvas.Clear();
 
@@ -240,16 +240,16 @@ namespace WelriRia.Clients.Core.Views.UserControls
 
             // Darkens from the top down to the level row, leaving the gradient bar showing below
             // it.
-            SKRectI leftRect = new SKRectI(info.Rect.Left, info.Rect.Top, info.Rect.Right, currentPosY);
-            using (var performColor = new SKPaint())
+            SKRectI coverRect = new SKRectI(info.Rect.Left, info.Rect.Top, info.Rect.Right, currentPosY);
+            using (var coverPaint = new SKPaint())
             {
-                performColor.Shader = SKShader.CreateLinearGradient(start, end, colors, clrPos, tileMode);
+                coverPaint.Shader = SKShader.CreateLinearGradient(start, end, colors, clrPos, tileMode);
                 float bottomCorner = 0;
                 // Rounding is applied only when Value equals MaxValue. Otherwise a y radius of 0
                 // leaves the corners square.
                 if (Value == MaxValue) bottomCorner = Corner;
-                var bottomRRect = new SKRoundRect(leftRect, Corner, bottomCorner);
-                canvas.DrawRoundRect(bottomRRect, performColor);
+                var bottomRRect = new SKRoundRect(coverRect, Corner, bottomCorner);
+                canvas.DrawRoundRect(bottomRRect, coverPaint);
             }
         }
 
@@ -259,8 +259,8 @@ namespace WelriRia.Clients.Core.Views.UserControls
             SKImageInfo info = args.Info;
             SKSurface surface = args.Surface;
             SKCanvas canvas = surface.Canvas;
-            var start = new SKPoint(0, (float)info.Height);
-            var end = new SKPoint(0, (float)0);
+            var start = new SKPoint(0, info.Height);
+            var end = new SKPoint(0, 0);
 
             canvas.Clear();
 
@@ -277,12 +277,12 @@ namespace WelriRia.Clients.Core.Views.UserControls
             int pos = 0;
 
 
-            SKRectI rightRect = new SKRectI(info.Rect.Left, pos, info.Rect.Right, info.Rect.Bottom);
-            using (var bgColor = new SKPaint())
+            SKRectI barRect = new SKRectI(info.Rect.Left, pos, info.Rect.Right, info.Rect.Bottom);
+            using (var bgPaint = new SKPaint())
             {
-                bgColor.Shader = SKShader.CreateLinearGradient(start, end, colors, clrPos, tileMode);
-                var bgRRect = new SKRoundRect(rightRect, Corner, Corner);
-                canvas.DrawRoundRect(bgRRect, bgColor);
+                bgPaint.Shader = SKShader.CreateLinearGradient(start, end, colors, clrPos, tileMode);
+                var bgRRect = new SKRoundRect(barRect, Corner, Corner);
+                canvas.DrawRoundRect(bgRRect, bgPaint);
 
             }
         }
@@ -375,14 +375,14 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 for (int j = 1; j < _smallSection; j++)
                 {
                     var offsetY = (j * smallValue) + y;
-                    using SKPaint smalltPaint = new SKPaint
+                    using SKPaint smallPaint = new SKPaint
                     {
                         Style = SKPaintStyle.Stroke,
                         Color = LineColor.ToSKColor(),
                         StrokeWidth = 1,
                     };
-                    smalltPaint.StrokeCap = SKStrokeCap.Butt;
-                    canvas.DrawLine(lineStart, offsetY, lineEnd, offsetY, smalltPaint);
+                    smallPaint.StrokeCap = SKStrokeCap.Butt;
+                    canvas.DrawLine(lineStart, offsetY, lineEnd, offsetY, smallPaint);
                 }
 
             }

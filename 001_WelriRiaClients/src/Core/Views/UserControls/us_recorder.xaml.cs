@@ -27,14 +27,14 @@ namespace WelriRia.Clients.Core.Views.UserControls
 
         private void registEvent()
         {
-            BindingContextChanged += Us_player_BindingContextChanged;
+            BindingContextChanged += Us_recorder_BindingContextChanged;
         }
 
         /// <summary>
         /// Runs again on every BindingContext swap; a context that is not a URecorder leaves the
         /// frame size unchanged but clears _recorderData.
         /// </summary>
-        private void Us_player_BindingContextChanged(object sender, EventArgs e)
+        private void Us_recorder_BindingContextChanged(object sender, EventArgs e)
         {
             _recorderData = BindingContext as URecorder;
             if (_recorderData != null)

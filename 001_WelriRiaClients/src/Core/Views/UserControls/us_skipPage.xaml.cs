@@ -55,17 +55,17 @@ namespace WelriRia.Clients.Core.Views.UserControls
 
             // The fill style paints the clipped area, so the stroke width here has no effect on
             // the border.
-            SKPaint borderColorPaint = new SKPaint { Style = SKPaintStyle.Fill, Color = SKColor.Parse(BorderColor.ToHex()), StrokeWidth = (float)_densityBorderWidth };
+            SKPaint borderColorPaint = new SKPaint { Style = SKPaintStyle.Fill, Color = SKColor.Parse(BorderColor.ToHex()), StrokeWidth = _densityBorderWidth };
             SKPaint mBackgroundPaint = new SKPaint { Style = SKPaintStyle.Fill, Color = SKColor.Parse(MBackgroundColor.ToHex()) };
 
             SKRectI windowRectI = SKRectI.Create(0, 0, info.Width, info.Height);
 
-            using (SKRegion SkRegionCorner = new SKRegion())
+            using (SKRegion boundRegion = new SKRegion())
             {
-                SkRegionCorner.SetRect(windowRectI);
-                using (SKRegion borderOuterClipRegion = new SKRegion(SkRegionCorner))
+                boundRegion.SetRect(windowRectI);
+                using (SKRegion borderOuterClipRegion = new SKRegion(boundRegion))
                 {
-                    using (SKRegion borderInnerClipRegion = new SKRegion(SkRegionCorner))
+                    using (SKRegion borderInnerClipRegion = new SKRegion(boundRegion))
                     {
                         using (SKPath borderOuterPath = new SKPath())
                         {
@@ -77,7 +77,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                             // The inner rectangle is inset by the border width on every side, so
                             // its width and height each shrink by twice that amount; if the border
                             // is at least half the view size they go to zero or below.
-                            borderInnerPath.AddRoundRect(SKRect.Create((float)_densityBorderWidth, (float)_densityBorderWidth, info.Width - 2 * (float)_densityBorderWidth, info.Height - 2 * (float)_densityBorderWidth), _densityCorner, _densityCorner, SKPathDirection.Clockwise);
+                            borderInnerPath.AddRoundRect(SKRect.Create(_densityBorderWidth, _densityBorderWidth, info.Width - 2 * _densityBorderWidth, info.Height - 2 * _densityBorderWidth), _densityCorner, _densityCorner, SKPathDirection.Clockwise);
                             borderInnerClipRegion.SetPath(borderInnerPath);
                         }
                         // XOR of the outer and inner rounded regions leaves only the ring between
@@ -95,7 +95,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
 
             // The fill uses the same inset rectangle and radius as the inner border edge, so it
             // meets the ring without overlapping it.
-            canvas.DrawRoundRect(SKRect.Create((float)_densityBorderWidth, (float)_densityBorderWidth, info.Width - 2 * (float)_densityBorderWidth, info.Height - 2 * (float)_densityBorderWidth), _densityCorner, _densityCorner, mBackgroundPaint);
+            canvas.DrawRoundRect(SKRect.Create(_densityBorderWidth, _densityBorderWidth, info.Width - 2 * _densityBorderWidth, info.Height - 2 * _densityBorderWidth), _densityCorner, _densityCorner, mBackgroundPaint);
         }
     }
 }

@@ -219,16 +219,16 @@ namespace WelriRia.Clients.Core.Views.UserControls
             var button = (us_skipPageButton)bindable;
             // A single-value CornerRadius is uniform, so TopLeft and BottomLeft both equal the new
             // value.
-            var thick = new CornerRadius((float)newValue);
+            var radius = new CornerRadius((float)newValue);
             // The button's radius is the corner plus the border width, truncated to a whole
             // number. Example: Corner 8.6 and BorderWidth 2 give 10, while Corner becomes 8 and
             // the background radius 8. It uses the BorderWidth set at this moment, so set
             // BorderWidth before Corner.
-            button.btn_main.CornerRadius = (int)(thick.TopLeft + button.BorderWidth);
+            button.btn_main.CornerRadius = (int)(radius.TopLeft + button.BorderWidth);
             // Writing Corner back runs this handler again with the truncated value. That second
             // pass yields the same value, so no further change is raised.
-            button.Corner = (int)(thick.BottomLeft);
-            button.boxview_background.CornerRadius = (int)thick.TopLeft;
+            button.Corner = (int)(radius.BottomLeft);
+            button.boxview_background.CornerRadius = (int)radius.TopLeft;
         }
 
         private static void OnTextColorChanged(BindableObject bindable, object oldValue, object newValue)
@@ -300,7 +300,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
         #region 内部属性
 
         // 用户数据
-        private USkipButton _userCheckedButton;
+        private USkipButton _userSkipButton;
 
         #endregion
         #region 数据设置
@@ -312,7 +312,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
         public void SetUserData(USkipButton userData)
         {
             // A null value is stored, but it leaves the current look unchanged.
-            _userCheckedButton = userData;
+            _userSkipButton = userData;
             setUI();
         }
 
@@ -321,29 +321,29 @@ namespace WelriRia.Clients.Core.Views.UserControls
         /// </summary>
         private void setUI()
         {
-            if (_userCheckedButton != null)
+            if (_userSkipButton != null)
             {
                 // Only the Left side of the border thickness sets the button's border width and
                 // the background inset.
-                btn_main.BorderWidth = _userCheckedButton.UBorderThickness.Left;
+                btn_main.BorderWidth = _userSkipButton.UBorderThickness.Left;
                 // Setting MBackground re-applies the colours for the current toggle state before
                 // the lines below run.
-                MBackground = _userCheckedButton.UBackground;
-                CheckedBackground = _userCheckedButton.CheckedBackground;
-                btn_main.FontSize = _userCheckedButton.UFontSize;
-                btn_main.FontAttributes = _userCheckedButton.UFontAttr;
-                btn_main.Text = _userCheckedButton.UTitle;
-                btn_main.TextColor = _userCheckedButton.UTextColor;
-                btn_main.CornerRadius = (int)(_userCheckedButton.UCornerRadius + btn_main.BorderWidth);
+                MBackground = _userSkipButton.UBackground;
+                CheckedBackground = _userSkipButton.CheckedBackground;
+                btn_main.FontSize = _userSkipButton.UFontSize;
+                btn_main.FontAttributes = _userSkipButton.UFontAttr;
+                btn_main.Text = _userSkipButton.UTitle;
+                btn_main.TextColor = _userSkipButton.UTextColor;
+                btn_main.CornerRadius = (int)(_userSkipButton.UCornerRadius + btn_main.BorderWidth);
 
-                boxview_background.BackgroundColor = _userCheckedButton.UBackground;
-                boxview_background.CornerRadius = (int)_userCheckedButton.UCornerRadius;
-                boxview_background.Margin = _userCheckedButton.UBorderThickness.Left;
+                boxview_background.BackgroundColor = _userSkipButton.UBackground;
+                boxview_background.CornerRadius = (int)_userSkipButton.UCornerRadius;
+                boxview_background.Margin = _userSkipButton.UBorderThickness.Left;
 
-                gradientView_highlight.Margin = new Thickness(_userCheckedButton.UBorderThickness.Left, _userCheckedButton.UBorderThickness.Top, _userCheckedButton.UBorderThickness.Right, 0);
+                gradientView_highlight.Margin = new Thickness(_userSkipButton.UBorderThickness.Left, _userSkipButton.UBorderThickness.Top, _userSkipButton.UBorderThickness.Right, 0);
                 // When the value differs, this runs OnCornerValueChanged, which rewrites the three
                 // radii set above.
-                Corner = _userCheckedButton.UCornerRadius;
+                Corner = _userSkipButton.UCornerRadius;
                 // Runs after Corner is set so the highlight's top corners use the new radius.
                 bindGradientData();
             }

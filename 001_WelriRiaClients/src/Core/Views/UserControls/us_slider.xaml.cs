@@ -183,7 +183,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
             // this address. The parameterless constructor never subscribes.
             if (HelperCollection.DicMsgManager.ContainsKey(iPAddr))
             {
-                HelperCollection.DicMsgManager[iPAddr].GroupDataSetted += Us_chan_GroupDataSetted;
+                HelperCollection.DicMsgManager[iPAddr].GroupDataSetted += Us_slider_GroupDataSetted;
             }
         }
 
@@ -195,7 +195,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
             us_panContainer.ContentDraged += Us_panContainer_ContentDraged;
         }
 
-        private void Us_chan_GroupDataSetted(object sender, NetEventArgs e)
+        private void Us_slider_GroupDataSetted(object sender, NetEventArgs e)
         {
             // ChanDir 2 reads the binding context as an Input and 3 reads it as an Output. Any
             // other value leaves the thumb picture unchanged.
@@ -268,8 +268,8 @@ namespace WelriRia.Clients.Core.Views.UserControls
 
         private static void OnImageSourceChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var chan = (us_slider)bindable;
-            chan.slider_thumb.Source = newValue.ToString();
+            var slider = (us_slider)bindable;
+            slider.slider_thumb.Source = newValue.ToString();
         }
 
         private static void OnValueChanged(BindableObject bindable, object oldValue, object newValue)
@@ -320,7 +320,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
             canvas.Clear();
             // The scale has 6 major sections with 4 minor steps each. With a height of 240, major
             // lines fall every 40 units and minor lines every 10.
-            float largeSectionLength = (float)info.Height / (float)_largeSection;
+            float largeSectionLength = (float)info.Height / _largeSection;
             float smallSectionLength = largeSectionLength / _smallSection;
             int paddingX = 4;
             // The bound is inclusive, so 7 major lines are drawn: one at the top, one at the
@@ -345,7 +345,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 canvas.DrawLine(0, y, info.Width, y, pLine);
                 for (int j = 1; j < _smallSection; j++)
                 {
-                    var all = j * smallSectionLength + y;
+                    var minorY = j * smallSectionLength + y;
                     using var paint = new SKPaint
                     {
                         Style = SKPaintStyle.Stroke,
@@ -356,7 +356,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                     };
                     // Minor lines are inset by paddingX on each side, so they are drawn shorter
                     // than the full-width major lines.
-                    canvas.DrawLine(paddingX, all, info.Width - paddingX, all, paint);
+                    canvas.DrawLine(paddingX, minorY, info.Width - paddingX, minorY, paint);
                 }
             }
         }

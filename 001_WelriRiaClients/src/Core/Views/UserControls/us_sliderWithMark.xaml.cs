@@ -232,7 +232,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
         /// </summary>
         public object _valueChangedLock = false;
         private double[] dividedPoints;
-        private double[] valueDiviedPoints;
+        private double[] valueDividedPoints;
         /// <summary>
         /// While true, drag events are ignored.
         /// </summary>
@@ -256,7 +256,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
             // address.
             if (DicMsgManager.ContainsKey(iPAddr))
             {
-                DicMsgManager[iPAddr].GroupDataSetted += Us_chan_GroupDataSetted;
+                DicMsgManager[iPAddr].GroupDataSetted += Us_sliderWithMark_GroupDataSetted;
             }
             ThumbImgStr = CommonData.mNormalThumbImgStr;
             DividedPoints = new double[] { -60, -48, -36, -24, -12, 0, 12, 24 };
@@ -279,16 +279,16 @@ namespace WelriRia.Clients.Core.Views.UserControls
 
 
         //当业务更改组时，由于子控件数量变少，需要更改滑块样式
-        private void Us_chan_GroupDataSetted(object sender, NetEventArgs e)
+        private void Us_sliderWithMark_GroupDataSetted(object sender, NetEventArgs e)
         {
             // Only input and output channels change their thumb here. Taking the modulo by Count -
             // 1 means the last image is never chosen for a group; it is kept for channels with no
             // group (negative index), the same as FirstThumbImgStr.
             if (ChanType == EnumSystemCmdype.INPUT)
             {
-                if (!(BindingContext is Input dt)) return;
+                if (!(BindingContext is Input input)) return;
                 // Read now: a later group report may reset it before the posted call runs.
-                int groupIndex = dt.GroupIndex;
+                int groupIndex = input.GroupIndex;
                 if (groupIndex >= 0)
                 {
                     // ThumbImgStr invalidates a view when it changes, so it is set on the main
@@ -304,8 +304,8 @@ namespace WelriRia.Clients.Core.Views.UserControls
             }
             if (ChanType == EnumSystemCmdype.OUTPUT)
             {
-                if (!(BindingContext is Output dt)) return;
-                int groupIndex = dt.GroupIndex;
+                if (!(BindingContext is Output output)) return;
+                int groupIndex = output.GroupIndex;
                 if (groupIndex >= 0)
                 {
                     Dispatcher.BeginInvokeOnMainThread(() => { ThumbImgStr = ThumbImg.ListGroupImg[groupIndex % (ThumbImg.ListGroupImg.Count - 1)]; });
@@ -341,15 +341,15 @@ namespace WelriRia.Clients.Core.Views.UserControls
             {
                 return;
             }
-            double receivedMessage = (double)eventArgs.obj;
+            double dragFraction = (double)eventArgs.obj;
 
             lock (_valueChangedLock)
             {
                 _valueChangedLock = true;
-                double effectVal = MaxValue - (receivedMessage * (MaxValue - MinValue));
+                double effectVal = MaxValue - (dragFraction * (MaxValue - MinValue));
                 // Keeps OnValueChanged from recomputing Pos while the drag itself sets Value.
                 isRealValueChanging = true;
-                Value = (float)cacRealValue(effectVal);
+                Value = (float)calcRealValue(effectVal);
                 isRealValueChanging = false;
                 //解锁
                 _valueChangedLock = false;
@@ -360,7 +360,6 @@ namespace WelriRia.Clients.Core.Views.UserControls
 
         private static void OnImageSourceChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var sliderWithMark = (us_sliderWithMark)bindable;
         }
 
         /// <summary>
@@ -390,7 +389,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 {
                     if (value == sliderWithMark.DividedPoints[i])
                     {
-                        position = (float)sliderWithMark.valueDiviedPoints[i];
+                        position = (float)sliderWithMark.valueDividedPoints[i];
                         break;
                     }
                     // A value below the lowest mark is first caught here at i = 1 and extrapolated
@@ -398,8 +397,8 @@ namespace WelriRia.Clients.Core.Views.UserControls
                     // and is used unchanged as the position.
                     if (value < sliderWithMark.DividedPoints[i] && i > 0)
                     {
-                        position = sliderWithMark.valueDiviedPoints[i - 1] + (value - sliderWithMark.DividedPoints[i - 1])
-                            * (sliderWithMark.valueDiviedPoints[i] - sliderWithMark.valueDiviedPoints[i - 1])
+                        position = sliderWithMark.valueDividedPoints[i - 1] + (value - sliderWithMark.DividedPoints[i - 1])
+                            * (sliderWithMark.valueDividedPoints[i] - sliderWithMark.valueDividedPoints[i - 1])
                             / (sliderWithMark.DividedPoints[i] - sliderWithMark.DividedPoints[i - 1]);
                         break;
                     }
@@ -419,19 +418,19 @@ namespace WelriRia.Clients.Core.Views.UserControls
         /// the example, -6 lies between points -12 and 0 (i = 5), so the result is -6 - (0 + 6) * 6
         /// / 12 = -9. A point above every entry returns 0.
         /// </summary>
-        private double cacRealValue(double valueData)
+        private double calcRealValue(double valueData)
         {
 
             for (var i = 0; i < DividedPoints.Length; i++)
             {
-                if (valueData == valueDiviedPoints[i])
+                if (valueData == valueDividedPoints[i])
                 {
                     return DividedPoints[i];
                 }
-                if (valueData < valueDiviedPoints[i] && i > 0)
+                if (valueData < valueDividedPoints[i] && i > 0)
                 {
-                    return DividedPoints[i] - (valueDiviedPoints[i] - valueData) *
-                    (DividedPoints[i] - DividedPoints[i - 1]) / (valueDiviedPoints[i] - valueDiviedPoints[i - 1]);
+                    return DividedPoints[i] - (valueDividedPoints[i] - valueData) *
+                    (DividedPoints[i] - DividedPoints[i - 1]) / (valueDividedPoints[i] - valueDividedPoints[i - 1]);
 
                 }
             }
@@ -557,11 +556,11 @@ namespace WelriRia.Clients.Core.Views.UserControls
                     return;
                 }
                 dividedPoints = value;
-                valueDiviedPoints = new double[value.Length];
+                valueDividedPoints = new double[value.Length];
                 var secValue = (MaxValue - MinValue) / (value.Length - 1);
                 for (var i = 0; i < value.Length; i++)
                 {
-                    valueDiviedPoints[i] = MinValue + i * secValue;
+                    valueDividedPoints[i] = MinValue + i * secValue;
                 }
             }
         }
@@ -626,7 +625,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
 
             for (var i = 0; i < mMarkValue.Length; i++)
             {
-                var y = i * space + (float)(textPaint.TextSize / 2) + (float)(2 * DeviceDisplay.MainDisplayInfo.Density);
+                var y = i * space + textPaint.TextSize / 2 + (float)(2 * DeviceDisplay.MainDisplayInfo.Density);
 
                 var width = textPaint.MeasureText(mMarkValue[i]);
                 canvas.DrawText(mMarkValue[i], info.Width / 2 - width, y, textPaint);
@@ -642,8 +641,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
             // With n ticks the step is Height / (n - 1), so the first tick sits at the top edge
             // and the last at the bottom. Each tick runs from 6 px right of centre to the right
             // edge.
-            var space = (float)info.Height / (float)(_smallSection - 1);
-            var parentsize = grid.Height;
+            var space = (float)info.Height / (_smallSection - 1);
             //两个刻度线之间加一条新的刻度线
             var paint = new SKPaint { Style = SKPaintStyle.Stroke, Color = new SKColor(187, 187, 187), StrokeWidth = 2 };
             for (var i = 0; i < _smallSection; i++)
@@ -710,23 +708,23 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 case Enum_DSPModuleType.DanteInput:
                 case Enum_DSPModuleType.USBInput:
                 case Enum_DSPModuleType.AECInput:
-                    if (baseParam is InfiniteModels.DSPModels.InputSource dt && InIndex >= 0 && dt.ChanInputList.Count > InIndex)
+                    if (baseParam is InfiniteModels.DSPModels.InputSource input && InIndex >= 0 && input.ChanInputList.Count > InIndex)
                     {
-                        param = dt.ChanInputList[InIndex];
+                        param = input.ChanInputList[InIndex];
                     }
                     break;
                 case Enum_DSPModuleType.AnaOutput:
                 case Enum_DSPModuleType.DanteOutput:
                 case Enum_DSPModuleType.USBOutput:
-                    if (baseParam is InfiniteModels.DSPModels.OutputSource dp && InIndex >= 0 && dp.ChanOutputList.Count > InIndex)
+                    if (baseParam is InfiniteModels.DSPModels.OutputSource output && InIndex >= 0 && output.ChanOutputList.Count > InIndex)
                     {
-                        param = dp.ChanOutputList[InIndex];
+                        param = output.ChanOutputList[InIndex];
                     }
                     break;
                 case Enum_DSPModuleType.Gain:
-                    if (baseParam is InfiniteModels.DSPModels.Gain dg && InIndex >= 0 && dg.ChanInputList.Count > InIndex)
+                    if (baseParam is InfiniteModels.DSPModels.Gain gain && InIndex >= 0 && gain.ChanInputList.Count > InIndex)
                     {
-                        param = dg.ChanInputList[InIndex];
+                        param = gain.ChanInputList[InIndex];
                     }
                     break;
                 default:

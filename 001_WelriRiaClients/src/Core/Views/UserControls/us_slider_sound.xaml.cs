@@ -29,22 +29,22 @@ namespace WelriRia.Clients.Core.Views.UserControls
           , propertyChanged: OnMBackgroundChanged);
 
         public static readonly BindableProperty CornerProperty = BindableProperty.Create(nameof(Corner)
-         , typeof(float), typeof(us_checkButton), (float)0.0f
+         , typeof(float), typeof(us_checkButton), 0.0f
          , BindingMode.TwoWay
          , propertyChanged: OnCornerValueChanged);
 
         public static readonly BindableProperty ValueProperty = BindableProperty.Create(nameof(Value)
-            , typeof(float), typeof(us_slider), (float)12.0f
+            , typeof(float), typeof(us_slider), 12.0f
             , BindingMode.TwoWay
             , propertyChanged: OnValueChanged);
         /// <summary>
         /// The defaults give a range of -72 to 12, a span of 84.
         /// </summary>
         public static readonly BindableProperty MaxValueProperty = BindableProperty.Create(nameof(MaxValue)
-            , typeof(float), typeof(us_slider), (float)12.0f
+            , typeof(float), typeof(us_slider), 12.0f
             , BindingMode.OneWay);
         public static readonly BindableProperty MinValueProperty = BindableProperty.Create(nameof(MinValue)
-            , typeof(float), typeof(us_slider), (float)-72.0f
+            , typeof(float), typeof(us_slider), -72.0f
             , BindingMode.OneWay);
 
 
@@ -231,11 +231,11 @@ namespace WelriRia.Clients.Core.Views.UserControls
 
         static void OnCornerValueChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var slidercorner = (us_slider_sound)bindable;
+            var slider = (us_slider_sound)bindable;
             if (newValue != null)
             {
 
-                slidercorner.frame_main.CornerRadius = (float)newValue;
+                slider.frame_main.CornerRadius = (float)newValue;
             }
         }
 
@@ -247,14 +247,14 @@ namespace WelriRia.Clients.Core.Views.UserControls
 
             canvas.Clear();
 
-            float lastHeight = (float)info.Height;
-            float section_vert_Big = lastHeight / _largeSection;//绘制的大格子
+            float height = info.Height;
+            float section_vert_Big = height / _largeSection;//绘制的大格子
             // With a height of 300, large ticks fall every 50 px and small ticks every 12.5 px,
             // three between each pair.
             float section_vert_small = section_vert_Big / _smallSection;
             // Small ticks are inset 4 px on each side, so they draw shorter than the full-width
             // large ticks.
-            int section_hor = 4;
+            int paddingX = 4;
             for (int i = 0; i <= _largeSection; i++)
             {
                 float yPos = i * section_vert_Big;
@@ -289,7 +289,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                         FilterQuality = SKFilterQuality.Low,
                         StrokeCap = SKStrokeCap.Butt
                     };
-                    canvas.DrawLine(section_hor, ypos_s, info.Width - section_hor, ypos_s, paint_small);
+                    canvas.DrawLine(paddingX, ypos_s, info.Width - paddingX, ypos_s, paint_small);
                 }
             }
         }

@@ -74,24 +74,24 @@ namespace WelriRia.Clients.Core.Views.UserControls
         private static void MicImageStrChanged(BindableObject bindable,
          object oldValue, object newValue)
         {
-            us_userMicPhone aa = bindable as us_userMicPhone;
+            us_userMicPhone control = bindable as us_userMicPhone;
             // The image is decoded from base64 once here, however the value is set, rather than
             // on every repaint. A string that isn't valid base64 throws FormatException.
-            aa.MicImageBytes = newValue == null ? null : Convert.FromBase64String((string)newValue);
+            control.MicImageBytes = newValue == null ? null : Convert.FromBase64String((string)newValue);
             // skCanvas is null until InitializeComponent has run, so an early value change only
             // stores the image.
-            aa.skCanvas?.InvalidateSurface();
+            control.skCanvas?.InvalidateSurface();
         }
 
 
         private static void IsOnchanged(BindableObject bindable,
             object oldValue, object newValue)
         {
-            us_userMicPhone aa = bindable as us_userMicPhone;
+            us_userMicPhone control = bindable as us_userMicPhone;
             // A command goes out only when the value really changes.
             if ((bool)newValue != (bool)oldValue)
             {
-                aa.SendCmd();
+                control.SendCmd();
             }
         }
         public string MicImageStr
@@ -176,7 +176,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
             // Ratio of canvas pixels to layout units, since the canvas is sized by the grid's
             // HeightRequest (MicHeight). For example, 96 px tall at MicHeight 32 gives 3, so a
             // corner of 16 becomes a 48 px radius.
-            float gap = (float)(info.Rect.Height / this.grid.HeightRequest);
+            float density = (float)(info.Rect.Height / this.grid.HeightRequest);
             if (MicImageBytes != null)
             {
                 var rect = (SKRect)info.Rect;
@@ -186,7 +186,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 {
                     // Only the bottom-left corner radius is used, for all four corners. It is
                     // truncated to an int before scaling, so 16.5 acts as 16.
-                    path.AddRoundRect(rect, (int)MicCorner.BottomLeft * gap, (int)MicCorner.BottomLeft * gap);
+                    path.AddRoundRect(rect, (int)MicCorner.BottomLeft * density, (int)MicCorner.BottomLeft * density);
                     canvas.ClipPath(path, SKClipOperation.Intersect, false);
 
                     using (var paint = new SKPaint()
@@ -209,7 +209,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                     // truncation, so 0.5 becomes 127.
                     paint.Color = new SKColor((byte)(MBackground.R * 255), (byte)(MBackground.G * 255), (byte)(MBackground.B * 255), (byte)(MBackground.A * 255));
                     paint.Style = SKPaintStyle.Fill;
-                    var rr = new SKRoundRect((SKRect)info.Rect, (int)MicCorner.BottomLeft * gap, (int)MicCorner.BottomLeft * gap);
+                    var rr = new SKRoundRect(info.Rect, (int)MicCorner.BottomLeft * density, (int)MicCorner.BottomLeft * density);
                     canvas.DrawRoundRect(rr, paint);
                 }
             }
@@ -220,15 +220,14 @@ namespace WelriRia.Clients.Core.Views.UserControls
             if (!IsCanSend)
                 return;
             // An address that doesn't parse means nothing is sent, and no error is raised.
-            if (IPAddress.TryParse(IPAddr, out IPAddress i))
+            if (IPAddress.TryParse(IPAddr, out IPAddress ip))
             {
                 NetHelper.DataStructs.tag_micCmd tag = new NetHelper.DataStructs.tag_micCmd(0);
                 // The cast to short wraps any MicNo outside -32768..32767.
                 tag.mic_no = (short)MicNo;
                 // The device takes 1 for on and 0 for off.
                 tag.mic_onoff = (byte)(IsOn ? 1 : 0);
-                var arry = DataPack.ToBytes(tag);
-                NetHelper.CmdManager.SetHostMic(i, arry);
+                NetHelper.CmdManager.SetHostMic(ip, DataPack.ToBytes(tag));
             }
         }
     }
