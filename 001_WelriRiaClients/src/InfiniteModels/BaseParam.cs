@@ -94,9 +94,9 @@ namespace WelriRia.Clients.InfiniteModels {
         protected virtual List<NotifyValueInfo> GetAllCompileFiledInfo() {
             // The list starts from an empty index list and the Simple kind. Each entry points back
             // at this param so edits reach it.
-            var subCompileDic = InitCompileDic(new List<int>(), CompileFiledType.Simple);
-            subCompileDic.ForEach(info => info.Param = this);
-            return subCompileDic;
+            var compileList = InitCompileDic(new List<int>(), CompileFiledType.Simple);
+            compileList.ForEach(info => info.Param = this);
+            return compileList;
         }
 
         /// <summary>

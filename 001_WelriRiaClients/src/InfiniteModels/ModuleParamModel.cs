@@ -240,18 +240,18 @@ namespace WelriRia.Clients.InfiniteModels
                 // entries; non-indexed values become one item each.
                 if (!string.IsNullOrEmpty(itemIndex))
                 {
-                    string item_value2 = "[" + itemIndex + "," + value + "],";
+                    string entry = "[" + itemIndex + "," + value + "],";
                     if (!dictsValue.ContainsKey(pid))
                     {
-                        InfoValueBuilder strBuilder = new InfoValueBuilder();
-                        strBuilder.Strb.Append(item_value2);
+                        InfoValueBuilder valueBuilder = new InfoValueBuilder();
+                        valueBuilder.Strb.Append(entry);
                         // Only the first value's type is kept for the whole group.
-                        strBuilder.ValueType = item.p_type;
-                        dictsValue.Add(pid, strBuilder);
+                        valueBuilder.ValueType = item.p_type;
+                        dictsValue.Add(pid, valueBuilder);
                     }
                     else
                     {
-                        dictsValue[pid].Strb.Append(item_value2);
+                        dictsValue[pid].Strb.Append(entry);
                     }
                 }
                 else

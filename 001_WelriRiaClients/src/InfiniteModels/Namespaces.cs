@@ -1,4 +1,4 @@
-// Namespaces the first commit's files import that hold no type of their own.
+// Namespaces the app's files import that hold no type of their own.
 namespace WelriRia.Models.Enum { }
 namespace WelriRia.Models.DSPTemplates { }
 namespace WelriRia.Models.DspTemplates { }

@@ -29,10 +29,7 @@ namespace WelriRia.Clients.InfiniteModels
                 // raises no events; a null Value here throws.
                 if (!Value.Equals(value))
                 {
-                    TValue nValue = MyConvert.ConvertTo<TValue>(value);
-
-
-                    Value = nValue;
+                    Value = MyConvert.ConvertTo<TValue>(value);
                 }
 
             }
@@ -105,7 +102,7 @@ namespace WelriRia.Clients.InfiniteModels
             }
             set
             {
-                max = (TValue)MyConvert.ConvertTo<TValue>(value);
+                max = MyConvert.ConvertTo<TValue>(value);
             }
         }
         public object Min
@@ -221,15 +218,15 @@ namespace WelriRia.Clients.InfiniteModels
         {
             // The copy is built through the parameterless constructor, so RoundOffset is not
             // carried over and Value is clamped again by the copied limits.
-            NotifyValue<TValue> ss = new NotifyValue<TValue>();
+            NotifyValue<TValue> copy = new NotifyValue<TValue>();
 
-            ss.min = min;
-            ss.max = max;
-            ss.newValue = newValue;
-            ss.Value = Value;
+            copy.min = min;
+            copy.max = max;
+            copy.newValue = newValue;
+            copy.Value = Value;
             // Copied after Value, whose setter overwrites it.
-            ss.oldValue = oldValue;
-            return ss;
+            copy.oldValue = oldValue;
+            return copy;
         }
 
 

@@ -17,8 +17,7 @@ namespace WelriRia.Clients.Core.Extensions
 
             try
             {
-                string cords = location;
-                var split = cords.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+                var split = location.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
                 objLocation.Latitude = Double.Parse(split[0], CultureInfo.InvariantCulture);
                 objLocation.Longitude = Double.Parse(split[1], CultureInfo.InvariantCulture);
 

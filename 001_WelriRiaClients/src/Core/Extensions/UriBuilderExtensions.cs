@@ -10,8 +10,7 @@ namespace WelriRia.Clients.Core.Extensions
         /// </summary>
         internal static void AppendToPath(this System.UriBuilder builder, string pathToAdd)
         {
-            var newPath = Path.Combine(builder.Path, pathToAdd);
-            builder.Path = newPath;
+            builder.Path = Path.Combine(builder.Path, pathToAdd);
         }
     }
 }

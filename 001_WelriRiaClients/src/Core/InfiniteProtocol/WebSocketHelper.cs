@@ -88,8 +88,7 @@ namespace WelriRia.Clients.Core.InfiniteProtocol
 
             if (WSclientsHeartBeat.ContainsKey(ipaddr))
             {
-                int c = 0;
-                WSclientsHeartBeat.TryRemove(ipaddr, out c);
+                WSclientsHeartBeat.TryRemove(ipaddr, out _);
             }
         }
 
@@ -99,8 +98,7 @@ namespace WelriRia.Clients.Core.InfiniteProtocol
             NetEventArgs args = new NetEventArgs();
             // Every inbound message must be a JSON object; JObject.Parse throws on anything else,
             // inside the client's receive loop.
-            JObject jObject = JObject.Parse(e.Message);
-            args.obj = jObject;
+            args.obj = JObject.Parse(e.Message);
             args.IP = client.ServerIP;
             WebSocketDataRecived?.Invoke(client, args);
         }
@@ -330,8 +328,7 @@ namespace WelriRia.Clients.Core.InfiniteProtocol
         {
             lock (mQueueMsgSend)
             {
-                ArraySegment<byte> data = new ArraySegment<byte>(System.Text.Encoding.UTF8.GetBytes(message));
-                mQueueMsgSend.Enqueue(data);
+                mQueueMsgSend.Enqueue(new ArraySegment<byte>(System.Text.Encoding.UTF8.GetBytes(message)));
             }
         }
 
