@@ -598,7 +598,7 @@ namespace WelriRia.Clients.Core
 
                 // The preset picker always registers at index 0 under the SYSTEM command type,
                 // whatever its layout data says.
-                registParam(Enum_ControlType.UserPresetButton, EnumSystemCmdype.SYSTEM, ipAddress, 0, 0);
+                registParam(Enum_ControlType.UserPresetButton, EnumSystemCmdType.SYSTEM, ipAddress, 0, 0);
                 // The same Guid is given to the list and to the current-item record. The two are
                 // stored in separate device collections, and the Guid lets them be matched up
                 // later.
@@ -725,7 +725,7 @@ namespace WelriRia.Clients.Core
                     }
                     initParams(ipAddress);
                 }
-                var input = registParam(userDeviceStatus.ControlType, EnumSystemCmdype.SYSTEM, ipAddress, 0, 0);
+                var input = registParam(userDeviceStatus.ControlType, EnumSystemCmdType.SYSTEM, ipAddress, 0, 0);
                 if (input != null)
                 {
                     userDeviceStatus.BindingContext = input;
@@ -853,7 +853,7 @@ namespace WelriRia.Clients.Core
                     }
                     initParams(ipAddress);
                     // The device's parameters hold PlayerGain, which the volume popup shows.
-                    registParam(playerInfo.ControlType, EnumSystemCmdype.SYSTEM, ipAddress, 0, 0);
+                    registParam(playerInfo.ControlType, EnumSystemCmdType.SYSTEM, ipAddress, 0, 0);
                     tileData.IPAddr = ipAddress;
                     (tileData as UPlayer)?.RegistEvent();
                     (tileData as URecorder)?.RegistEvent();

@@ -76,7 +76,7 @@ namespace WelriRia.Clients.Core
                     }
                     // Passes the zero-based indices, so registParam reads MixMatrix[OutIndex,
                     // InIndex] of the shared device model.
-                    var param = registParam(nUserMixerGain.ControlType, EnumSystemCmdype.MATRIX, ip, userMixerGain.InIndex, userMixerGain.OutIndex);
+                    var param = registParam(nUserMixerGain.ControlType, EnumSystemCmdType.MATRIX, ip, userMixerGain.InIndex, userMixerGain.OutIndex);
                     if (param != null) {
                         // Rebinding to the shared cell makes every control on the same device and
                         // cell show the same object.
@@ -93,7 +93,7 @@ namespace WelriRia.Clients.Core
         /// </summary>
         /// <param name="elType">控件类型</param>
         /// <param name="dir">输入输出源</param>
-        private static object registParam(Enum_ControlType elType, EnumSystemCmdype dir, IPAddress ip, int inIndex, int outIndex) {
+        private static object registParam(Enum_ControlType elType, EnumSystemCmdType dir, IPAddress ip, int inIndex, int outIndex) {
             // Loopback and IPAddress.None stand for a local or missing device. Returning null
             // makes the caller keep its placeholder data.
             if ((ip == null || ip.Equals(IPAddress.Parse("127.0.0.1"))) || ip.Equals(IPAddress.None)) {
@@ -122,7 +122,7 @@ namespace WelriRia.Clients.Core
                 case Enum_ControlType.UserGain:
                 case Enum_ControlType.UserTextBox:
                     switch (dir) {
-                        case EnumSystemCmdype.INPUT:
+                        case EnumSystemCmdType.INPUT:
                             Input input = new Input();
                             // An Input is stored once per index, and later calls return the stored
                             // one. The freshly built object is dropped when the key already
@@ -135,7 +135,7 @@ namespace WelriRia.Clients.Core
                                 input = param.DicInput[inIndex];
                             }
                             return input;
-                        case EnumSystemCmdype.OUTPUT:
+                        case EnumSystemCmdType.OUTPUT:
                             Output output = new Output();
                             // The output dictionary is keyed by the inIndex argument.
                             if (!param.DicOutput.ContainsKey(inIndex)) {
@@ -151,7 +151,7 @@ namespace WelriRia.Clients.Core
                     }
                 case Enum_ControlType.UserCheckButton:
                     switch (dir) {
-                        case EnumSystemCmdype.INPUT:
+                        case EnumSystemCmdType.INPUT:
                             Input input = new Input();
                             // Same reuse rule as above: first registration stores the object,
                             // later registrations share it.
@@ -163,7 +163,7 @@ namespace WelriRia.Clients.Core
                                 input = param.DicInput[inIndex];
                             }
                             return input;
-                        case EnumSystemCmdype.OUTPUT:
+                        case EnumSystemCmdType.OUTPUT:
                             Output output = new Output();
                             if (!param.DicOutput.ContainsKey(inIndex)) {
                                 param.DicOutput.Add(inIndex, output);
@@ -175,18 +175,18 @@ namespace WelriRia.Clients.Core
                             return output;
                         // Check buttons can also target whole-device data: system settings or
                         // either mixer.
-                        case EnumSystemCmdype.SYSTEM:
+                        case EnumSystemCmdType.SYSTEM:
                             return param.SystemSettingData;
-                        case EnumSystemCmdype.MATRIX:
+                        case EnumSystemCmdType.MATRIX:
                             return param.MainMixerData;
-                        case EnumSystemCmdype.MATRIX_VIDEO:
+                        case EnumSystemCmdType.MATRIX_VIDEO:
                             return param.VideoMixerData;
                         default:
                             return null;
                     }
                 case Enum_ControlType.UserDeviceStatus:
                     switch (dir) {
-                        case EnumSystemCmdype.SYSTEM:
+                        case EnumSystemCmdType.SYSTEM:
                             return param.SystemSettingData;
                         default:
                             return null;

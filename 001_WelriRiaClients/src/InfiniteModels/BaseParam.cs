@@ -94,7 +94,7 @@ namespace WelriRia.Clients.InfiniteModels {
         protected virtual List<NotifyValueInfo> GetAllCompileFiledInfo() {
             // The list starts from an empty index list and the Simple kind. Each entry points back
             // at this param so edits reach it.
-            var compileList = InitCompileDic(new List<int>(), CompileFiledType.Simple);
+            var compileList = InitCompileList(new List<int>(), CompileFiledType.Simple);
             compileList.ForEach(info => info.Param = this);
             return compileList;
         }

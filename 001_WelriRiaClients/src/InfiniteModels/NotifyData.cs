@@ -48,7 +48,7 @@ namespace WelriRia.Models.IO
         /// itemIndexes, values in 2-D arrays the flat index in*OutputNum+out; child objects add
         /// their own [Compile] values with the indexes reached so far.
         /// </summary>
-        protected List<NotifyValueInfo> InitCompileDic(List<int> itemIndexes, CompileFiledType kind)
+        protected List<NotifyValueInfo> InitCompileList(List<int> itemIndexes, CompileFiledType kind)
         {
             var list = new List<NotifyValueInfo>();
             foreach (PropertyInfo pi in GetType().GetProperties())
@@ -84,7 +84,7 @@ namespace WelriRia.Models.IO
             }
             else if (value is NotifyData child)
             {
-                list.AddRange(child.InitCompileDic(itemIndexes, kind));
+                list.AddRange(child.InitCompileList(itemIndexes, kind));
             }
             else if (value is Array matrix && matrix.Rank == 2)
             {

@@ -15,7 +15,7 @@ namespace WelriRia.Clients.Core.Models
         /// <summary>
         /// Created at declaration, so a new page always holds an empty element list, never null.
         /// </summary>
-        public List<ElmentBase> uiElements = new List<ElmentBase>();
+        public List<ElementBase> uiElements = new List<ElementBase>();
 
         public BackgroundColor backgroundColor;
 

@@ -26,7 +26,7 @@ namespace WelriRia.Clients.Core.Models
     {
 
 
-        public EnumSystemCmdype InputType { set; get; }
+        public EnumSystemCmdType InputType { set; get; }
         /// <summary>
         /// Input and output channel indexes are stored separately.
         /// </summary>

@@ -8,7 +8,7 @@ namespace WelriRia.Clients.Core.NLPModels
         /// <summary>
         /// 监听key 或on line
         /// </summary>
-        public Models.EnumSystemCmdype ChanType { set; get; }
+        public Models.EnumSystemCmdType ChanType { set; get; }
         public float ThumbBackGroudWidth
         {
             get;

@@ -16,7 +16,7 @@ namespace WelriRia.Clients.Core.NLPModels
 		/// <summary>
         /// level 监听key 或on line
         /// </summary>
-		public EnumSystemCmdype ChanType { set; get; }
+		public EnumSystemCmdType ChanType { set; get; }
         public Enum_MarkAlign MarkAlign { set; get; }
         public AlarmModel Alarm { get; set; }
     }

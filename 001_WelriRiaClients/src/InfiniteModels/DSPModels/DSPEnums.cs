@@ -381,7 +381,7 @@ namespace WelriRia.Clients.InfiniteModels.DSPModels
 
 
 
-    public enum LimterPara
+    public enum LimiterPara
     {
         Bypass = 0x01,
         Threshold,

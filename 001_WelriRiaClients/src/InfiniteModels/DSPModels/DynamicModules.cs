@@ -37,13 +37,13 @@ namespace WelriRia.Clients.InfiniteModels.DSPModels
     [Serializable]
     public class Limiter : BaseParam
     {
-        [Compile(StructFieldIndex = (uint)LimterPara.Bypass)]
+        [Compile(StructFieldIndex = (uint)LimiterPara.Bypass)]
         public NotifyValue<bool> Bypass { get; set; } = new NotifyValue<bool>(false);
-        [Compile(StructFieldIndex = (uint)LimterPara.Threshold)]
+        [Compile(StructFieldIndex = (uint)LimiterPara.Threshold)]
         public NotifyValue<float> Threshold { get; set; } = new NotifyValue<float>();
-        [Compile(StructFieldIndex = (uint)LimterPara.Attack)]
+        [Compile(StructFieldIndex = (uint)LimiterPara.Attack)]
         public NotifyValue<float> Attack { get; set; } = new NotifyValue<float>();
-        [Compile(StructFieldIndex = (uint)LimterPara.Release)]
+        [Compile(StructFieldIndex = (uint)LimiterPara.Release)]
         public NotifyValue<float> Release { get; set; } = new NotifyValue<float>();
     }
 

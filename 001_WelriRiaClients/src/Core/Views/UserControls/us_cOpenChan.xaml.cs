@@ -180,11 +180,11 @@ namespace WelriRia.Clients.Core.Views.UserControls
             set { SetValue(ThumbImgStrProperty, value); }
         }
 
-        private EnumSystemCmdype mChanType;
+        private EnumSystemCmdType mChanType;
         /// <summary>
         /// 报文类型
         /// </summary>
-        public EnumSystemCmdype ChanType
+        public EnumSystemCmdType ChanType
         {
             get
             {
@@ -195,12 +195,12 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 mChanType = value;
                 // Input and output both show InIndex unchanged, with no 1-based shift and no
                 // prefix. BindData later overwrites this with the "IN"/"OUT" label.
-                if (this.mChanType == EnumSystemCmdype.INPUT)
+                if (this.mChanType == EnumSystemCmdType.INPUT)
                 {
                     bottomLabel.Text = InIndex.ToString();
                 }
 
-                if (this.mChanType == EnumSystemCmdype.OUTPUT)
+                if (this.mChanType == EnumSystemCmdType.OUTPUT)
                 {
                     bottomLabel.Text = InIndex.ToString();
                 }
@@ -308,7 +308,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
             // Only INPUT and OUTPUT channels react to group changes. Any other ChanType, or a
             // binding context that is not the matching Input or Output, leaves the thumb
             // unchanged.
-            if (ChanType == EnumSystemCmdype.INPUT)
+            if (ChanType == EnumSystemCmdType.INPUT)
             {
                 var input = this.BindingContext as Input;
                 if (input == null)
@@ -341,7 +341,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 }
             }
 
-            if (ChanType == EnumSystemCmdype.OUTPUT)
+            if (ChanType == EnumSystemCmdType.OUTPUT)
             {
                 var output = this.BindingContext as Output;
                 if (output == null) return;

@@ -389,18 +389,18 @@ propertyChanged: OnFontAttrChanged);
                         DSPParam dspDevData = DSPParamCommon.DicDSPParam[_devIPAddr];
                         switch (_userCheckedButton.SystemCmd.InputType)
                         {
-                            case EnumSystemCmdype.MATRIX:
+                            case EnumSystemCmdType.MATRIX:
                                 this.SetBinding(IsToggledProperty, "IsOn");
                                 // This matrix is indexed output first, then input.
                                 MixerData mixerData = dspDevData.MainMixerData.MixMatrix[_userCheckedButton.systemCmd.ChanIndex_Out, _userCheckedButton.systemCmd.ChanIndex_In];
                                 this.BindingContext = mixerData;
                                 break;
-                            case EnumSystemCmdype.MATRIX_VIDEO:
+                            case EnumSystemCmdType.MATRIX_VIDEO:
                                 this.SetBinding(IsToggledProperty, "IsOn");
                                 VideoMixerData videomixerData = dspDevData.VideoMixerData.MixMatrix[_userCheckedButton.systemCmd.ChanIndex_Out, _userCheckedButton.systemCmd.ChanIndex_In];
                                 this.BindingContext = videomixerData;
                                 break;
-                            case EnumSystemCmdype.INPUT:
+                            case EnumSystemCmdType.INPUT:
                                 if (dspDevData.DicInput.ContainsKey(_userCheckedButton.systemCmd.ChanIndex_In))
                                 {
                                     switch (_userCheckedButton.SystemCmd.CMDType)
@@ -418,7 +418,7 @@ propertyChanged: OnFontAttrChanged);
                                     this.BindingContext = dspDevData.DicInput[_userCheckedButton.systemCmd.ChanIndex_In];
                                 }
                                 break;
-                            case EnumSystemCmdype.OUTPUT:
+                            case EnumSystemCmdType.OUTPUT:
                                 if (dspDevData.DicOutput.ContainsKey(_userCheckedButton.systemCmd.ChanIndex_Out))
                                 {
                                     switch (_userCheckedButton.SystemCmd.CMDType)
@@ -437,7 +437,7 @@ propertyChanged: OnFontAttrChanged);
                                 }
                                 break;
                             // For the system entry only mute is bound.
-                            case EnumSystemCmdype.SYSTEM:
+                            case EnumSystemCmdType.SYSTEM:
                                 switch (_userCheckedButton.SystemCmd.CMDType)
                                 {
                                     case EnumCMDType.MUTE:

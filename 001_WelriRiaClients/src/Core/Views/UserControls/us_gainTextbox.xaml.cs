@@ -160,7 +160,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
              us.tbox_gain.FontSize = font;
         }
 
-        public EnumSystemCmdype ChanType { get; set; }
+        public EnumSystemCmdType ChanType { get; set; }
 
         /// <summary>
         /// tbox_gain exists only after InitializeComponent, so handlers are attached after it.

@@ -209,8 +209,8 @@ namespace WelriRia.Clients.Core.Views.UserControls
             set => SetValue(MBackgroundProperty, value);
         }
 
-        private EnumSystemCmdype mChanType;
-        public EnumSystemCmdype ChanType
+        private EnumSystemCmdType mChanType;
+        public EnumSystemCmdType ChanType
         {
             get => mChanType;
             set
@@ -284,7 +284,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
             // Only input and output channels change their thumb here. Taking the modulo by Count -
             // 1 means the last image is never chosen for a group; it is kept for channels with no
             // group (negative index), the same as FirstThumbImgStr.
-            if (ChanType == EnumSystemCmdype.INPUT)
+            if (ChanType == EnumSystemCmdType.INPUT)
             {
                 if (!(BindingContext is Input input)) return;
                 // Read now: a later group report may reset it before the posted call runs.
@@ -302,7 +302,7 @@ namespace WelriRia.Clients.Core.Views.UserControls
                 }
 
             }
-            if (ChanType == EnumSystemCmdype.OUTPUT)
+            if (ChanType == EnumSystemCmdType.OUTPUT)
             {
                 if (!(BindingContext is Output output)) return;
                 int groupIndex = output.GroupIndex;

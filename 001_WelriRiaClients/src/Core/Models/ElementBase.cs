@@ -6,7 +6,7 @@ namespace WelriRia.Clients.Core.Models
     /// Common fields for every page element. The frame is always created, so position and size can
     /// be set without a null check.
     /// </summary>
-    public class ElmentBase
+    public class ElementBase
     {
         public EnumElementType eType;
 
@@ -21,7 +21,7 @@ namespace WelriRia.Clients.Core.Models
 
         public string pageId;
 
-        public ElmentBase()
+        public ElementBase()
         {
             frame = new MFrame();
         }
@@ -31,7 +31,7 @@ namespace WelriRia.Clients.Core.Models
     /// Base for elements that show text. The title is created with its own colour, alignment and
     /// background objects.
     /// </summary>
-    public class TitleElementBase : ElmentBase
+    public class TitleElementBase : ElementBase
     {
 
         public Title title;
@@ -112,10 +112,10 @@ namespace WelriRia.Clients.Core.Models
     /// <summary>
     /// 图片
     /// </summary>
-    public class MImage : ElmentBase
+    public class MImage : ElementBase
     {
         /// <summary>
-        /// Because MImage derives from ElmentBase, an image embedded in another model also carries
+        /// Because MImage derives from ElementBase, an image embedded in another model also carries
         /// its own frame and element fields.
         /// </summary>
         public ImageContent image;
@@ -139,7 +139,7 @@ namespace WelriRia.Clients.Core.Models
     /// <summary>
     /// 通道
     /// </summary>
-    public class MChan : ElmentBase
+    public class MChan : ElementBase
     {
         /// <summary>
         /// chanInfo selects the channel by direction and index. Both default to 0.
@@ -166,7 +166,7 @@ namespace WelriRia.Clients.Core.Models
     /// <summary>
     /// 预置
     /// </summary>
-    public class MPreset : ElmentBase
+    public class MPreset : ElementBase
     {
         public PresetInfo presetInfo;
 
@@ -181,7 +181,7 @@ namespace WelriRia.Clients.Core.Models
     /// <summary>
     /// Matrix
     /// </summary>
-    public class MatrixEl : ElmentBase
+    public class MatrixEl : ElementBase
     {
         public MatrixInfo matrixInfo;
 
@@ -193,7 +193,7 @@ namespace WelriRia.Clients.Core.Models
             device = new MDevice();
         }
     }
-    public class VoiceInput : ElmentBase
+    public class VoiceInput : ElementBase
     {
         public BackgroundColor backgroundColor;
 
@@ -273,7 +273,7 @@ namespace WelriRia.Clients.Core.Models
     /// <summary>
     /// Level
     /// </summary>
-    public class MLevel : ElmentBase
+    public class MLevel : ElementBase
     {
         public ChanInfo chanInfo;
 
@@ -299,7 +299,7 @@ namespace WelriRia.Clients.Core.Models
         }
     }
 
-    public class MMixerGain : ElmentBase
+    public class MMixerGain : ElementBase
     {
         /// <summary>
         /// Uses MixerChanInfo rather than ChanInfo, unlike the other channel-bound elements.
@@ -324,7 +324,7 @@ namespace WelriRia.Clients.Core.Models
     }
 
 
-    public class MSlider : ElmentBase
+    public class MSlider : ElementBase
     {
 
 
@@ -355,7 +355,7 @@ namespace WelriRia.Clients.Core.Models
         /// This nested type is referenced as MSlider.MPlayer. It is separate from the top-level
         /// MPlayer and has no device field.
         /// </summary>
-        public class MPlayer : ElmentBase
+        public class MPlayer : ElementBase
         {
             public BackgroundColor backgroundColor;
             public TitleElementBase title;
@@ -369,7 +369,7 @@ namespace WelriRia.Clients.Core.Models
     }
 
     //Player
-    public class MPlayer : ElmentBase
+    public class MPlayer : ElementBase
     {
         public BackgroundColor backgroundColor;
         /// <summary>
@@ -386,7 +386,7 @@ namespace WelriRia.Clients.Core.Models
         }
     }
     //Recorder
-    public class MRecorder : ElmentBase
+    public class MRecorder : ElementBase
     {
         public BackgroundColor backgroundColor;
         public TitleElementBase title;
@@ -457,7 +457,7 @@ namespace WelriRia.Clients.Core.Models
 
 
 
-    public class MBorder : ElmentBase
+    public class MBorder : ElementBase
     {
         public BackgroundColor backgroundColor;
 

@@ -1,6 +1,6 @@
 namespace WelriRia.Clients.Core.Models
 {
-    public enum EnumSystemCmdype
+    public enum EnumSystemCmdType
     {
         /// <summary>
         /// Starts at 1; MATRIX_VIDEO is 5.
